@@ -43,7 +43,7 @@ namespace EvveNix
 		public ImageButton 	buttonSave;
 		public Button		buttonDelete;
 		
-		public MediaPlayer		player;
+		public Android.Media.MediaPlayer	player;
 		public MediaRecorder	recorder;
 		
 		#region Methods

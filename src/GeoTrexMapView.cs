@@ -85,7 +85,7 @@ namespace EvveNix
 					dtItems = Globals.dtGeoTrexpeditionsCloseBy.Copy ();	
 					break;
 				case "mytrex":
-					dtItems = Globals.dtMyGeoTrex.Copy ();	
+					dtItems = Globals.dtEvveNix.Copy ();	
 					break;
 				case "singletrex":
 					dtItems = Globals.dsCurrentGeoTrexpedition.Tables["MyGeoTrex_Trex_Main_Items"].Copy();

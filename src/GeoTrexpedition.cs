@@ -15,7 +15,7 @@ using System.Data;
 using System.Threading;
 using EvveNix.Facebook;
 using EvveNix.Twitter;
-using MyGeoTrex.wsMyGeoTrex;
+using EvveNix.wsMyGeoTrex;
 
 
 namespace EvveNix

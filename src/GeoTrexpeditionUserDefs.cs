@@ -13,7 +13,7 @@ using Android.Graphics.Drawables;
 using Android.Text;
 using Java.IO;
 using I = Mono.Data.Sqlite;
-using MyGeoTrex.wsMyGeoTrex;
+using EvveNix.wsMyGeoTrex;
 
 
 namespace EvveNix

@@ -388,12 +388,12 @@ namespace EvveNix
 										// An empty media table is replaced with one loaded for a
 										// newly generated GUID. It is appended last, which is why
 										// the new table is found at Tables.Count - 1.
-										if (_dsGeoTrex.Tables ["EvveNix_Trex_Main_Items_Media"].Rows.Count == 0) {
-											_dsGeoTrex.Tables.Remove ("EvveNix_Trex_Main_Items_Media");
-											_dsGeoTrex.Tables.Add (Globals.Database.Get_EvveNix_Trex_Main_Items_MediaByTrexMainItemsGUIDLanguage (System.Guid.NewGuid ().ToString (), DateTime.Now));
+										if (_dsGeoTrex.Tables ["MyGeoTrex_Trex_Main_Items_Media"].Rows.Count == 0) {
+											_dsGeoTrex.Tables.Remove ("MyGeoTrex_Trex_Main_Items_Media");
+											_dsGeoTrex.Tables.Add (Globals.Database.Get_MyGeoTrex_Trex_Main_Items_MediaByTrexMainItemsGUIDLanguage (System.Guid.NewGuid ().ToString (), DateTime.Now));
 											_dsGeoTrex.Tables [_dsGeoTrex.Tables.Count - 1].AcceptChanges ();
 										}
-										DataTable dtxInsTmp = _dsGeoTrex.Tables ["EvveNix_Trex_Main_Items_Media"];
+										DataTable dtxInsTmp = _dsGeoTrex.Tables ["MyGeoTrex_Trex_Main_Items_Media"];
 										DataRow drRowTmp;
 										for (int j = 0; j < dsReturn.Tables [0].Rows.Count; j++) {
 											try {

@@ -6,7 +6,7 @@ using Android.App;
 using Android.OS;
 using Android.Content;
 
-using MyGeoTrex.wsMyGeoTrex;
+using EvveNix.wsMyGeoTrex;
 
 
 namespace EvveNix

@@ -270,7 +270,7 @@ namespace EvveNix
                 
                 // Saved categories come from the local database and are filtered to the user's
                 // chosen types, sorted by description.
-                Globals.dtGeoItemsSaved = Globals.Database.Get_EvveNix_TrexTypeCodesByCodeTypeLanguage(Globals.UserData.UserID, Globals.UserData.Language, "TREXTYPE");
+                Globals.dtGeoItemsSaved = Globals.Database.Get_MYGeoTrex_TrexTypeCodesByCodeTypeLanguage(Globals.UserData.UserID, Globals.UserData.Language, "TREXTYPE");
                 Globals.dvGeoItemsSaved = new DataView(Globals.dtGeoItemsSaved);
                 Globals.dvGeoItemsSaved.RowFilter = Globals.UserData.TrexToShow();
                 Globals.dvGeoItemsSaved.Sort = "Description";
@@ -294,7 +294,7 @@ namespace EvveNix
             // table and view.
             if (Globals.dtGeoItemsCloseBy == null)
             {
-                Globals.dtGeoItemsCloseBy = Globals.wsEvveNix.GetEvveNixGetTrexTypes();
+                Globals.dtGeoItemsCloseBy = Globals.wsEvveNix.GetMyGeoTrexGetTrexTypes();
                 Globals.dvGeoItemsCloseBy = new DataView(Globals.dtGeoItemsCloseBy);
                 Globals.dvGeoItemsCloseBy.RowFilter = Globals.UserData.TrexToShow();
                 Globals.dvGeoItemsCloseBy.Sort = "Description";
@@ -330,7 +330,7 @@ namespace EvveNix
             // Unlike the other tabs, this view applies no RowFilter, so every type is listed.
             if (Globals.dtGeoItemsFeatured == null)
             {
-                Globals.dtGeoItemsFeatured = Globals.wsEvveNix.GetEvveNixGetTrexTypes();
+                Globals.dtGeoItemsFeatured = Globals.wsEvveNix.GetMyGeoTrexGetTrexTypes();
                 Globals.dvGeoItemsFeatured = new DataView(Globals.dtGeoItemsFeatured);
                 Globals.dvGeoItemsFeatured.Sort = "Description";
             }

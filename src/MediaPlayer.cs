@@ -76,7 +76,7 @@ namespace EvveNix
         {
             if (this.Intent.GetBooleanExtra("FromLocalDB", false) == true)
             {
-                DataTable dtMedia = Globals.Database.dbMGT.GetDataTable("tmp","SELECT MediaVideo, MediaVideoType FROM EvveNix_Trex_Main_Descriptions WHERE TrexMainGUID='" + SqlQuote(this.Intent.GetStringExtra("GUID")) + "' AND Language='" + SqlQuote(Globals.UserData.Language) + "'");
+                DataTable dtMedia = Globals.Database.dbMGT.GetDataTable("tmp","SELECT MediaVideo, MediaVideoType FROM MyGeoTrex_Trex_Main_Descriptions WHERE TrexMainGUID='" + SqlQuote(this.Intent.GetStringExtra("GUID")) + "' AND Language='" + SqlQuote(Globals.UserData.Language) + "'");
 
                 // Assumes a row exists for the GUID and language; an empty result throws here.
                 if (dtMedia.Rows[0]["MediaVideo"] != System.DBNull.Value)

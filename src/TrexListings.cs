@@ -144,7 +144,7 @@ namespace EvveNix {
 				trexCategory = Globals.TrexCategory.SelectATrex;
 				// With no GPS fix, fixed fallback coordinates are sent so the proximity query can
 				// still run.
-				dt = Globals.wsEvveNix.EvveNixGetTrexMainByProximity(
+				dt = Globals.wsEvveNix.MyGeoTrexGetTrexMainByProximity(
 																Intent.GetStringExtra("TrexType"), 
 																Globals.GPSLocation != null ? Globals.GPSLocation.Latitude : 39.1774826049805, 
 																Globals.GPSLocation != null ? Globals.GPSLocation.Longitude : -94.4880981445313, 
@@ -180,7 +180,7 @@ namespace EvveNix {
 				// is reused.
 				if (Globals.NetworkReachable == false || UserLoggingIn || (Globals.UserData.LoggedIn && Globals.dtEvveNix == null)) {
 					if (Globals.NetworkReachable == true) {
-						dt = Globals.wsEvveNix.EvveNixGetTrexMainByProximity(
+						dt = Globals.wsEvveNix.MyGeoTrexGetTrexMainByProximity(
 															Intent.GetStringExtra("TrexType"), 
 															0, 0, 
 															Globals.UserData.ProximityInMeters, 
@@ -206,7 +206,7 @@ namespace EvveNix {
 					} else {
 						// Offline, the user's list comes from the local database and replaces the
 						// table. Globals.dvGeoTrexpeditionsEvveNix is not rebuilt on this path.
-						Globals.dtEvveNix = (DataTable)Globals.Database.Get_EvveNix_TrexTypeCodesByCodeTypeLanguage(Globals.UserData.UserID, Globals.UserData.Language, "TREXTYPE");
+						Globals.dtEvveNix = (DataTable)Globals.Database.Get_MYGeoTrex_TrexTypeCodesByCodeTypeLanguage(Globals.UserData.UserID, Globals.UserData.Language, "TREXTYPE");
 					}
 				}
 				dv = Globals.dvGeoTrexpeditionsEvveNix;

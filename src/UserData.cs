@@ -216,7 +216,7 @@ namespace EvveNix
 
             try
             {
-                DataTable trexTypes = Globals.Database.Get_EvveNix_CodesByCodeTypeLanguage("TREXTYPE", Language);
+                DataTable trexTypes = Globals.Database.Get_MYGeoTrex_CodesByCodeTypeLanguage("TREXTYPE", Language);
 
                 string trexTypeList = string.Empty;
 

@@ -12,7 +12,7 @@ using Android.Locations;
 using Android.Net;
 using Android.Content.PM;
 using Android.Views.InputMethods;
-using MyGeoTrex.wsMyGeoTrex;
+using EvveNix.wsMyGeoTrex;
 using Android.Graphics.Drawables.Shapes;
 using Mono.Data.Sqlite;
 using Android.Provider;

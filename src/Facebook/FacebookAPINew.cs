@@ -87,7 +87,7 @@ namespace EvveNix.Facebook
 		#endregion
 
 		#region Member Variables
-		private string baseUrl = "https://graph.facebook.com";
+		private string baseUrl = System.Environment.GetEnvironmentVariable("EVVENIX_FACEBOOK_URL") ?? "https://graph.facebook.com";
 		private string callbackURL="http://www.evvenix.example/facebooksuccess.html";
 		private RestClient client;
 		public string Token;

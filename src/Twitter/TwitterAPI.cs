@@ -10,7 +10,7 @@ using Android.Content;
 
 using RestSharp;
 using RestSharp.Authenticators;
-using RestSharp.Contrib;
+using System.Web;
 
 namespace EvveNix.Twitter
 {
@@ -32,7 +32,7 @@ namespace EvveNix.Twitter
 		private string 	oauth_token;
 		private string 	oauth_token_secret;
 
-		private string baseUrl = "https://api.twitter.com";
+		private string baseUrl = System.Environment.GetEnvironmentVariable("EVVENIX_TWITTER_URL") ?? "https://api.twitter.com";
 		private string callbackURL = "http://www.callbackhost.example/twittersuccess.html";
 		private ImageButton _button;
 		
