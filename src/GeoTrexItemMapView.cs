@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using MyGeoTrexDatabase;
 using Android.Media;
 
 namespace EvveNix

@@ -15,9 +15,7 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 
-using EventMediator;
 
-using EvveNix.Controls;
 using EvveNix.wsEvveNix;
 
 namespace EvveNix {

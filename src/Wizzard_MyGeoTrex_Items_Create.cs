@@ -15,11 +15,8 @@ using Android.Views.InputMethods;
 
 using Android.Widget;
 using Android.Content.PM;
-using Dropbox;
-using Xamarin;
 using Android.Content.Res;
 using Android.Net;
-using AndroidUtils;
 
 namespace EvveNix
 {
