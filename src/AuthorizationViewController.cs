@@ -171,7 +171,7 @@ namespace EvveNix
 				
 				if(sURL.StartsWith(callbackURL))
 				{
-					NameValueCollection nvp = 	RestSharp.Contrib.HttpUtility.ParseQueryString(sURL.Substring(callbackURL.Length + 1));
+					NameValueCollection nvp = 	System.Web.HttpUtility.ParseQueryString(sURL.Substring(callbackURL.Length + 1));
 					// The key set is chosen from the first parameter name: "access" selects
 					// access_token, expires_in and verifier, and "oauth" selects the oauth_ keys.
 					// With any other first key all three values stay null but Completed is still

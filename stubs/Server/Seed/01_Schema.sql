@@ -1,0 +1,1 @@
+CREATE TABLE Server_MediaFiles (FileName TEXT PRIMARY KEY, Kind TEXT);
