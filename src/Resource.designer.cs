@@ -19,8 +19,161 @@ namespace EvveNix {
 		
 		public class Id {
 			
+			// aapt resource value: 0x7f0c01ce
+			public const int ButtonClearLogs = 2131493326;
+			
+			// aapt resource value: 0x7f0c01cf
+			public const int ButtonContinue = 2131493327;
+			
+			// aapt resource value: 0x7f0c01d0
+			public const int ButtonDone = 2131493328;
+			
+			// aapt resource value: 0x7f0c01d1
+			public const int ButtonEmailDatabase = 2131493329;
+			
+			// aapt resource value: 0x7f0c01d2
+			public const int ButtonEmailLogs = 2131493330;
+			
+			// aapt resource value: 0x7f0c01d3
+			public const int ButtonSearch = 2131493331;
+			
 			// aapt resource value: 0x7f0c00f7
 			public const int Cell = 2131493111;
+			
+			// aapt resource value: 0x7f0c01d4
+			public const int DataEntry_editTextProTrex = 2131493332;
+			
+			// aapt resource value: 0x7f0c01d5
+			public const int DataEntry_labelRejectReason = 2131493333;
+			
+			// aapt resource value: 0x7f0c01d6
+			public const int DataEntry_textViewSearchBy = 2131493334;
+			
+			// aapt resource value: 0x7f0c01d7
+			public const int Description = 2131493335;
+			
+			// aapt resource value: 0x7f0c01d8
+			public const int FriendListView = 2131493336;
+			
+			// aapt resource value: 0x7f0c01d9
+			public const int Generic_buttonFavorite = 2131493337;
+			
+			// aapt resource value: 0x7f0c01da
+			public const int Generic_buttonSave = 2131493338;
+			
+			// aapt resource value: 0x7f0c01db
+			public const int Generic_buttonSelecttrex = 2131493339;
+			
+			// aapt resource value: 0x7f0c01dc
+			public const int Generic_buttonUserComments = 2131493340;
+			
+			// aapt resource value: 0x7f0c01dd
+			public const int Generic_buttonUserName = 2131493341;
+			
+			// aapt resource value: 0x7f0c01de
+			public const int Generic_imageBackground = 2131493342;
+			
+			// aapt resource value: 0x7f0c01df
+			public const int Generic_imageIcon = 2131493343;
+			
+			// aapt resource value: 0x7f0c01e0
+			public const int Generic_imageRating1 = 2131493344;
+			
+			// aapt resource value: 0x7f0c01e1
+			public const int Generic_imageRating2 = 2131493345;
+			
+			// aapt resource value: 0x7f0c01e2
+			public const int Generic_imageRating3 = 2131493346;
+			
+			// aapt resource value: 0x7f0c01e3
+			public const int Generic_imageRating4 = 2131493347;
+			
+			// aapt resource value: 0x7f0c01e4
+			public const int Generic_imageRating5 = 2131493348;
+			
+			// aapt resource value: 0x7f0c01e5
+			public const int Generic_imageUnderConstruction = 2131493349;
+			
+			// aapt resource value: 0x7f0c01e6
+			public const int Generic_labelCountryStateCity = 2131493350;
+			
+			// aapt resource value: 0x7f0c01e7
+			public const int Generic_labelDescriptionLong = 2131493351;
+			
+			// aapt resource value: 0x7f0c01e8
+			public const int Generic_labelDescriptionShort = 2131493352;
+			
+			// aapt resource value: 0x7f0c01e9
+			public const int GeoTrexItemMapView_background = 2131493353;
+			
+			// aapt resource value: 0x7f0c01ea
+			public const int GeoTrexItemMapView_buttonclose = 2131493354;
+			
+			// aapt resource value: 0x7f0c01eb
+			public const int GeoTrexItemMapView_buttonselect = 2131493355;
+			
+			// aapt resource value: 0x7f0c01ec
+			public const int GeoTrexItemMapView_imagethumbnail = 2131493356;
+			
+			// aapt resource value: 0x7f0c01ed
+			public const int GeoTrexItemMapView_labeldistance = 2131493357;
+			
+			// aapt resource value: 0x7f0c01ee
+			public const int GeoTrexItemMapView_labellongdescription = 2131493358;
+			
+			// aapt resource value: 0x7f0c01ef
+			public const int GeoTrexItemMapView_labelshortdescription = 2131493359;
+			
+			// aapt resource value: 0x7f0c01f0
+			public const int ImageBackground = 2131493360;
+			
+			// aapt resource value: 0x7f0c01f1
+			public const int LabelLogHeader = 2131493361;
+			
+			// aapt resource value: 0x7f0c01f2
+			public const int LabelTitle = 2131493362;
+			
+			// aapt resource value: 0x7f0c01f3
+			public const int LogsBody = 2131493363;
+			
+			// aapt resource value: 0x7f0c01f4
+			public const int MediaPlayer = 2131493364;
+			
+			// aapt resource value: 0x7f0c01f5
+			public const int TrexCellGeneral_editTextUD2Text = 2131493365;
+			
+			// aapt resource value: 0x7f0c01f6
+			public const int TrexCellGeneral_labelUserName = 2131493366;
+			
+			// aapt resource value: 0x7f0c01f7
+			public const int TrexCellGeneral_lblUD1Text = 2131493367;
+			
+			// aapt resource value: 0x7f0c01f8
+			public const int TrexCellGeneral_lblUD2Text = 2131493368;
+			
+			// aapt resource value: 0x7f0c01f9
+			public const int TrexCellGeneral_lblUD3Text = 2131493369;
+			
+			// aapt resource value: 0x7f0c01fa
+			public const int TrexCellGeneral_lblUD4Text = 2131493370;
+			
+			// aapt resource value: 0x7f0c01fb
+			public const int TrexMap_Footer_labelSelectedTrexDistance = 2131493371;
+			
+			// aapt resource value: 0x7f0c01fc
+			public const int UserComments_labelComments = 2131493372;
+			
+			// aapt resource value: 0x7f0c01fd
+			public const int UserComments_labelCreatedDate = 2131493373;
+			
+			// aapt resource value: 0x7f0c01fe
+			public const int UserSettings_buttonCheckBox = 2131493374;
+			
+			// aapt resource value: 0x7f0c01ff
+			public const int UserSettings_labelTrexDescription = 2131493375;
+			
+			// aapt resource value: 0x7f0c0200
+			public const int VersionInfo = 2131493376;
 			
 			// aapt resource value: 0x7f0c0151
 			public const int action0 = 2131493201;
@@ -99,6 +252,9 @@ namespace EvveNix {
 			
 			// aapt resource value: 0x7f0c01a5
 			public const int btnFacebook = 2131493285;
+			
+			// aapt resource value: 0x7f0c0201
+			public const int btnLogin = 2131493377;
 			
 			// aapt resource value: 0x7f0c01a4
 			public const int btnNewAccount = 2131493284;
@@ -201,6 +357,9 @@ namespace EvveNix {
 			
 			// aapt resource value: 0x7f0c0149
 			public const int buttonEndsOn = 2131493193;
+			
+			// aapt resource value: 0x7f0c0202
+			public const int buttonEvveNix = 2131493378;
 			
 			// aapt resource value: 0x7f0c00a1
 			public const int buttonExit = 2131493025;
@@ -310,6 +469,9 @@ namespace EvveNix {
 			// aapt resource value: 0x7f0c007d
 			public const int buttonPause = 2131492989;
 			
+			// aapt resource value: 0x7f0c0203
+			public const int buttonPivot_Default_Done = 2131493379;
+			
 			// aapt resource value: 0x7f0c007c
 			public const int buttonPlay = 2131492988;
 			
@@ -370,14 +532,23 @@ namespace EvveNix {
 			// aapt resource value: 0x7f0c0135
 			public const int buttonSelectACategory = 2131493173;
 			
+			// aapt resource value: 0x7f0c0204
+			public const int buttonSelectAGeoSpotCategory = 2131493380;
+			
 			// aapt resource value: 0x7f0c01c9
 			public const int buttonSelectAMovie = 2131493321;
 			
 			// aapt resource value: 0x7f0c01ca
 			public const int buttonSelectAPhoto = 2131493322;
 			
+			// aapt resource value: 0x7f0c0205
+			public const int buttonSelectAPicture = 2131493381;
+			
 			// aapt resource value: 0x7f0c01c8
 			public const int buttonSelectARecording = 2131493320;
+			
+			// aapt resource value: 0x7f0c0206
+			public const int buttonSelectATrex = 2131493382;
 			
 			// aapt resource value: 0x7f0c0090
 			public const int buttonSelectFriend = 2131493008;
@@ -390,6 +561,9 @@ namespace EvveNix {
 			
 			// aapt resource value: 0x7f0c0148
 			public const int buttonSetHotSpot = 2131493192;
+			
+			// aapt resource value: 0x7f0c0207
+			public const int buttonSetHotspot = 2131493383;
 			
 			// aapt resource value: 0x7f0c0110
 			public const int buttonSettings = 2131493136;
@@ -417,6 +591,9 @@ namespace EvveNix {
 			
 			// aapt resource value: 0x7f0c014a
 			public const int buttonStartsOn = 2131493194;
+			
+			// aapt resource value: 0x7f0c0208
+			public const int buttonStop = 2131493384;
 			
 			// aapt resource value: 0x7f0c0172
 			public const int buttonTakePic = 2131493234;
@@ -574,6 +751,9 @@ namespace EvveNix {
 			// aapt resource value: 0x7f0c0075
 			public const int imageBottomBackground = 2131492981;
 			
+			// aapt resource value: 0x7f0c0209
+			public const int imageEvveNix = 2131493385;
+			
 			// aapt resource value: 0x7f0c01ae
 			public const int imageGeoTrexpedition = 2131493294;
 			
@@ -633,6 +813,9 @@ namespace EvveNix {
 			
 			// aapt resource value: 0x7f0c0095
 			public const int imageView1 = 2131493013;
+			
+			// aapt resource value: 0x7f0c020a
+			public const int imageViewPopUpDialogBackground = 2131493386;
 			
 			// aapt resource value: 0x7f0c015c
 			public const int info = 2131493212;
@@ -712,6 +895,15 @@ namespace EvveNix {
 			// aapt resource value: 0x7f0c018f
 			public const int labelFirstName = 2131493263;
 			
+			// aapt resource value: 0x7f0c020b
+			public const int labelGeoSpotDescriptionLongPreview = 2131493387;
+			
+			// aapt resource value: 0x7f0c020c
+			public const int labelGeoSpotDescriptionShortPreview = 2131493388;
+			
+			// aapt resource value: 0x7f0c020d
+			public const int labelGeoSpotPublish = 2131493389;
+			
 			// aapt resource value: 0x7f0c01af
 			public const int labelGeoTrexAvailable = 2131493295;
 			
@@ -741,6 +933,9 @@ namespace EvveNix {
 			
 			// aapt resource value: 0x7f0c0097
 			public const int labelLongDescription = 2131493015;
+			
+			// aapt resource value: 0x7f0c020e
+			public const int labelLongDescriptionPreview = 2131493390;
 			
 			// aapt resource value: 0x7f0c0145
 			public const int labelMapColor = 2131493189;
@@ -792,6 +987,9 @@ namespace EvveNix {
 			
 			// aapt resource value: 0x7f0c0099
 			public const int labelShortDescription = 2131493017;
+			
+			// aapt resource value: 0x7f0c020f
+			public const int labelShortDescriptionPreview = 2131493391;
 			
 			// aapt resource value: 0x7f0c019b
 			public const int labelShowAge = 2131493275;
@@ -883,6 +1081,39 @@ namespace EvveNix {
 			// aapt resource value: 0x7f0c00e2
 			public const int labelWebsite = 2131493090;
 			
+			// aapt resource value: 0x7f0c0210
+			public const int label_AdvancedMode = 2131493392;
+			
+			// aapt resource value: 0x7f0c0211
+			public const int label_AutoLogin = 2131493393;
+			
+			// aapt resource value: 0x7f0c0212
+			public const int label_AutoNotify = 2131493394;
+			
+			// aapt resource value: 0x7f0c0213
+			public const int label_CheckNetworkStatus = 2131493395;
+			
+			// aapt resource value: 0x7f0c0214
+			public const int label_DefaultLanguage = 2131493396;
+			
+			// aapt resource value: 0x7f0c0215
+			public const int label_GeoTrexAvailable = 2131493397;
+			
+			// aapt resource value: 0x7f0c0216
+			public const int label_IgnoreLanguage = 2131493398;
+			
+			// aapt resource value: 0x7f0c0217
+			public const int label_LocationServices = 2131493399;
+			
+			// aapt resource value: 0x7f0c0218
+			public const int label_SaveMediaToLibrary = 2131493400;
+			
+			// aapt resource value: 0x7f0c0219
+			public const int label_ShowDistanceIn = 2131493401;
+			
+			// aapt resource value: 0x7f0c021a
+			public const int label_ShowTrexWithin = 2131493402;
+			
 			// aapt resource value: 0x7f0c0169
 			public const int lblCity = 2131493225;
 			
@@ -894,6 +1125,9 @@ namespace EvveNix {
 			
 			// aapt resource value: 0x7f0c0091
 			public const int lblDescription = 2131493009;
+			
+			// aapt resource value: 0x7f0c021b
+			public const int lblEvveNix = 2131493403;
 			
 			// aapt resource value: 0x7f0c009d
 			public const int lblHeader = 2131493021;
@@ -909,6 +1143,15 @@ namespace EvveNix {
 			
 			// aapt resource value: 0x7f0c0182
 			public const int lblQty = 2131493250;
+			
+			// aapt resource value: 0x7f0c021c
+			public const int lblSaved = 2131493404;
+			
+			// aapt resource value: 0x7f0c021d
+			public const int lblSelectATrex = 2131493405;
+			
+			// aapt resource value: 0x7f0c021e
+			public const int lblSettings = 2131493406;
 			
 			// aapt resource value: 0x7f0c00a3
 			public const int lblShortDescription = 2131493027;
@@ -967,6 +1210,9 @@ namespace EvveNix {
 			// aapt resource value: 0x7f0c00c7
 			public const int map = 2131493063;
 			
+			// aapt resource value: 0x7f0c021f
+			public const int mapView = 2131493407;
+			
 			// aapt resource value: 0x7f0c002b
 			public const int match_parent = 2131492907;
 			
@@ -994,6 +1240,9 @@ namespace EvveNix {
 			// aapt resource value: 0x7f0c0018
 			public const int multiply = 2131492888;
 			
+			// aapt resource value: 0x7f0c0220
+			public const int myButton = 2131493408;
+			
 			// aapt resource value: 0x7f0c000d
 			public const int never = 2131492877;
 			
@@ -1011,6 +1260,12 @@ namespace EvveNix {
 			
 			// aapt resource value: 0x7f0c0025
 			public const int production = 2131492901;
+			
+			// aapt resource value: 0x7f0c0221
+			public const int progressBar1 = 2131493409;
+			
+			// aapt resource value: 0x7f0c0222
+			public const int progressBar_bordered = 2131493410;
 			
 			// aapt resource value: 0x7f0c0069
 			public const int progressIndicator = 2131492969;
@@ -1080,6 +1335,9 @@ namespace EvveNix {
 			
 			// aapt resource value: 0x7f0c0064
 			public const int search_voice_btn = 2131492964;
+			
+			// aapt resource value: 0x7f0c0223
+			public const int seekBarScroll = 2131493411;
 			
 			// aapt resource value: 0x7f0c0065
 			public const int select_dialog_listview = 2131492965;
@@ -1207,6 +1465,12 @@ namespace EvveNix {
 			// aapt resource value: 0x7f0c018e
 			public const int textFirstName = 2131493262;
 			
+			// aapt resource value: 0x7f0c0224
+			public const int textGeoSpotDescriptionLongPreview = 2131493412;
+			
+			// aapt resource value: 0x7f0c0225
+			public const int textGeoSpotDescriptionShortPreview = 2131493413;
+			
 			// aapt resource value: 0x7f0c00b9
 			public const int textKeyPadID = 2131493049;
 			
@@ -1264,6 +1528,9 @@ namespace EvveNix {
 			// aapt resource value: 0x7f0c008e
 			public const int textStatus = 2131493006;
 			
+			// aapt resource value: 0x7f0c0226
+			public const int textTitle = 2131493414;
+			
 			// aapt resource value: 0x7f0c008a
 			public const int textTrexCnt = 2131493002;
 			
@@ -1297,11 +1564,71 @@ namespace EvveNix {
 			// aapt resource value: 0x7f0c0186
 			public const int textUsername = 2131493254;
 			
+			// aapt resource value: 0x7f0c0227
+			public const int textViewBody = 2131493415;
+			
+			// aapt resource value: 0x7f0c0228
+			public const int textViewLabelUserDef1 = 2131493416;
+			
+			// aapt resource value: 0x7f0c0229
+			public const int textViewLabelUserDef2 = 2131493417;
+			
+			// aapt resource value: 0x7f0c022a
+			public const int textViewLabelUserDef3 = 2131493418;
+			
+			// aapt resource value: 0x7f0c022b
+			public const int textViewLabelUserDef4 = 2131493419;
+			
+			// aapt resource value: 0x7f0c022c
+			public const int textViewLabelUserDef5 = 2131493420;
+			
+			// aapt resource value: 0x7f0c022d
+			public const int textViewLabelUserDef6 = 2131493421;
+			
+			// aapt resource value: 0x7f0c022e
+			public const int textViewLabelUserDef7 = 2131493422;
+			
+			// aapt resource value: 0x7f0c022f
+			public const int textViewLabelUserDef8 = 2131493423;
+			
+			// aapt resource value: 0x7f0c0230
+			public const int textViewUserDef1 = 2131493424;
+			
+			// aapt resource value: 0x7f0c0231
+			public const int textViewUserDef2 = 2131493425;
+			
+			// aapt resource value: 0x7f0c0232
+			public const int textViewUserDef3 = 2131493426;
+			
+			// aapt resource value: 0x7f0c0233
+			public const int textViewUserDef4 = 2131493427;
+			
+			// aapt resource value: 0x7f0c0234
+			public const int textViewUserDef5 = 2131493428;
+			
+			// aapt resource value: 0x7f0c0235
+			public const int textViewUserDef6 = 2131493429;
+			
+			// aapt resource value: 0x7f0c0236
+			public const int textViewUserDef7 = 2131493430;
+			
+			// aapt resource value: 0x7f0c0237
+			public const int textViewUserDef8 = 2131493431;
+			
+			// aapt resource value: 0x7f0c0238
+			public const int textViewpass = 2131493432;
+			
 			// aapt resource value: 0x7f0c00e3
 			public const int textWebsite = 2131493091;
 			
 			// aapt resource value: 0x7f0c011c
 			public const int text_wrapper = 2131493148;
+			
+			// aapt resource value: 0x7f0c0239
+			public const int textpass = 2131493433;
+			
+			// aapt resource value: 0x7f0c023a
+			public const int textusername = 2131493434;
 			
 			// aapt resource value: 0x7f0c006e
 			public const int textviewBody = 2131492974;
@@ -1321,8 +1648,14 @@ namespace EvveNix {
 			// aapt resource value: 0x7f0c0045
 			public const int topPanel = 2131492933;
 			
+			// aapt resource value: 0x7f0c023b
+			public const int trexDescength = 2131493435;
+			
 			// aapt resource value: 0x7f0c0124
 			public const int trexDescription = 2131493156;
+			
+			// aapt resource value: 0x7f0c023c
+			public const int tvErrors = 2131493436;
 			
 			// aapt resource value: 0x7f0c0092
 			public const int txtAuthCode = 2131493010;
@@ -1395,6 +1728,9 @@ namespace EvveNix {
 			
 			// aapt resource value: 0x7f0c0113
 			public const int videoView1 = 2131493139;
+			
+			// aapt resource value: 0x7f0c023d
+			public const int webView = 2131493437;
 			
 			// aapt resource value: 0x7f0c007f
 			public const int webView1 = 2131492991;
@@ -1521,11 +1857,23 @@ namespace EvveNix {
 			// aapt resource value: 0x7f030019
 			public const int ActionDialog = 2130903065;
 			
+			// aapt resource value: 0x7f030057
+			public const int ActionDialogViewController = 2130903127;
+			
 			// aapt resource value: 0x7f03001a
 			public const int Ads_Fullscreen = 2130903066;
 			
+			// aapt resource value: 0x7f030058
+			public const int AdsFullscreen = 2130903128;
+			
+			// aapt resource value: 0x7f030059
+			public const int alert_window_view = 2130903129;
+			
 			// aapt resource value: 0x7f03001b
 			public const int AlertWindow = 2130903067;
+			
+			// aapt resource value: 0x7f03005a
+			public const int audiorecorder_view = 2130903130;
 			
 			// aapt resource value: 0x7f03001c
 			public const int AudioRecorderViewController = 2130903068;
@@ -1533,8 +1881,14 @@ namespace EvveNix {
 			// aapt resource value: 0x7f03001d
 			public const int AuthorizationViewController = 2130903069;
 			
+			// aapt resource value: 0x7f03005b
+			public const int AuthorizationViewController_view = 2130903131;
+			
 			// aapt resource value: 0x7f03001e
 			public const int DebugInformation = 2130903070;
+			
+			// aapt resource value: 0x7f03005c
+			public const int DebugLogs = 2130903132;
 			
 			// aapt resource value: 0x7f03001f
 			public const int FriendList = 2130903071;
@@ -1563,6 +1917,9 @@ namespace EvveNix {
 			// aapt resource value: 0x7f030027
 			public const int GeoTrexpeditionAdditionalInfo = 2130903079;
 			
+			// aapt resource value: 0x7f03005d
+			public const int GeoTrexpeditionCampDefs = 2130903133;
+			
 			// aapt resource value: 0x7f030028
 			public const int GeoTrexpeditionItems = 2130903080;
 			
@@ -1578,11 +1935,23 @@ namespace EvveNix {
 			// aapt resource value: 0x7f03002c
 			public const int GeoTrexpeditionUserDefs = 2130903084;
 			
+			// aapt resource value: 0x7f03005e
+			public const int LayoutSearchTrex = 2130903134;
+			
 			// aapt resource value: 0x7f03002d
 			public const int MainSubMenu = 2130903085;
 			
 			// aapt resource value: 0x7f03002e
 			public const int MediaPlayer = 2130903086;
+			
+			// aapt resource value: 0x7f03005f
+			public const int MGTREXITEMCELLVIEW_GENERAL = 2130903135;
+			
+			// aapt resource value: 0x7f030060
+			public const int MGTREXTYPESCELLVIEW = 2130903136;
+			
+			// aapt resource value: 0x7f030061
+			public const int MGUSERCOMMENTSCELLVIEW = 2130903137;
 			
 			// aapt resource value: 0x7f03002f
 			public const int mr_media_route_chooser_dialog = 2130903087;
@@ -1647,6 +2016,9 @@ namespace EvveNix {
 			// aapt resource value: 0x7f030043
 			public const int RateTrex = 2130903107;
 			
+			// aapt resource value: 0x7f030062
+			public const int ScrollerTemplate7 = 2130903138;
+			
 			// aapt resource value: 0x7f030044
 			public const int Search = 2130903108;
 			
@@ -1680,6 +2052,9 @@ namespace EvveNix {
 			// aapt resource value: 0x7f03004e
 			public const int TrexListings = 2130903118;
 			
+			// aapt resource value: 0x7f030063
+			public const int TrexMapView = 2130903139;
+			
 			// aapt resource value: 0x7f03004f
 			public const int TrexTypesCellView = 2130903119;
 			
@@ -1694,6 +2069,12 @@ namespace EvveNix {
 			
 			// aapt resource value: 0x7f030053
 			public const int UserSettingsTrexTypesCellView = 2130903123;
+			
+			// aapt resource value: 0x7f030064
+			public const int USERSETTINGSTREXTYPESCELLVIEW = 2130903140;
+			
+			// aapt resource value: 0x7f030065
+			public const int UserSettingsView = 2130903141;
 			
 			// aapt resource value: 0x7f030054
 			public const int UserSettingsViewController = 2130903124;
