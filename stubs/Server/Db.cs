@@ -42,11 +42,16 @@ namespace EvveNix.Server
                 }
                 File.Move(tmp, DbPath);
             }
-            // Placeholder media files named by the seed (MediaFiles table).
-            foreach (DataRow r in Query("SELECT FileName, Kind FROM Server_MediaFiles").Rows)
+            // Placeholder files for every sound and video file name the trexes and stops refer to.
+            const string names = "SELECT MediaSoundFilename AS F FROM MyGeoTrex_Trex_Main_Descriptions UNION SELECT MediaVideoFilename FROM MyGeoTrex_Trex_Main_Descriptions " +
+                "UNION SELECT MediaSoundFilename FROM MyGeoTrex_Trex_Main_Items_Descriptions UNION SELECT MediaVideoFilename FROM MyGeoTrex_Trex_Main_Items_Descriptions";
+            foreach (DataRow r in Query(names).Rows)
             {
-                string file = Path.Combine(MediaDir, r["FileName"].ToString());
-                if (!File.Exists(file)) File.WriteAllBytes(file, Media.Placeholder(r["Kind"].ToString()));
+                string name = Path.GetFileName(r["F"].ToString());
+                if (name.Length == 0) continue;
+                string file = Path.Combine(MediaDir, name);
+                if (!File.Exists(file))
+                    File.WriteAllBytes(file, Media.Placeholder(name.EndsWith(".mp4", StringComparison.OrdinalIgnoreCase) ? "video" : "sound"));
             }
         }
 

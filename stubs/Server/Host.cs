@@ -42,6 +42,8 @@ namespace EvveNix.Server
                 else if (args[i] == "--data") data = args[++i];
             }
             data = Path.GetFullPath(data);
+            // Each request waits for the ASP.NET pipeline, which also runs on pool threads.
+            ThreadPool.SetMinThreads(64, 64);
             Directory.CreateDirectory(data);
             Environment.SetEnvironmentVariable("EVVENIX_SERVER_DATA", data);
 
@@ -67,6 +69,9 @@ namespace EvveNix.Server
 
             var app = (AspNetApp)ApplicationHost.CreateApplicationHost(typeof(AspNetApp), "/", www);
             app.Start(data, seedTarget);
+            // Compile the service once before the first client asks (the app's probe waits only 3.6 s).
+            app.Process(new WebRequestData { Method = "GET", Path = "/Service.asmx", Query = "wsdl", RawUrl = "/Service.asmx?wsdl",
+                Host = "127.0.0.1", Port = port, RemoteAddress = "127.0.0.1" });
 
             var listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
