@@ -121,6 +121,15 @@ namespace EvveNix.Tests
             return Read();
         }
 
+        /// <summary>
+        /// Lets the device run, a second at a time, until the screen shows the text.
+        /// </summary>
+        public string WaitFor(string text, int seconds = 60)
+        {
+            for (int i = 0; i < seconds && !Screen.Contains(text); i++) Run("wait 1");
+            return Screen;
+        }
+
         string Read()
         {
             var screen = new StringBuilder();

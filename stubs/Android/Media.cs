@@ -1,0 +1,151 @@
+// Stand-in for Android: Android.Media (a player that keeps its state and a recorder that writes its file).
+using System;
+using System.IO;
+using Android.Content;
+using Android.Runtime;
+
+namespace Android.Media
+{
+    /// <summary>Playback state shared by MediaPlayer and VideoView; playing ends after a short simulated duration.</summary>
+    internal sealed class Playback
+    {
+        internal const int PrepareMs = 200, DurationMs = 3000;
+        internal readonly object Owner;
+        internal string Source;
+        internal string State = "idle";   // idle, prepared, playing, paused, stopped
+        private bool prepared, startWhenPrepared;
+        private int generation;
+        private readonly Action prepared_, completion;
+
+        internal Playback(object owner, Action onPrepared, Action onCompletion)
+        {
+            Owner = owner; prepared_ = onPrepared; completion = onCompletion;
+        }
+
+        internal void SetSource(string source)
+        {
+            Source = source; State = "idle"; prepared = false; generation++;
+            lock (Stage.Gate) if (!Stage.Media.Contains(this)) Stage.Media.Add(this);
+        }
+
+        private bool Missing()
+        {
+            if (string.IsNullOrEmpty(Source)) return true;
+            string s = Source;
+            if (s.StartsWith("http://") || s.StartsWith("https://") || s.StartsWith("content://") || s.StartsWith("rtsp://")) return false;
+            if (s.StartsWith("file://")) s = s.Substring(7);
+            return !System.IO.File.Exists(s);
+        }
+
+        internal void Prepare()
+        {
+            if (Missing()) throw new IOException("Prepare failed.: status=0x1");
+            prepared = true; State = "prepared";
+        }
+
+        internal void PrepareAsync()
+        {
+            int g = generation;
+            UiLoop.PostDelayed(PrepareMs, () =>
+            {
+                if (g != generation || Missing()) return;
+                prepared = true;
+                if (State == "idle") State = "prepared";
+                prepared_();
+                if (startWhenPrepared) { startWhenPrepared = false; Start(); }
+            });
+        }
+
+        internal void Start()
+        {
+            if (!prepared) { startWhenPrepared = true; return; }
+            if (State == "playing") return;
+            State = "playing";
+            int g = ++generation;
+            UiLoop.PostDelayed(DurationMs, () =>
+            {
+                if (g != generation || State != "playing") return;
+                State = "stopped";
+                completion();
+            });
+        }
+
+        internal void Pause() { if (State == "playing") { State = "paused"; generation++; } }
+        internal void Stop() { State = "stopped"; prepared = false; generation++; }
+        internal bool IsPlaying => State == "playing";
+    }
+
+    public class MediaPlayer : Java.Lang.Object
+    {
+        private readonly Playback playback;
+
+        public MediaPlayer()
+        {
+            playback = new Playback(this, () => Prepared?.Invoke(this, EventArgs.Empty), () => Completion?.Invoke(this, EventArgs.Empty));
+        }
+
+        public bool IsPlaying => playback.IsPlaying;
+
+        public void SetDataSource(string path)
+        {
+            if (string.IsNullOrEmpty(path)) throw new IOException("setDataSource failed.: status=0x80000000");
+            playback.SetSource(path);
+        }
+
+        public void SetDataSource(Context context, Android.Net.Uri uri) => playback.SetSource(uri?.ToString());
+
+        public void Prepare() => playback.Prepare();
+        public void PrepareAsync() => playback.PrepareAsync();
+        public void Start() => playback.Start();
+        public void Pause() => playback.Pause();
+        public void Stop() => playback.Stop();
+
+        public event EventHandler Prepared;
+        public event EventHandler Completion;
+    }
+
+    public enum AudioSource { Default = 0, Mic = 1 }
+    public enum OutputFormat { Default = 0, ThreeGpp = 1, Mpeg4 = 2 }
+    public enum AudioEncoder { Default = 0, AmrNb = 1 }
+
+    /// <summary>Records "audio": the output file gets placeholder bytes.</summary>
+    public class MediaRecorder : Java.Lang.Object
+    {
+        internal string OutputFile;
+        internal bool Recording;
+        private AudioSource source; private OutputFormat format; private AudioEncoder encoder;
+
+        public MediaRecorder() { }
+
+        public void SetAudioSource(AudioSource audioSource) { source = audioSource; }
+        public void SetOutputFormat(OutputFormat outputFormat) { format = outputFormat; }
+        public void SetAudioEncoder(AudioEncoder audioEncoder) { encoder = audioEncoder; }
+        public void SetOutputFile(string path) { OutputFile = path; }
+
+        public void Prepare()
+        {
+            if (OutputFile == null) throw new InvalidOperationException("IllegalStateException: no output file");
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(OutputFile)));
+            using (System.IO.File.Create(OutputFile)) { }
+        }
+
+        public void Start()
+        {
+            if (OutputFile == null) throw new InvalidOperationException("IllegalStateException: not prepared");
+            Recording = true;
+            lock (Stage.Gate) if (!Stage.Media.Contains(this)) Stage.Media.Add(this);
+        }
+
+        public void Stop()
+        {
+            if (!Recording) throw new InvalidOperationException("IllegalStateException: not recording");
+            Recording = false;
+            var bytes = new byte[1024];
+            var header = System.Text.Encoding.ASCII.GetBytes("#!AMR\n");
+            Array.Copy(header, bytes, header.Length);
+            System.IO.File.WriteAllBytes(OutputFile, bytes);
+        }
+
+        public void Reset() { Recording = false; OutputFile = null; }
+    }
+}
