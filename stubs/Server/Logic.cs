@@ -152,7 +152,6 @@ namespace EvveNix.Server
             return Reply(dt, "TrexTypes");
         }
 
-        public static DataSet EvveNixGetTrexTypes(DataSet ds) { return MyGeoTrexGetTrexTypes(ds); }
 
         public static DataSet MyGeoTrexGetTrexCodes(DataSet ds)
         {

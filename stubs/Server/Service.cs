@@ -78,8 +78,6 @@ namespace EvveNix.Server
         [WebMethod]
         public DataSet GetUserList(DataSet ds) { return Logic.Guard(ds, Logic.GetUserList); }
 
-        [WebMethod]
-        public DataSet EvveNixGetTrexTypes(DataSet ds) { return Logic.Guard(ds, Logic.EvveNixGetTrexTypes); }
 
         [WebMethod]
         public DataSet EvveNixGetTrexInProximity(DataSet ds) { return Logic.Guard(ds, Logic.EvveNixGetTrexInProximity); }
