@@ -9,8 +9,8 @@
 // After the start and after every command the UI loop runs until idle (nothing queued and nothing
 // arrived for 0.8 s, at most 30 s); then the screen is printed:
 //
-//   [crash] System.NullReferenceException: message     an exception thrown by app code (any time)
-//     at EvveNix.Class.Method (...)                     its first stack frame
+//   [crash] System.NullReferenceException: message     an exception thrown by app code on the UI loop
+//     at Namespace.Class.Method (...)                   its first stack frame
 //   [error] message                                     a command that could not be carried out
 //   == ClassName                                        the top activity, or "== (none)"
 //     id [Type] "text" (checked) bg=ASSET progress=N/MAX date=YYYY-MM-DD url=URL
