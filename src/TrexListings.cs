@@ -216,6 +216,7 @@ namespace EvveNix {
 			
 			if (Adapter != null) {
 				RunOnUiThread(() => { 
+									Adapter.dataView = dv;
 									Adapter.NotifyDataSetChanged();
 								} 
 							);
@@ -293,7 +294,7 @@ namespace EvveNix {
 				ds.Tables.Add(dtTmp);
 
 				_MGTws.Url = Globals.wsURL ;
-				_MGTws.EvveNixGetThumbNailsAsync(ds);
+				_MGTws.EvveNixGetThumbNailsAsync(ds, TrexMainGUID);
 				ds = null;
 				dtTmp = null;
 				GC.Collect();

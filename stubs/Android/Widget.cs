@@ -243,7 +243,8 @@ namespace Android.Widget
 
         internal int ItemCount => RawAdapter?.Count ?? 0;
 
-        public int FirstVisiblePosition => 0;
+        internal int First;
+        public int FirstVisiblePosition => Math.Max(0, Math.Min(First, ItemCount - 1));
         public int LastVisiblePosition => ItemCount - 1;
 
         public Java.Lang.Object SelectedItem
@@ -324,7 +325,15 @@ namespace Android.Widget
         internal override void OnScrolledBy(int x, int y)
         {
             int n = ItemCount;
-            Scroll?.Invoke(this, new ScrollEventArgs(this, 0, n, n));
+            Scroll?.Invoke(this, new ScrollEventArgs(this, FirstVisiblePosition, n - FirstVisiblePosition, n));
+        }
+
+        /// <summary>The user scrolls until row N is the first shown: the rows below it come into view, then the list rests.</summary>
+        internal void UserScrollTo(int row)
+        {
+            First = row;
+            OnScrolledBy(0, 0);
+            ReportScrollState(ScrollState.Idle);
         }
 
         internal void ReportScrollState(ScrollState state) => ScrollStateChanged?.Invoke(this, new ScrollStateChangedEventArgs(this, state));
@@ -353,7 +362,7 @@ namespace Android.Widget
         public IListAdapter Adapter
         {
             get => adapter;
-            set { adapter = value; Rows = new List<View>(); Selected = -1; Reported = -1; }
+            set { adapter = value; Rows = new List<View>(); Selected = -1; Reported = -1; First = 0; }
         }
     }
 

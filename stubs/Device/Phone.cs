@@ -127,8 +127,14 @@ namespace Device
                 case "seek":
                     {
                         Need(w, 3, "seek ID N");
-                        if (!(Visible(w[1]) is SeekBar bar)) throw Bad("'" + w[1] + "' is not a seek bar");
                         int n = Int(w[2]);
+                        if (Visible(w[1]) is AbsListView lv)
+                        {
+                            if (n < 0 || n >= Rows(lv).Count) throw Bad("'" + w[1] + "' has no row " + n + " (" + lv.ItemCount + " rows)");
+                            UiLoop.Guarded(() => lv.UserScrollTo(n));
+                            return;
+                        }
+                        if (!(Visible(w[1]) is SeekBar bar)) throw Bad("'" + w[1] + "' is not a seek bar or list");
                         UiLoop.Guarded(() => bar.UserSeek(n));
                         return;
                     }
