@@ -124,6 +124,7 @@ namespace EvveNix {
 												Intent.GetStringExtra("TrexType"),
 												999,
 												Globals.ShortDescription,
+												true,
 												_SortOrder);
 
 				// Saved rows already carry their thumbnail bytes, so they are copied into the
