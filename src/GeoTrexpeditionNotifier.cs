@@ -326,6 +326,7 @@ namespace EvveNix
 				if (Globals.dtTrexNotifier.TableName.ToUpper() == "ERROR")
 				{
                     Globals.WriteLogFile("Error getting CLosest Trex: " + Globals.dtTrexNotifier.Rows[0]["Description"].ToString());
+					this.IsInNotify = false;
 					return;
 				}
 
@@ -345,8 +346,8 @@ namespace EvveNix
 						
 						sMsg = drMsgs[0]["Description"].ToString().Split('|');
 
-						sMsg [1] = sMsg [1].Replace ("<TREXCOUNT>", dvTrexCloseBy.Count.ToString ()).Replace ("<CLOSESTTREX>", dvTrexCloseBy [0] ["DescriptionShort"].ToString ());
-						sMsg [2] = sMsg [2].Replace ("<CLOSESTTREX>", dvTrexCloseBy [0] ["DescriptionShort"].ToString ());
+						sMsg [1] = sMsg [1].Replace ("<TREXCOUNT>", Globals.dvTrexNotifier.Count.ToString ()).Replace ("<CLOSESTTREX>", Globals.dvTrexNotifier [0] ["DescriptionShort"].ToString ());
+						sMsg [2] = sMsg [2].Replace ("<CLOSESTTREX>", Globals.dvTrexNotifier [0] ["DescriptionShort"].ToString ());
 					}
 					catch (System.Exception localException2)
 					{

@@ -270,7 +270,7 @@ namespace EvveNix
 
 					_MGTws.Url = Globals.wsURL;	
 
-					_MGTws.EvveNixGetThumbNailsAsync (ds);
+					_MGTws.EvveNixGetThumbNailsAsync (ds, TrexMainGUID);
 
 					ds = null;
 					dtTmp = null;
