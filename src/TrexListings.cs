@@ -512,6 +512,7 @@ namespace EvveNix {
 				Globals.dtEvveNix.Dispose();
 				Globals.dtEvveNix = null;
 			}
+			previousTotal = 0;
 			FillDataThreaded();
 			RunOnUiThread(() => {
 								// A new adapter is created because dv may now refer to a different
@@ -549,6 +550,7 @@ namespace EvveNix {
 			Globals.pd.Show ();			
 			IsFeatured = false;
 			previousPosition = 0;
+			previousTotal = 0;
 
 			// Clearing the close-by table makes the next load take the first-page branch. This
 			// throws if the table is already null.
@@ -567,6 +569,7 @@ namespace EvveNix {
 			Globals.pd.Show ();		
 			IsFeatured = true;
 			previousPosition = 0;
+			previousTotal = 0;
 
 			Globals.dtGeoTrexpeditionsCloseBy.Dispose();
 			Globals.dtGeoTrexpeditionsCloseBy = null;
