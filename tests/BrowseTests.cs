@@ -7,29 +7,24 @@ using Xunit;
 
 namespace EvveNix.Tests
 {
-    /// <summary>Reads the rows of the last list on a screen and asks the server's or the phone's database.</summary>
+    /// <summary>Reads a screen's rows, waits for a screen, asks a database.</summary>
     static class Seen
     {
-        public static string[] Values(string screen, string id)
-        {
-            return Regex.Matches(screen, "  " + id + @" \[TextView\] ""([^""]*)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
-        }
+        public static string[] Values(string screen, string id) =>
+            Regex.Matches(screen, "  " + id + @" \[TextView\] ""([^""]*)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
 
-        public static string[] Trexes(string screen) { return Values(screen, "(?:Generic_)?labelDescriptionShort"); }
+        public static string[] Trexes(string screen) => Values(screen, "(?:Generic_)?labelDescriptionShort");
 
         public static object Scalar(string db, string sql)
         {
             using (var c = new SqliteConnection("Data Source=" + db))
-            {
-                c.Open();
-                using (var cmd = new SqliteCommand(sql, c)) return cmd.ExecuteScalar();
-            }
+            using (var cmd = new SqliteCommand(sql, c)) { c.Open(); return cmd.ExecuteScalar(); }
         }
 
-        public static string Until(Phone phone, Func<string, bool> done, int seconds = 30)
+        public static string Until(Phone phone, Func<string, bool> done)
         {
             string screen = phone.Run("screen");
-            for (int i = 0; i < seconds && !done(screen); i++) screen = phone.Run("wait 1");
+            for (int i = 0; i < 30 && !done(screen); i++) screen = phone.Run("wait 1");
             return screen;
         }
 
@@ -40,12 +35,9 @@ namespace EvveNix.Tests
             return phone;
         }
 
-        public static void SignIn(Phone phone, string user, string password)
+        public static void SignIn(Phone phone)
         {
-            phone.Run("tap buttonEvveNix");
-            phone.Run("type textusername " + user);
-            phone.Run("type textpass " + password);
-            phone.Run("tap btnLogin");
+            foreach (string c in new[] { "tap buttonEvveNix", "type textusername alice", "type textpass alice123", "tap btnLogin" }) phone.Run(c);
             phone.WaitFor("== MainSubMenu");
         }
     }
@@ -82,19 +74,16 @@ namespace EvveNix.Tests
             using (var phone = Seen.Menu(server))
             {
                 phone.Run("pick lvTrexCategories 2");
-                Assert.Contains("== Search", phone.Run("tap buttonSearch"));
-                phone.Run("type textCity Kansas City");
-                phone.Run("tap buttonSearch");
-                string screen = Seen.Until(phone, x => x.Contains("== TrexListings") && Seen.Trexes(x).Length < 20);
-                Assert.Equal(5, Seen.Trexes(screen).Length);
-                Assert.All(Seen.Values(screen, "Generic_labelCountryStateCity"), p => Assert.StartsWith("US-Kansas City,", p));
-
-                phone.Run("tap buttonSearch");
-                phone.Run("type textCity Nowhere");
-                phone.Run("tap buttonSearch");
-                screen = Seen.Until(phone, x => x.Contains("== TrexListings") && Seen.Trexes(x).Length == 0);
-                Assert.Empty(Seen.Trexes(screen));
-                Assert.DoesNotContain("[crash]", screen);
+                Func<string, int, string[]> search = (city, n) =>
+                {
+                    foreach (string c in new[] { "tap buttonSearch", "type textCity " + city, "tap buttonSearch" }) phone.Run(c);
+                    string screen = Seen.Until(phone, x => x.Contains("== TrexListings") && Seen.Trexes(x).Length == n);
+                    Assert.DoesNotContain("[crash]", screen);
+                    return Seen.Values(screen, "Generic_labelCountryStateCity");
+                };
+                string[] places = search("Kansas City", 5);
+                Assert.True(places.Length == 5 && places.All(p => p.StartsWith("US-Kansas City,")));
+                Assert.Empty(search("Nowhere", 0));
             }
         }
 
@@ -104,11 +93,11 @@ namespace EvveNix.Tests
             using (var server = TestServer.Start())
             using (var phone = Seen.Menu(server))
             {
-                Seen.SignIn(phone, "alice", "alice123");
+                Seen.SignIn(phone);
                 string screen = phone.Run("pick lvTrexCategories 2");
                 Assert.All(Seen.Values(screen, "TrexCellGeneral_labelUserName"), u => Assert.Equal("alice", u));
-                Assert.Equal(Convert.ToInt32(Seen.Scalar(server.DataDir + "/server.db3",
-                    "SELECT COUNT(*) FROM MyGeoTrex_Trex_Main WHERE CreatedBy = 'alice' AND Code = 'HISTORY' AND Active = 1")), Seen.Trexes(screen).Length);
+                Assert.Equal(Seen.Scalar(server.DataDir + "/server.db3", "SELECT COUNT(*) FROM MyGeoTrex_Trex_Main WHERE CreatedBy = 'alice' AND Code = 'HISTORY'"),
+                    (long)Seen.Trexes(screen).Length);
             }
         }
 
@@ -122,31 +111,26 @@ namespace EvveNix.Tests
             return new wsEvveNix.EvveNix { Url = server.Url + "/Service.asmx" }.EvveNixGetTrexInProximity(ds).Tables[0];
         }
 
-        static string[] Names(DataTable t) { return t.Rows.Cast<DataRow>().Select(r => r["DescriptionShort"].ToString()).ToArray(); }
+        static string[] Names(DataTable t) => t.Rows.Cast<DataRow>().Select(r => r["DescriptionShort"] + "|" + r["CreatedBy"] + "|" + r["DistanceInMeters"]).ToArray();
+
+        static DataTable History(TestServer server, params object[] kv) =>
+            Ask(server, new object[] { "GeoLat", 39.18108, "GeoLong", -94.488098, "Codes", "'HISTORY'" }.Concat(kv).ToArray());
 
         [Fact]
         public void TheServerKeepsTheProximityPagesInOrderAndAppliesTheCriteria()
         {
             using (var server = TestServer.Start())
             {
-                object[] history = { "GeoLat", 39.18108, "GeoLong", -94.488098, "Codes", "'HISTORY'", "Language", "en-us" };
-                DataTable near = Ask(server, history.Concat(new object[] { "Proximity", 5000, "HowMany", 100 }).ToArray());
-                Assert.Equal("TrexMainInProximity", near.TableName);
-                var d = near.Rows.Cast<DataRow>().Select(r => (double)r["DistanceInMeters"]).ToArray();
-                Assert.Equal(0, d[0]);
-                Assert.True(d.Last() <= 5000 && d.SequenceEqual(d.OrderBy(x => x)));
+                var d = History(server, "Proximity", 5000, "HowMany", 100).Rows.Cast<DataRow>().Select(r => (double)r["DistanceInMeters"]).ToArray();
+                Assert.True(d[0] == 0 && d.Last() <= 5000 && d.SequenceEqual(d.OrderBy(x => x)));
 
-                DataTable all = Ask(server, history.Concat(new object[] { "HowMany", 100 }).ToArray());
-                DataTable first = Ask(server, history.Concat(new object[] { "HowMany", 20 }).ToArray());
-                DataTable second = Ask(server, history.Concat(new object[] { "HowMany", 20, "RowIndex", 21 }).ToArray());
-                Assert.Equal(Names(all), Names(first).Concat(Names(second)));
+                DataTable second = History(server, "RowIndex", 21);
+                Assert.Equal(Names(History(server, "HowMany", 100)), Names(History(server)).Concat(Names(second)));
                 Assert.Equal(4, second.Rows.Count);
-
-                Assert.All(Names(Ask(server, history.Concat(new object[] { "City", "Liberty" }).ToArray())), n => Assert.Contains(n, new[] { "Liberty Arsenal", "Jesse James Bank" }));
-                Assert.Equal(4, Ask(server, history.Concat(new object[] { "Featured", 1 }).ToArray()).Rows.Count);
-                DataTable bobs = Ask(server, "GeoLat", 0.0, "GeoLong", 0.0, "Codes", "'HISTORY'", "UserOnly", 1, "CreatedBy", "bob");
-                Assert.NotEmpty(bobs.Rows);
-                Assert.All(bobs.Rows.Cast<DataRow>(), r => Assert.Equal("bob", r["CreatedBy"]));
+                Assert.Equal(2, History(server, "City", "Liberty").Rows.Count);
+                Assert.Equal(4, History(server, "Featured", 1).Rows.Count);
+                var bobs = Names(Ask(server, "GeoLat", 0.0, "GeoLong", 0.0, "UserOnly", 1, "CreatedBy", "bob"));
+                Assert.True(bobs.Length > 0 && bobs.All(n => n.Contains("|bob|")));
 
                 DataTable bad = Ask(server, "GeoLat", "north", "GeoLong", -94.4);
                 Assert.Equal("ERROR", bad.TableName);

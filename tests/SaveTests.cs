@@ -13,22 +13,17 @@ namespace EvveNix.Tests
             using (var server = TestServer.Start())
             using (var phone = Seen.Menu(server, data))
             {
-                phone.Run("pick lvTrexCategories 2");
-                phone.Run("row lvTrexListings 0 Generic_buttonSave");
-                phone.Run("back");
-                phone.Run("tap buttonSelectATrex");
-                phone.Run("pick lvTrexCategories 0");
-                phone.Run("row lvTrexListings 1 Generic_buttonSave");
-                phone.Run("back");
-
+                foreach (string c in new[] { "pick lvTrexCategories 2", "row lvTrexListings 0 Generic_buttonSave", "back",
+                    "tap buttonSelectATrex", "pick lvTrexCategories 0", "row lvTrexListings 1 Generic_buttonSave", "back" }) phone.Run(c);
                 string menu = phone.Run("tap buttonSaved");
                 Assert.Equal(new[] { "Art", "History" }, Seen.Values(menu, "DataEntry_labelRejectReason"));
                 Assert.Equal(new[] { "Crossroads Murals" }, Seen.Trexes(phone.Run("pick lvTrexCategories 0")));
                 phone.Run("back");
                 Assert.Equal(new[] { "Courthouse Square Walk" }, Seen.Trexes(phone.Run("pick lvTrexCategories 1")));
             }
-            using (var phone = Seen.Menu(null, data))
+            using (var phone = Phone.Start(null, data))
             {
+                phone.WaitFor("== MainSubMenu");
                 phone.Run("tap buttonSaved");
                 phone.Run("pick lvTrexCategories 1");
                 Assert.Contains("\"Courthouse Square Walk\"", phone.Run("row lvTrexListings 0 Generic_buttonSelecttrex"));
@@ -46,27 +41,27 @@ namespace EvveNix.Tests
             using (var server = TestServer.Start())
             using (var phone = Seen.Menu(server))
             {
-                Seen.SignIn(phone, "alice", "alice123");
+                Seen.SignIn(phone);
                 phone.Run("tap buttonSelectATrex");
                 phone.Run("pick lvTrexCategories 2");
                 Assert.Contains("favorites_color.png", phone.Run("row lvTrexListings 1 Generic_buttonFavorite"));
                 Assert.Contains("Send a friend request to bob?", phone.Run("row lvTrexListings 1 Generic_buttonUserName"));
                 phone.Run("tap buttonYes");
-                string sql = "SELECT COUNT(*) FROM MyGeoTrex_Users_Friends WHERE UserID = 'A11CE000-0000-4000-8000-000000000001' AND FriendUserName = 'bob' AND State = 0";
-                Seen.Until(phone, x => Convert.ToInt32(Seen.Scalar(server.DataDir + "/server.db3", sql)) == 1);
-                Assert.Equal(1L, Seen.Scalar(server.DataDir + "/server.db3", sql));
+                Func<object> sent = () => Seen.Scalar(server.DataDir + "/server.db3", "SELECT COUNT(*) FROM MyGeoTrex_Users_Friends " +
+                    "WHERE UserID = 'A11CE000-0000-4000-8000-000000000001' AND FriendUserName = 'bob' AND State = 0");
+                Seen.Until(phone, x => 1L.Equals(sent()));
+                Assert.Equal(1L, sent());
             }
         }
 
         [Fact]
         public void SaveDataSetInsertsNewRowsAndUpdatesKnownOnesInPlace()
         {
-            string dir = MonoProcess.NewFolder();
+            string dir = MonoProcess.NewFolder(), file = dir + "/Database/MGT.db3";
             Globals.BaseDir = dir;
-            var db = new Database(dir + "/Database/MGT.db3", "alice");
+            var db = new Database(file, "alice");
             db.SetupProcs("Database/InsertProcedures.txt", Database.SPType.Insert);
             db.SetupProcs("Database/UpdateProcedures.txt", Database.SPType.Update);
-
             var ds = new DataSet("MyGeoTrex");
             DataTable t = ds.Tables.Add("MyGeoTrex_Codes");
             foreach (string c in new[] { "GUID", "Code", "CodeType", "CreatedBy", "ModifiedBy" }) t.Columns.Add(c);
@@ -78,18 +73,14 @@ namespace EvveNix.Tests
 
             t.Rows[0]["Code"] = "Second";
             Assert.True(db.SaveDataSet(ds, "MyGeoTrex", "alice", true));
-            string file = dir + "/Database/MGT.db3";
-            Assert.Equal("alice", Seen.Scalar(file, "SELECT ModifiedBy FROM MyGeoTrex_Codes WHERE GUID = 'G1'"));
-
-            DataSet again = ds.Copy();
-            again.Tables[0].Rows[0]["Code"] = "Third";
-            again.Tables[0].AcceptChanges();
-            again.Tables[0].Rows[0].SetAdded();
-            Assert.True(db.SaveDataSet(again, "MyGeoTrex", "alice", true));
-
-            Assert.Equal(1L, Seen.Scalar(file, "SELECT COUNT(*) FROM MyGeoTrex_Codes"));
-            Assert.Equal("Third", Seen.Scalar(file, "SELECT Code FROM MyGeoTrex_Codes WHERE GUID = 'G1'"));
+            Assert.Equal("alice", Seen.Scalar(file, "SELECT ModifiedBy FROM MyGeoTrex_Codes"));
             Assert.Equal(DataRowState.Unchanged, t.Rows[0].RowState);
+
+            t.Rows[0]["Code"] = "Third";
+            t.AcceptChanges();
+            t.Rows[0].SetAdded();
+            Assert.True(db.SaveDataSet(ds, "MyGeoTrex", "alice", true));
+            Assert.Equal("1 Third", Seen.Scalar(file, "SELECT COUNT(*) || ' ' || MAX(Code) FROM MyGeoTrex_Codes"));
         }
     }
 }
