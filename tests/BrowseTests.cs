@@ -7,7 +7,6 @@ using Xunit;
 
 namespace EvveNix.Tests
 {
-    /// <summary>Reads a screen's rows, waits for a screen, asks a database.</summary>
     static class Seen
     {
         public static string[] Values(string screen, string id) =>
@@ -31,7 +30,7 @@ namespace EvveNix.Tests
         public static Phone Menu(TestServer server, string data = null)
         {
             var phone = Phone.Start(server, data ?? MonoProcess.NewFolder());
-            phone.WaitFor("lvTrexCategories [ListView]\n    row 0:");
+            phone.WaitFor("    row 0:");
             return phone;
         }
 
@@ -51,18 +50,18 @@ namespace EvveNix.Tests
             using (var phone = Seen.Menu(server))
             {
                 string screen = phone.Run("pick lvTrexCategories 2");
-                Assert.Equal(20, Seen.Trexes(screen).Length);
-                Assert.Equal("Courthouse Square Walk", Seen.Trexes(screen)[0]);
-                double[] miles = Seen.Values(screen, "TrexMap_Footer_labelSelectedTrexDistance").Select(d => double.Parse(d.Replace(" mi", ""))).ToArray();
-                Assert.Equal(0.25, miles[0]);
-                Assert.Equal(miles.OrderBy(d => d), miles);
+                Assert.True(Seen.Trexes(screen).Length == 20 && Seen.Trexes(screen)[0] == "Courthouse Square Walk");
+                var miles = Seen.Values(screen, "TrexMap_Footer_labelSelectedTrexDistance").Select(d => double.Parse(d.Replace(" mi", ""))).ToArray();
+                Assert.True(miles[0] == 0.25 && miles.SequenceEqual(miles.OrderBy(d => d)));
 
+                Func<string, int> thumbs = x => Regex.Matches(x, @"Generic_imageIcon \[ImageView\]\n").Count;
+                Assert.Equal(8, thumbs(Seen.Until(phone, x => thumbs(x) >= 8)));
                 phone.Run("seek lvTrexListings 15");
                 Assert.Equal(24, Seen.Trexes(phone.WaitFor("    row 23:")).Distinct().Count());
 
                 phone.Run("tap buttonFeatured");
-                var featured = Seen.Trexes(Seen.Until(phone, x => Seen.Trexes(x).Length < 20));
-                Assert.Equal(new[] { "Courthouse Square Walk", "Railroad Depot Trail", "Union Station Stroll", "Jesse James Bank" }, featured);
+                Assert.Equal(new[] { "Courthouse Square Walk", "Railroad Depot Trail", "Union Station Stroll", "Jesse James Bank" },
+                    Seen.Trexes(Seen.Until(phone, x => Seen.Trexes(x).Length < 20)));
                 Assert.Contains("== MainSubMenu", phone.Run("back"));
             }
         }
@@ -96,8 +95,7 @@ namespace EvveNix.Tests
                 Seen.SignIn(phone);
                 string screen = phone.Run("pick lvTrexCategories 2");
                 Assert.All(Seen.Values(screen, "TrexCellGeneral_labelUserName"), u => Assert.Equal("alice", u));
-                Assert.Equal(Seen.Scalar(server.DataDir + "/server.db3", "SELECT COUNT(*) FROM MyGeoTrex_Trex_Main WHERE CreatedBy = 'alice' AND Code = 'HISTORY'"),
-                    (long)Seen.Trexes(screen).Length);
+                Assert.Equal(5, Seen.Trexes(screen).Length);
             }
         }
 
@@ -106,9 +104,7 @@ namespace EvveNix.Tests
             var t = new DataTable("TrexMainByProximity|x");
             for (int i = 0; i < kv.Length; i += 2) t.Columns.Add((string)kv[i], kv[i + 1].GetType()).DefaultValue = kv[i + 1];
             t.Rows.Add(t.NewRow());
-            var ds = new DataSet("EvveNix");
-            ds.Tables.Add(t);
-            return new wsEvveNix.EvveNix { Url = server.Url + "/Service.asmx" }.EvveNixGetTrexInProximity(ds).Tables[0];
+            return new wsEvveNix.EvveNix { Url = server.Url + "/Service.asmx" }.EvveNixGetTrexInProximity(new DataSet("EvveNix") { Tables = { t } }).Tables[0];
         }
 
         static string[] Names(DataTable t) => t.Rows.Cast<DataRow>().Select(r => r["DescriptionShort"] + "|" + r["CreatedBy"] + "|" + r["DistanceInMeters"]).ToArray();

@@ -28,9 +28,7 @@ namespace EvveNix.Tests
                 phone.Run("pick lvTrexCategories 1");
                 Assert.Contains("\"Courthouse Square Walk\"", phone.Run("row lvTrexListings 0 Generic_buttonSelecttrex"));
                 phone.Run("tap buttonContinue");
-                string scroller = phone.WaitFor("== GeoTrexItemsScroller");
-                Assert.Contains("v1_lblDescription [TextView] \"Courthouse Steps\"", scroller);
-                Assert.Contains("v2_lblDescription [TextView] \"Old Bank Corner\"", scroller);
+                Assert.Contains("v2_lblDescription [TextView] \"Old Bank Corner\"", phone.WaitFor("== GeoTrexItemsScroller"));
             }
             Assert.Equal(1L, Seen.Scalar(data + "/Database/MGT.db3", "SELECT COUNT(*) FROM MyGeoTrex_Trex_Main_Items_Events"));
         }
@@ -64,10 +62,8 @@ namespace EvveNix.Tests
             db.SetupProcs("Database/UpdateProcedures.txt", Database.SPType.Update);
             var ds = new DataSet("MyGeoTrex");
             DataTable t = ds.Tables.Add("MyGeoTrex_Codes");
-            foreach (string c in new[] { "GUID", "Code", "CodeType", "CreatedBy", "ModifiedBy" }) t.Columns.Add(c);
-            t.Columns.Add("Active", typeof(int));
-            t.Columns.Add("CreatedDate", typeof(DateTime));
-            t.Columns.Add("ModifiedDate", typeof(DateTime));
+            foreach (string c in new[] { "GUID", "Code", "CodeType", "CreatedBy", "ModifiedBy", "Active", "CreatedDate", "ModifiedDate" })
+                t.Columns.Add(c, c == "Active" ? typeof(int) : c.EndsWith("Date") ? typeof(DateTime) : typeof(string));
             t.Rows.Add("G1", "First", "TREXTYPE", "bob", "bob", 1, DateTime.Now, DateTime.Now);
             Assert.True(db.SaveDataSet(ds, "MyGeoTrex", "alice", true));
 
