@@ -109,6 +109,7 @@ namespace EvveNix
 			labelStartsOn			= FindViewById<TextView>(Resource.Id.labelStartsOn);
 			labelEndsOn				= FindViewById<TextView>(Resource.Id.labelEndsOn);
 			labelShortDescription	= FindViewById<TextView>(Resource.Id.labelShortDescription);
+			labelLongDescription	= FindViewById<TextView>(Resource.Id.labelLongDescription);
 			labelLevel				= FindViewById<TextView>(Resource.Id.labelLevel);
 			labelSort				= FindViewById<TextView>(Resource.Id.labelSort);
 			labelKeyPadID			= FindViewById<TextView>(Resource.Id.labelKeyPadID);

@@ -175,7 +175,10 @@ namespace Device
                         {
                             int eq = kv.IndexOf('=');
                             if (eq <= 0) throw Bad("extra is not KEY=VALUE: " + kv);
-                            intent.PutExtra(kv.Substring(0, eq), kv.Substring(eq + 1));
+                            // true and false go as booleans (am start --ez), anything else as text
+                            string value = kv.Substring(eq + 1);
+                            if (value == "true" || value == "false") intent.PutExtra(kv.Substring(0, eq), value == "true");
+                            else intent.PutExtra(kv.Substring(0, eq), value);
                         }
                         Stage.Start(intent);
                         return;

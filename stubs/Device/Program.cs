@@ -5,6 +5,7 @@
 // Commands (one per line; IDs are Resource.Id names, case-sensitive):
 //   tap ID | type ID TEXT | pick ID N | row ID N CHILD | check ID | seek ID N | date ID YYYY-MM-DD
 //   back | gps LAT LNG | marker N | start ACTIVITY [KEY=VALUE ...] | wait SECONDS | screen | quit
+//   (start: an extra whose VALUE is true or false is a boolean extra, any other a string extra)
 //
 // After the start and after every command the UI loop runs until idle (nothing queued and nothing
 // arrived for 0.8 s, at most 30 s); then the screen is printed:
