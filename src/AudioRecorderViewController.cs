@@ -43,8 +43,8 @@ namespace EvveNix
 		public ImageButton 	buttonSave;
 		public Button		buttonDelete;
 		
-		public Android.Media.MediaPlayer	player;
-		public MediaRecorder	recorder;
+		public Android.Media.MediaPlayer	player = new Android.Media.MediaPlayer();
+		public MediaRecorder	recorder = new MediaRecorder();
 		
 		#region Methods
 		DataRow drRow;

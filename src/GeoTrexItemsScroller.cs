@@ -1015,8 +1015,8 @@ namespace EvveNix
         //-------------------------------------------------------------------
         private void buttonVideo_Click(object sender, EventArgs e)
         {
-            // Path is never assigned in this class, so it remains an empty string. The player is
-            // not kept or released after it starts.
+            // The player is not kept or released after it starts.
+            Path = dvItems.Table.Select("GUID='" + v1_buttonImage.Tag + "'")[0]["MediaVideoFilename"].ToString();
             Android.Media.MediaPlayer player = new Android.Media.MediaPlayer();
             player.SetDataSource(Path);
             player.Prepare();
@@ -1029,6 +1029,7 @@ namespace EvveNix
         private void buttonSound_Click(object sender, EventArgs e)
         {
             // Play sound
+            Path = dvItems.Table.Select("GUID='" + v1_buttonImage.Tag + "'")[0]["MediaSoundFilename"].ToString();
             Android.Media.MediaPlayer player = new Android.Media.MediaPlayer();
             player.SetDataSource(Path);
             player.Prepare();

@@ -103,7 +103,7 @@ namespace EvveNix
 			// row.
 			if (_SingleItem != null && _SingleItem != string.Empty) 
 			{
-				DataRow[] _drItem = dtItems.Select ("GUID='" + _SingleItem + "'");
+				DataRow[] _drItem = dtItems.Copy ().Select ("GUID='" + _SingleItem + "'");
 				if (_drItem.Length > 0) 
 				{
 					dtItems.Clear ();
@@ -220,7 +220,7 @@ namespace EvveNix
 					SetItemVisibility(true);
 					labelShortDescription.Text = _drItem[0]["DescriptionShort"].ToString();
 					labelLongDescription.Text = _drItem[0]["DescriptionLong"].ToString();
-					labelDistance.Text = Globals.DisplayDistance(Convert.ToInt16(_drItem[0]["GeoLat"]),Convert.ToInt16(_drItem[0]["GeoLong"]), false);
+					labelDistance.Text = Globals.DisplayDistance(Convert.ToDouble(_drItem[0]["GeoLat"]),Convert.ToDouble(_drItem[0]["GeoLong"]), false);
 					buttonSelect.Tag = _drItem[0]["GUID"].ToString();
 				});
 

@@ -29,6 +29,7 @@ namespace EvveNix.Server
                 r["DistanceInMeters"] = Math.Round(Haversine(Convert.ToDouble(r["TrexGeoLat"]), Convert.ToDouble(r["TrexGeoLong"]),
                     Convert.ToDouble(r["GeoLat"]), Convert.ToDouble(r["GeoLong"])), 1);
                 r["MediaSoundFilename"] = MediaUrl(r["MediaSoundFilename"]);
+                r["MediaVideoFilename"] = MediaUrl(r["MediaVideoFilename"]);
             }
             t.Columns.Remove("TrexGeoLat");
             t.Columns.Remove("TrexGeoLong");
