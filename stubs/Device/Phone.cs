@@ -300,6 +300,8 @@ namespace Device
             }
         }
 
+        private static string Pt(Android.Gms.Maps.Model.LatLng p) => p == null ? "?" : p.Latitude.ToString(Inv) + "," + p.Longitude.ToString(Inv);
+
         private static string OneLine(string s) => (s ?? "").Replace("\r", "").Replace("\n", "\\n");
 
         private string Flush()
@@ -355,7 +357,10 @@ namespace Device
                 if (ff.Fragment is MapFragment mf)
                 {
                     GoogleMap map = mf.Map;
-                    sb.Append(" type=").Append(MapTypeName(map.MapType)).Append('\n');
+                    sb.Append(" type=").Append(MapTypeName(map.MapType));
+                    if (map.Camera?.Bounds != null) sb.Append(" camera=").Append(Pt(map.Camera.Bounds.Southwest)).Append("..").Append(Pt(map.Camera.Bounds.Northeast));
+                    else if (map.Camera != null) sb.Append(" camera=").Append(Pt(map.Camera.Target)).Append(" zoom=").Append(map.Camera.Zoom.ToString(Inv));
+                    sb.Append('\n');
                     for (int i = 0; i < map.Markers.Count; i++)
                     {
                         var mk = map.Markers[i];
@@ -374,6 +379,7 @@ namespace Device
                 if (!string.IsNullOrEmpty(text)) sb.Append(" \"").Append(OneLine(text)).Append('"');
                 if (v is CompoundButton cb && cb.Checked) sb.Append(" (checked)");
                 if (v.Background?.Source != null) sb.Append(" bg=").Append(v.Background.Source);
+                else if (v.Background is Android.Graphics.Drawables.BitmapDrawable bd && bd.Bitmap != null) sb.Append(" bg=(image ").Append(bd.Bitmap.Bytes.Length).Append(" bytes)");
                 if (v is ProgressBar pb) sb.Append(" progress=").Append(pb.Progress).Append('/').Append(pb.Max);
                 if (v is DatePicker dp) sb.Append(" date=").Append(new DateTime(dp.Year, dp.Month + 1, Math.Min(dp.DayOfMonth, DateTime.DaysInMonth(dp.Year, dp.Month + 1))).ToString("yyyy-MM-dd", Inv));
                 if (v is WebView wv && wv.Url != null) sb.Append(" url=").Append(wv.Url);

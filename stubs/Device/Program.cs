@@ -13,13 +13,13 @@
 //     at Namespace.Class.Method (...)                   its first stack frame
 //   [error] message                                     a command that could not be carried out
 //   == ClassName                                        the top activity, or "== (none)"
-//     id [Type] "text" (checked) bg=ASSET progress=N/MAX date=YYYY-MM-DD url=URL
+//     id [Type] "text" (checked) bg=ASSET|(image N bytes) progress=N/MAX date=YYYY-MM-DD url=URL
 //       one line per visible view in tree order; plain layouts are not printed, their children
 //       are; id is "-" without android:id; each suffix only where it applies; text quoted,
 //       newlines written as \n
 //       row N:                                          rows of a ListView/Spinner (adapter GetView)
 //         id [Type] "text"                              the row's visible views
-//     mapView [MapFragment] type=Normal|Satellite|Hybrid|Terrain|None
+//     mapView [MapFragment] type=Normal|Satellite|Hybrid|Terrain|None camera=S,W..N,E|camera=LAT,LNG zoom=Z
 //       marker N "title" LAT,LNG color=HUE|default
 //   [media] playing|paused|stopped SOURCE               media players (video: only on this screen)
 //   [media] recording PATH                              a recorder that is recording
