@@ -506,7 +506,7 @@ namespace EvveNix
 
 		void buttonSelect_Click (object sender, EventArgs e)
 		{			
-			if (_IsTrexListingMode) 
+			if (_IsTrexListingMode && Intent.GetStringExtra ("TrexMode") != "singletrex") 
 			{
 				// Hands the chosen row over through Globals.drTemp before the next activity
 				// starts.

@@ -1,0 +1,114 @@
+using System.Data;
+using System.IO;
+using Xunit;
+
+namespace EvveNix.Tests
+{
+    public class MediaTests
+    {
+        const string Courthouse = "7E000000-0000-4000-8000-000000000001";
+
+        /// <summary>Opens the first trex of the History listing (Courthouse Square Walk: sound and video).</summary>
+        static string OpenTrex(Phone phone)
+        {
+            MapTests.History(phone);
+            return phone.Run("row lvTrexListings 0 Generic_buttonSelecttrex");
+        }
+
+        [Fact]
+        public void ATrexSoundPlaysFromTheServerWithThePauseArtAndATapPausesIt()
+        {
+            using (var server = TestServer.Start())
+            using (var phone = Phone.Start(server, MonoProcess.NewFolder()))
+            {
+                Assert.Contains("buttonSound [ImageButton] bg=themes/standard/button_play_iphone.png", OpenTrex(phone));
+                phone.Run("tap buttonSound");
+                string playing = phone.WaitFor("[media] playing " + server.Url + "/media/courthouse.mp3");
+                Assert.Contains("buttonSound [ImageButton] bg=themes/standard/button_pause_iphone.png", playing);
+
+                string paused = phone.Run("tap buttonSound");
+                Assert.Contains("[media] paused " + server.Url + "/media/courthouse.mp3", paused);
+                Assert.Contains("buttonSound [ImageButton] bg=themes/standard/button_play_iphone.png", paused);
+            }
+        }
+
+        [Fact]
+        public void ATrexVideoIsWrittenToTheTempFolderPlayedAndClosedWhenDone()
+        {
+            string data = MonoProcess.NewFolder();
+            using (var server = TestServer.Start())
+            using (var phone = Phone.Start(server, data))
+            {
+                OpenTrex(phone);
+                phone.Run("tap buttonMovie");
+                string file = Path.Combine(data, "tmp", Courthouse + ".mp4");
+                string video = phone.WaitFor("[media] playing file://" + file);
+                Assert.Contains("== MediaPlayer", video);
+                Assert.Equal(File.ReadAllBytes(Path.Combine(server.DataDir, "media", "courthouse.mp4")), File.ReadAllBytes(file));
+                Assert.Contains("== GeoTrexpedition", phone.WaitFor("== GeoTrexpedition", 15));
+            }
+        }
+
+        [Fact]
+        public void TheScrollersSoundAndVideoButtonsPlayTheShownStopsMedia()
+        {
+            using (var server = TestServer.Start())
+            using (var phone = Phone.Start(server, MonoProcess.NewFolder()))
+            {
+                OpenTrex(phone);
+                phone.Run("tap buttonContinue");
+                Assert.Contains("v1_lblDescription [TextView] \"Courthouse Steps\"", phone.WaitFor("v1_lblDescription"));
+                Assert.Contains("[media] playing " + server.Url + "/media/steps.mp3", phone.Run("tap buttonSound"));
+                Assert.Contains("[media] playing " + server.Url + "/media/steps.mp4", phone.Run("tap buttonVideo"));
+            }
+        }
+
+        [Fact]
+        public void ARecordingMakesTheTrexsFileAndPlayPlaysIt()
+        {
+            string data = MonoProcess.NewFolder();
+            using (var server = TestServer.Start())
+            using (var phone = Phone.Start(server, data))
+            {
+                OpenTrex(phone);
+                string file = Path.Combine(data, Courthouse + ".3gpp");
+                Assert.Contains("== AudioRecorderViewController", phone.Run("start AudioRecorderViewController"));
+                Assert.Contains("[media] recording " + file, phone.Run("tap buttonRecord"));
+                Assert.DoesNotContain("[crash]", phone.Run("tap buttonRecord"));
+                Assert.True(new FileInfo(file).Length > 0);
+                Assert.Contains("[media] playing " + file, phone.Run("tap buttonPlay"));
+                Assert.Contains("[media] paused " + file, phone.Run("tap buttonPause"));
+                Assert.Contains("== GeoTrexpedition", phone.Run("tap buttonCancel"));
+            }
+        }
+
+        static byte[] Movie(TestServer server, string mediaType, string table, string guid)
+        {
+            var ds = new DataSet("EvveNix");
+            var dt = new DataTable("EvveNix|00000000-0000-0000-0000-000000000000");
+            dt.Columns.Add("MediaType").DefaultValue = mediaType;
+            dt.Columns.Add("DataTableName").DefaultValue = table;
+            dt.Columns.Add("GUID").DefaultValue = guid;
+            dt.Columns.Add("Language").DefaultValue = "en-us";
+            dt.Rows.Add(dt.NewRow());
+            ds.Tables.Add(dt);
+            var ws = new wsEvveNix.EvveNix { Url = server.Url + "/Service.asmx" };
+            return ws.EvveNixGetTrexMovieSound(ds);
+        }
+
+        [Fact]
+        public void TheServerAnswersAMovieWithTheVideoBytesOfTheTrexOrStopAsked()
+        {
+            using (var server = TestServer.Start())
+            {
+                string media = Path.Combine(server.DataDir, "media");
+                Assert.Equal(File.ReadAllBytes(Path.Combine(media, "courthouse.mp4")), Movie(server, "MediaVideo", "MyGeoTrex_Trex_Main", Courthouse));
+                // a stop's video is asked with the trex table and the stop's GUID
+                Assert.Equal(File.ReadAllBytes(Path.Combine(media, "steps.mp4")), Movie(server, "MediaVideo", "MyGeoTrex_Trex_Main", "1F2F7E20-92D8-5EC1-BA7D-7DE9F8B0D973"));
+                // Truman Home Tour has a sound but no video; an unknown GUID has nothing
+                Assert.Empty(Movie(server, "MediaVideo", "MyGeoTrex_Trex_Main", "7E000000-0000-4000-8000-000000000004"));
+                Assert.Empty(Movie(server, "MediaVideo", "MyGeoTrex_Trex_Main", "7E000000-0000-4000-8000-00000000FFFF"));
+            }
+        }
+    }
+}
