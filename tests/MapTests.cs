@@ -54,9 +54,13 @@ namespace EvveNix.Tests
                 Assert.Contains("buttonMapView [Button] \"Hybrid\"", hybrid);
                 Assert.Contains("type=Hybrid", hybrid);
 
+                Assert.DoesNotContain("buttonSelect", phone.Run("tap buttonClose"));
+                phone.Run("marker 1");
                 string trex = phone.Run("tap buttonSelect");
                 Assert.Contains("== GeoTrexpedition", trex);
                 Assert.Contains("labelShortDescription [TextView] \"Pioneer Trails Loop\"", trex);
+                phone.Run("back");
+                Assert.Contains("== TrexListings", phone.Run("tap buttonFinish"));
             }
         }
 
