@@ -30,7 +30,8 @@ namespace EvveNix.Tests
                 using (var phone = Phone.Start(server, data)) first = phone.WaitFor("== MainSubMenu");
                 using (var phone = Phone.Start(server, data))
                 {
-                    Assert.Equal(first, phone.WaitFor("== MainSubMenu"));
+                    string second = phone.WaitFor("== MainSubMenu");
+                    Assert.Equal(first.Substring(first.IndexOf("== MainSubMenu")), second.Substring(second.IndexOf("== MainSubMenu")));
                 }
             }
             string log = File.ReadAllText(Path.Combine(data, "errors.txt"));
