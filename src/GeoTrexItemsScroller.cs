@@ -151,8 +151,8 @@ namespace EvveNix
 
             dvItems = new DataView(Globals.dsCurrentGeoTrexpedition.Tables["MyGeoTrex_Trex_Main_Items"]);
             dvItems.RowFilter = currentFilter;
-            // Distance sort is the default. ShowLevels, called below, switches the sort to Level
-            // whenever any item has a level, and the distance order is not restored afterwards.
+            // Distance sort is the default. ShowLevels, called below, sorts by Level while it
+            // finds the levels and then restores the distance order.
             dvItems.Sort = "DistanceInMeters";
 
             slider.Visibility = ViewStates.Gone;
@@ -379,6 +379,7 @@ namespace EvveNix
                         intButtonID++;
                     }
                 }
+                dvItems.Sort = "DistanceInMeters";
             }
             else
             {
@@ -991,12 +992,12 @@ namespace EvveNix
         //-------------------------------------------------------------------
         private void buttonLevel_Click(object sender, EventArgs e)
         {
-            // Keeps the search text and adds the level, but drops any keypad filter. The tiles are
-            // not redrawn here, so the new filter shows only at the next refresh.
+            // Keeps the search text and adds the level, but drops any keypad filter.
             if (currentFilter != string.Empty)
                 dvItems.RowFilter = "DescriptionShort LIKE '%" + EscapeFilterValue(currentFilter) + "%' AND Level='" + EscapeFilterValue(((Button)sender).Text) + "'";
             else
                 dvItems.RowFilter = "Level='" + EscapeFilterValue(((Button)sender).Text) + "'";
+            SetupCurrentViews(currIndex);
         }
         //-------------------------------------------------------------------
         // Name: buttonImage_Click

@@ -14,7 +14,7 @@ namespace EvveNix.Server
         // The trex's stops: every column of the items table plus the description columns, distance from the trex's point.
         static DataTable Items(string trexGuid, string itemGuid, string lang)
         {
-            DataTable t = Db.Query("SELECT I.*, D.DescriptionShort, D.DescriptionLong, D.FontName, D.FontSize, D.FontStyle, D.FontColor, " +
+            DataTable t = Db.Query("SELECT I.*, D.Language, D.DescriptionShort, D.DescriptionLong, D.FontName, D.FontSize, D.FontStyle, D.FontColor, " +
                 "D.HasMediaSound, D.MediaSoundType, D.MediaSoundFilename, D.HasMediaVideo, D.MediaVideoType, D.MediaVideoFilename, " +
                 "M.GeoLat AS TrexGeoLat, M.GeoLong AS TrexGeoLong FROM MyGeoTrex_Trex_Main_Items I " +
                 "JOIN MyGeoTrex_Trex_Main M ON M.GUID = I.TrexMainGUID " +
@@ -61,7 +61,10 @@ namespace EvveNix.Server
             string[] keepCols = null;
             switch (mode)
             {
-                case "BASEITEMINFO": break;
+                case "BASEITEMINFO":
+                    // Base only: the images are asked for one by one (EvveNixGetTrexMedia).
+                    if (Num(r, "BaseOnly") != 0) foreach (DataRow x in t.Rows) x["IconImage"] = x["SplashImage"] = DBNull.Value;
+                    break;
                 case "THUMBNAIL": keepCols = new[] { "GUID", "IconImage" }; break;
                 case "FULLIMAGE": keepCols = new[] { "GUID", "BackgroundImage" }; break;
                 case "LONGDESCRIPTION": keepCols = new[] { "GUID", "DescriptionLong", "FontName", "FontSize", "FontStyle", "FontColor" }; break;
