@@ -124,6 +124,7 @@ namespace EvveNix.Tests
                 screen = Run(phone, "tap v1_buttonImage");
                 Assert.Contains("== GeoTrexpeditionItems", screen);
                 Assert.Contains("labelLongDescription [TextView] \"Stop 2: Old Bank Corner.", screen);
+                Assert.DoesNotContain("[crash]", Run(phone, "tap buttonExitGeoTrex\ntap buttonExit\nback\ngps 39.181 -94.489"));   // the scroller let go of the GPS
             }
         }
 
