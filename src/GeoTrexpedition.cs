@@ -92,10 +92,11 @@ namespace EvveNix
 
             UpdateStats();
 						
-			// A DataTable can belong to only one DataSet, so the row's table is copied in. Later
-			// changes to drMain do not reach this copy.
+			// A DataTable can belong to only one DataSet, so the row is copied into a new table of
+			// its table's columns. Later changes to drMain do not reach this copy.
 			Globals.dsCurrentGeoTrexpedition = new DataSet();
-			Globals.dsCurrentGeoTrexpedition.Tables.Add(drMain.Table.Copy());
+			Globals.dsCurrentGeoTrexpedition.Tables.Add(drMain.Table.Clone());
+			Globals.dsCurrentGeoTrexpedition.Tables[0].ImportRow(drMain);
 			
 			GetMainImage();
 			

@@ -57,21 +57,21 @@ namespace EvveNix.Tests
                 using (var phone = Phone.Start(server, data))
                 {
                     phone.WaitFor("== MainSubMenu");
-                    string screen = Run(phone, Path0);
-                    Assert.Contains("labelShortDescription [TextView] \"Courthouse Square Walk\"", screen);
-                    Assert.Contains("textLongDescription [TextView] \"Courthouse Square Walk is a history trex", screen);
+                    string screen = Run(phone, "pick lvTrexCategories 2\nrow lvTrexListings 1 Generic_buttonSelecttrex");
+                    Assert.Contains("labelShortDescription [TextView] \"Pioneer Trails Loop\"", screen);
+                    Assert.Contains("textLongDescription [TextView] \"Pioneer Trails Loop is a history trex", screen);
                     screen = Run(phone, "tap buttonAdditionalInfo\ntap textPhoneNumber");
-                    Assert.Contains("textCity [TextView] \"Independence\"", screen);
-                    Assert.Contains("[intent] android.intent.action.CALL tel:816-555-1000", screen);
+                    Assert.Contains("textWebsite [TextView] \"http://www.example.com/trex/2\"", screen);   // this trex's, not the first listed
+                    Assert.Contains("[intent] android.intent.action.CALL tel:816-555-1001", screen);
                     screen = Run(phone, "tap buttonDone\ntap buttonRating\ntap buttonRating4\ntype textComments Lovely square\ntap buttonRate");
                     Assert.Contains("== GeoTrexpedition", screen);
-                    screen = Run(phone, "back\nrow lvTrexListings 0 Generic_buttonUserComments");
+                    screen = Run(phone, "back\nrow lvTrexListings 1 Generic_buttonUserComments");
                     string row = screen.Substring(screen.IndexOf("row 0:"), screen.IndexOf("row 1:") - screen.IndexOf("row 0:"));
                     Assert.Contains("\"Lovely square\"", row);
                     Assert.Contains("\"alice\"", row);
                     Assert.Equal(4, row.Split(new[] { "star_active" }, StringSplitOptions.None).Length - 1);
                 }
-                Assert.Equal(1L, Scalar(server, "SELECT COUNT(*) FROM MyGeoTrex_Users_Logs_TrexMain WHERE UserID = '" + Alice + "' AND TrexMainGUID = '" + Trex + "'"));
+                Assert.Equal(1L, Scalar(server, "SELECT COUNT(*) FROM MyGeoTrex_Users_Logs_TrexMain WHERE UserID = '" + Alice + "' AND TrexMainGUID = '" + "7E000000-0000-4000-8000-000000000002" + "'"));
             }
         }
 
