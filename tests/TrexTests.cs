@@ -19,11 +19,7 @@ namespace EvveNix.Tests
         const string Trex = "7E000000-0000-4000-8000-000000000001", Alice = "A11CE000-0000-4000-8000-000000000001";
         const string Path0 = "pick lvTrexCategories 2\nrow lvTrexListings 0 Generic_buttonSelecttrex";
 
-        static string Run(Phone phone, string commands)
-        {
-            foreach (string c in commands.Split('\n')) phone.Run(c);
-            return phone.Screen;
-        }
+        static string Run(Phone phone, string commands) { foreach (string c in commands.Split('\n')) phone.Run(c); return phone.Screen; }
 
         static object Scalar(TestServer server, string sql)
         {
@@ -93,8 +89,7 @@ namespace EvveNix.Tests
                     Scalar(server, "SELECT Rating FROM MyGeoTrex_Trex_Main WHERE GUID = '" + Trex + "'"));   // the 1-star rows do not count
                 Assert.Equal("ERROR", ws.MyGeoTrexUpdateStats(Ask("NoSuchTable", "GUID", mine)).Tables[0].TableName.ToUpper());
 
-                var evs = new wsEvveNix.EvveNix { Url = server.Url + "/Service.asmx" };
-                DataTable comments = evs.EvveNixGetUserRatings(Ask("UserRatings", "TrexMainGUID", Trex, "Active", 1)).Tables[0];
+                DataTable comments = new wsEvveNix.EvveNix { Url = ws.Url }.EvveNixGetUserRatings(Ask("UserRatings", "TrexMainGUID", Trex, "Active", 1)).Tables[0];
                 Assert.Equal("c5", comments.Rows[0]["Comments"]);
                 Assert.DoesNotContain(comments.Rows.Cast<DataRow>(), r => r["Comments"].ToString() == "c1");
             }
@@ -146,8 +141,7 @@ namespace EvveNix.Tests
                 Assert.StartsWith("Stop 2: Old Bank Corner.", desc.Rows[0]["DescriptionLong"].ToString());
                 Assert.True(desc.Columns.Contains("FontColor") && !desc.Columns.Contains("IconImage"));
 
-                var evs = new wsEvveNix.EvveNix { Url = server.Url + "/Service.asmx" };
-                DataRow icon = evs.EvveNixGetTrexMedia(Ask("TrexMainMedia", "GUID", stop, "MediaType", "ITEMSTHUMBNAIL")).Tables[0].Rows[0];
+                DataRow icon = new wsEvveNix.EvveNix { Url = ws.Url }.EvveNixGetTrexMedia(Ask("TrexMainMedia", "GUID", stop, "MediaType", "ITEMSTHUMBNAIL")).Tables[0].Rows[0];
                 Assert.Equal(stop, icon["GUID"]);
                 Assert.NotEmpty((byte[])icon["IconImage"]);
 
