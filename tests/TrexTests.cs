@@ -106,7 +106,7 @@ namespace EvveNix.Tests
                 string screen = Run(phone, "tap buttonNo\ntap buttonContinue");
                 Assert.Contains("v1_lblDescription [TextView] \"Courthouse Steps\"", screen);
                 Assert.Contains("v4_lblDistance [TextView] \"0.50 mi\"", screen);
-                Assert.Contains("v1_Background [ImageView]\n", screen.Replace("\r", ""));   // the icon fetched for the tile
+                Assert.Contains("v1_Background [ImageView] bg=(image", screen);   // the icon fetched for the tile
                 screen = Run(phone, "gps 39.18 -94.49");
                 Assert.Contains("v4_lblDescription [TextView] \"Blacksmith Shop\"", screen);
                 Assert.Contains("v4_lblDistance [TextView] \"0.61 mi\"", screen);
