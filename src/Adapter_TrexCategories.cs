@@ -43,10 +43,6 @@ namespace EvveNix
 		public override int Count 
 		{
 			get {
-					//To show all records in the table, this method must have these lines
-					dataView.RowFilter = "1=1";
-					dataView.RowFilter = string.Empty;
-					
 					return dataView.Count;
 				}
 		}

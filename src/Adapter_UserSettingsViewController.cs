@@ -88,8 +88,8 @@ namespace EvveNix
 		
 		
 		/// <summary>
-		/// Checked when the code appears in AvailableTrexTypes, compared without regard to case; a
-		/// null list gives unchecked.
+		/// Unchecked when the code appears in AvailableTrexTypes (the codes to hide), compared without
+		/// regard to case; a null list gives checked.
 		/// </summary>
 		private Drawable GetCheckBoxImage(string TrexGUID)
 		{
@@ -98,10 +98,10 @@ namespace EvveNix
 				for(int i=0;i<Globals.UserData.AvailableTrexTypes.Count;i++)
 				{
 					if(Globals.UserData.AvailableTrexTypes[i].ToString().ToUpper() == TrexGUID.ToUpper())
-						return Globals.ImageChecked;
+						return Globals.ImageUnChecked;
 				}
 			}
-			return Globals.ImageUnChecked;
+			return Globals.ImageChecked;
 		}
 		
 	}

@@ -49,8 +49,6 @@ namespace EvveNix
                 BlogSpotPassword = Globals.GetPreference("BlogSpotPassword").ToString();
                 Language = Globals.GetPreference("Language").ToString();
                 GPSEnabled = (bool)Globals.GetPreference("GPSEnabled");
-                // An empty stored string yields null rather than an empty list, so code reading
-                // AvailableTrexTypes must allow for null.
                 AvailableTrexTypes = SaveAvailableTrexTypes(Globals.GetPreference("AvailableTrexTypes").ToString());
                 Metric = (bool)Globals.GetPreference("Metric");
                 UserID = Globals.GetPreference("UserID").ToString();
@@ -172,10 +170,10 @@ namespace EvveNix
         /// <param name="KeyValues">Key values string</param>
         public ArrayList SaveAvailableTrexTypes(string KeyValues)
         {
-            // Null or empty input returns null, not an empty list; any other input gives one entry
+            // Null or empty input returns an empty list; any other input gives one entry
             // per '|'-separated piece, empty pieces included.
             if (KeyValues == null || KeyValues == string.Empty)
-                return null;
+                return new ArrayList();
 
             char delimiter = '|';
 
@@ -196,7 +194,7 @@ namespace EvveNix
         public string GetAvailableTrexTypes()
         {
             // Returns null for an empty list; Save turns that into an empty string, which loads
-            // back as a null list.
+            // back as an empty list.
             if (AvailableTrexTypes == null || AvailableTrexTypes.Count == 0)
                 return null;
 

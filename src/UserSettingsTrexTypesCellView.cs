@@ -33,8 +33,8 @@ namespace EvveNix
 			SetupOutlets();
 			SetupTheme();
 			
-			// A null list counts as every type being allowed, so each cell starts checked.
-			if((Globals.UserData.AvailableTrexTypes == null) || Globals.UserData.AvailableTrexTypes.Contains(dr["Code"].ToString()))
+			// AvailableTrexTypes holds the codes to hide (UserData.TrexToShow), so a code not in it starts checked.
+			if((Globals.UserData.AvailableTrexTypes == null) || !Globals.UserData.AvailableTrexTypes.Contains(dr["Code"].ToString()))
 			{
 				buttonCheckBox.SetBackgroundDrawable(Globals.ImageChecked);
 				buttonChecked = true;
@@ -87,20 +87,18 @@ namespace EvveNix
 		}
 		
 		/// <summary>
-		/// Takes the code out first and adds it back only when checked, so the list never holds the
-		/// same code twice from this cell.
+		/// Takes the code out first and adds it back only when unchecked (hidden), so the list never
+		/// holds the same code twice from this cell.
 		/// </summary>
 		void buttonCheckBox_Click (object sender, EventArgs e)
 		{
 			buttonChecked = !buttonChecked;
 			Console.WriteLine("\n\r TrexType='" + dr["code"].ToString() + "Checked= " + buttonChecked.ToString() );
-			// Throws if AvailableTrexTypes is still null, which is the case the constructor treats
-			// as all checked.
 			if(Globals.UserData.AvailableTrexTypes.Contains(dr["Code"].ToString()))
 			{
 				Globals.UserData.AvailableTrexTypes.Remove(dr["Code"].ToString());
 			}
-			if(buttonChecked)
+			if(!buttonChecked)
 			{
 				Globals.UserData.AvailableTrexTypes.Add(dr["Code"].ToString());
 			}

@@ -293,8 +293,7 @@ namespace EvveNix
 			return true;
 		}
 		/// <summary>
-		/// Only the controls listed here respond. The language and distance-unit spinners have
-		/// handlers below, but they are not attached here.
+		/// Only the controls listed here respond.
 		/// </summary>
 		private void SetupEvents()
 		{
@@ -315,6 +314,8 @@ namespace EvveNix
 			// The spinner can raise ItemSelected for its initial selection once the handler is
 			// attached. That repeats a lookup and Save for the value that is already stored.
 			buttonShowTrexWithin.ItemSelected			+= new EventHandler<AdapterView.ItemSelectedEventArgs>(buttonShowTrexWithin_ItemSelected);
+			buttonDistanceIn.ItemSelected				+= new EventHandler<AdapterView.ItemSelectedEventArgs>(buttonDistanceIn_ItemClick);
+			buttonDefaultLanguage.ItemSelected			+= new EventHandler<AdapterView.ItemSelectedEventArgs>(buttonDefaultLanguage_ItemClick);
 		}
 		/// <summary>
 		/// Detaches the same handlers that SetupEvents attaches, except the proximity ItemSelected
@@ -440,7 +441,7 @@ namespace EvveNix
 			Finish();
 			Dispose();
 		}
-		private void buttonDistanceIn_ItemClick (object sender, AdapterView.ItemClickEventArgs e)
+		private void buttonDistanceIn_ItemClick (object sender, AdapterView.ItemSelectedEventArgs e)
 		{
 			DataRow[] dr = Globals.dtMessages.Select("CodeType='DISTANCEIN' AND Language='" + Globals.UserData.Language + "' AND Description='" + buttonDistanceIn.SelectedItem.ToString().Replace("'", "''") + "'");
 			if (dr.Length > 0)
@@ -450,7 +451,7 @@ namespace EvveNix
 				Globals.UserData.Save();
 			}
 		}
-		private void buttonDefaultLanguage_ItemClick (object sender, AdapterView.ItemClickEventArgs e)
+		private void buttonDefaultLanguage_ItemClick (object sender, AdapterView.ItemSelectedEventArgs e)
 		{
 			DataRow[] dr = Globals.dtMessages.Select("CodeType='LANGUAGE' AND Language='" + Globals.UserData.Language + "' AND Description='" + buttonDefaultLanguage.SelectedItem.ToString().Replace("'", "''") + "'");
 			if (dr.Length > 0)
