@@ -108,15 +108,15 @@ namespace EvveNix
                 System.Threading.Thread.Sleep(500);
             }
 
-            // Index 0 gives 0 for add and -1 for unfriend; index 1 gives 99 for add and 4 for
-            // unfriend; any other index sends nothing.
+            // Index 0 gives 0 for add and -1 for unfriend; index 1 gives 5 for add (not a friend,
+            // as the listing row sends) and 4 for unfriend; any other index sends nothing.
             switch (Globals.MSGButtonResultIndex)
             {
                 case 0:
                     requestType = (mode == friendMode.addFriend ? 0 : -1);
                     break;
                 case 1:
-                    requestType = (mode == friendMode.addFriend ? 99 : 4);
+                    requestType = (mode == friendMode.addFriend ? 5 : 4);
                     break;
                 default:
                     return;

@@ -254,7 +254,7 @@ CREATE TABLE MyGeoTrex_Trex_Main_Users_Ratings (
 );
 CREATE INDEX IX_Ratings_TrexMainGUID ON MyGeoTrex_Trex_Main_Users_Ratings (TrexMainGUID);
 
--- State (an index into the FRIENDREQUESTSTATES captions): 0 pending, 4 removed; the app also sends 99 and -1 (GetUserList shows -1 as 5, not a friend).
+-- State (an index into the FRIENDREQUESTSTATES captions): 0 pending, 4 removed; 5 not a friend; the app also sends -1 (GetUserList shows -1 as 5).
 CREATE TABLE MyGeoTrex_Users_Friends (
 	GUID TEXT NOT NULL PRIMARY KEY DEFAULT (upper(hex(randomblob(16)))),
 	UserID TEXT DEFAULT '',
