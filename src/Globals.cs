@@ -99,7 +99,7 @@ namespace EvveNix
         public static bool GPSLocationOn;
         public static MessageResult MSGButtonResult;
         public static int MSGButtonResultIndex;
-        public static MessageCode _MSGCode;
+        public static MessageCode? _MSGCode;
 
         public static Location GPSLocation;
         public static LocationManager GPSManager;
@@ -242,8 +242,8 @@ namespace EvveNix
             string[] message = rows.Length > 0 ? rows[0]["Description"].ToString().Split('|') : new string[] { code.ToString(), string.Empty, "OK" };
             if (text != string.Empty && message.Length > 1) message[1] += "\n" + text;
 
-            _MSGCode = code;
             AlertMessage(message, string.Empty, Modal, true, false);
+            _MSGCode = code;
         }
 
         public static void AlertMessage(string[] AlertMessage, string Caption, bool Modal, bool FullScreen)
@@ -253,11 +253,13 @@ namespace EvveNix
 
         /// <summary>
         /// Opens AlertWindow over AlertWindowContext. The pressed button comes back through
-        /// MSGButtonResult and MSGButtonResultIndex once ActivityComplete is set again.
+        /// MSGButtonResult and MSGButtonResultIndex once ActivityComplete is set again. A message
+        /// given as text has no code for AlertWindow to read its buttons from.
         /// </summary>
         public static void AlertMessage(string[] AlertMessage, string Caption, bool Modal, bool FullScreen, bool ShowClose)
         {
             ActivityComplete = false;
+            _MSGCode = null;
 
             Activity context = AlertWindowContext;
             context.RunOnUiThread(() =>
