@@ -154,6 +154,7 @@ namespace EvveNix
 
 		void buttonSearch_Click (object sender, EventArgs e)
 		{
+			Globals.AlertWindowContext = this;
 			Intent searchWindow = new Intent (this, typeof(FriendsSearch_Base));
 			this.StartActivity (searchWindow);
 

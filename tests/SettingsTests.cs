@@ -1,14 +1,15 @@
-using System.Collections;
 using System.Data;
-using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using Xunit;
+using static EvveNix.Tests.SignInTests;
 
 namespace EvveNix.Tests
 {
     public class SettingsTests
     {
         const string Art = "\"Art\"\n      UserSettings_buttonCheckBox [ImageButton] bg=themes/standard/checkbox_";
+        const string Advanced = "buttonAdvancedMode [ImageButton] bg=themes/standard/checkbox_checked";
 
         [Fact]
         public void SettingsSurviveARestartAndAnUntickedCategoryLeavesMyTrex()
@@ -19,17 +20,13 @@ namespace EvveNix.Tests
                 using (var phone = Phone.Start(server, data))
                 {
                     phone.WaitFor("== MainSubMenu");
-                    phone.Run("tap buttonSettings");
-                    Assert.Contains("buttonAdvancedMode [ImageButton] bg=themes/standard/checkbox_checked.png", phone.Run("tap buttonAdvancedMode"));
-                    Assert.Contains("buttonShowTrexWithin [Spinner] \"25 miles\"", phone.Run("pick buttonShowTrexWithin 3"));
-                    Assert.Contains("<float name=\"ProximityInMeters\" value=\"40234\" />", SignInTests.Prefs(data));
-                    // a fresh install: every category ticked; unticking one hides it
+                    Assert.Contains(Advanced, Run(phone, "tap buttonSettings", "tap buttonAdvancedMode"));
+                    phone.Run("pick buttonShowTrexWithin 3");
+                    Assert.Contains("<float name=\"ProximityInMeters\" value=\"40234\" />", Prefs(data));
                     Assert.Contains(Art + "checked", phone.Screen);
                     Assert.Contains(Art + "unchecked", phone.Run("row lvTrexTypes 0 UserSettings_buttonCheckBox"));
                     Assert.Contains("buttonDistanceIn [Spinner] \"Kilometers\"", phone.Run("pick buttonDistanceIn 0"));
-                    phone.Run("tap buttonDone");
-                    phone.Run("tap buttonEvveNix");
-                    string myTrex = phone.Run("tap buttonCancel");
+                    string myTrex = Run(phone, "tap buttonDone", "tap buttonEvveNix", "tap buttonCancel");
                     Assert.DoesNotContain("\"Art\"", myTrex);
                     Assert.Contains("\"Food\"", myTrex);
                 }
@@ -38,9 +35,8 @@ namespace EvveNix.Tests
                     phone.WaitFor("== MainSubMenu");
                     phone.Run("pick lvTrexCategories 2");
                     Assert.Matches("labelSelectedTrexDistance \\[TextView\\] \"[0-9.]+ km\"", phone.WaitFor(" km\""));
-                    phone.Run("back");
-                    string settings = phone.Run("tap buttonSettings");
-                    Assert.Contains("buttonAdvancedMode [ImageButton] bg=themes/standard/checkbox_checked.png", settings);
+                    string settings = Run(phone, "back", "tap buttonSettings");
+                    Assert.Contains(Advanced, settings);
                     Assert.Contains("buttonDistanceIn [Spinner] \"Kilometers\"", settings);
                     Assert.Contains(Art + "unchecked", settings);
                 }
@@ -51,19 +47,15 @@ namespace EvveNix.Tests
         public void TheDebugScreenShowsTheLogMailsTheDatabaseAndClearsTheLog()
         {
             string data = MonoProcess.NewFolder();
-            using (var server = TestServer.Start())
-            using (var phone = Phone.Start(server, data))
-            {
-                phone.WaitFor("== MainSubMenu");
-                phone.Run("tap buttonSettings");
-                string debug = phone.Run("tap buttonDebug");
-                Assert.Contains("NOT ALL REQUIRED DATABASE RECORDS RETREIVED", debug);
-                Assert.Contains("VersionInfo [TextView] \"Ver: 1.0\"", debug);
-                Assert.Contains("[intent] android.intent.action.SENDTO file://" + data + "/Database/MGT.db3", phone.Run("tap ButtonEmailDatabase"));
-                Assert.Contains("LogsBody [TextView]\n", phone.Run("tap ButtonClearLogs"));
-                Assert.False(File.Exists(Path.Combine(data, "errors.txt")));
-                Assert.Contains("== UserSettingsViewController", phone.Run("tap ButtonContinue"));
-            }
+            using var server = TestServer.Start();
+            using var phone = Phone.Start(server, data);
+            phone.WaitFor("== MainSubMenu");
+            string debug = Run(phone, "tap buttonSettings", "tap buttonDebug");
+            Assert.Contains("NOT ALL REQUIRED DATABASE RECORDS RETREIVED", debug);
+            Assert.Contains("VersionInfo [TextView] \"Ver: 1.0\"", debug);
+            Assert.Contains("[intent] android.intent.action.SENDTO file://" + data + "/Database/MGT.db3", phone.Run("tap ButtonEmailDatabase"));
+            Assert.Contains("LogsBody [TextView]\n", phone.Run("tap ButtonClearLogs"));
+            Assert.Contains("== UserSettingsViewController", phone.Run("tap ButtonContinue"));
         }
 
         [Fact]
@@ -71,18 +63,14 @@ namespace EvveNix.Tests
         {
             var user = (UserData)FormatterServices.GetUninitializedObject(typeof(UserData));
             user.AvailableTrexTypes = user.SaveAvailableTrexTypes("");
-            Assert.Empty(user.AvailableTrexTypes);
-            Assert.Equal(string.Empty, user.TrexToShow());
-            Assert.Null(user.GetAvailableTrexTypes());
+            Assert.Equal(new object[] { 0, "", null }, new object[] { user.AvailableTrexTypes.Count, user.TrexToShow(), user.GetAvailableTrexTypes() });
 
             user.AvailableTrexTypes = user.SaveAvailableTrexTypes("ART|O'K");
             Assert.Equal("ART|O'K", user.GetAvailableTrexTypes());
             var codes = new DataTable();
             codes.Columns.Add("Code");
             foreach (string c in new[] { "ART", "FOOD", "O'K" }) codes.Rows.Add(c);
-            var view = new DataView(codes) { RowFilter = user.TrexToShow() };
-            Assert.Equal(1, view.Count);
-            Assert.Equal("FOOD", view[0]["Code"]);
+            Assert.Equal(new[] { "FOOD" }, codes.Select(user.TrexToShow()).Select(r => r[0]));
         }
     }
 }

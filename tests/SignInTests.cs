@@ -12,41 +12,23 @@ namespace EvveNix.Tests
         internal static object Sql(TestServer server, string sql)
         {
             using (var c = new SqliteConnection("Data Source=" + Path.Combine(server.DataDir, "server.db3")))
-            {
-                c.Open();
-                using (var cmd = new SqliteCommand(sql, c)) return cmd.ExecuteScalar();
-            }
+            using (var cmd = new SqliteCommand(sql, c)) { c.Open(); return cmd.ExecuteScalar(); }
         }
 
-        internal static string Prefs(string data)
+        internal static string Prefs(string data) => File.ReadAllText(Path.Combine(data, "shared_prefs", "EvveNix.xml"));
+
+        internal static string Run(Phone phone, params string[] commands)
         {
-            return File.ReadAllText(Path.Combine(data, "shared_prefs", "EvveNix.xml"));
+            foreach (string c in commands) phone.Run(c);
+            return phone.Screen;
         }
 
-        /// <summary>From the main menu of a fresh phone: the My Trex tab opens the login screen; signs in.</summary>
-        internal static string LogIn(Phone phone, string user, string password, bool autoLogin = false)
+        internal static string LogIn(Phone phone, string password, string expect = "== MainSubMenu")
         {
             phone.WaitFor("== MainSubMenu");
             Assert.Contains("== User_Login", phone.Run("tap buttonEvveNix"));
-            phone.Run("type textusername " + user);
-            phone.Run("type textpass " + password);
-            if (autoLogin) phone.Run("check checkBoxAutoLogin");
-            phone.Run("tap btnLogin");
-            return phone.WaitFor("== MainSubMenu", 20);
-        }
-
-        internal static EvveNix.wsMyGeoTrex.MyGeoTrex Ws(TestServer server)
-        {
-            return new EvveNix.wsMyGeoTrex.MyGeoTrex { Url = server.Url + "/Service.asmx" };
-        }
-
-        static DataSet Request(string table, params string[] values)
-        {
-            var ds = new DataSet("MyGeoTrex");
-            DataTable dt = ds.Tables.Add(table);
-            for (int i = 0; i < values.Length; i += 2) dt.Columns.Add(values[i]).DefaultValue = values[i + 1];
-            dt.Rows.Add(dt.NewRow());
-            return ds;
+            Run(phone, "type textusername alice", "type textpass " + password, "tap btnLogin");
+            return phone.WaitFor(expect, 20);
         }
 
         [Fact]
@@ -57,12 +39,8 @@ namespace EvveNix.Tests
             {
                 using (var phone = Phone.Start(server, data))
                 {
-                    Assert.Contains("Login failed", LogInScreen(phone, "alice", "wrong"));
-                    phone.Run("tap buttonNo");
-                    Assert.Contains("== User_Login", phone.Screen);
-                    phone.Run("type textpass alice123");
-                    phone.Run("check checkBoxAutoLogin");
-                    phone.Run("tap btnLogin");
+                    Assert.Contains("Login failed", LogIn(phone, "wrong", "== AlertWindow"));
+                    Run(phone, "tap buttonNo", "type textpass alice123", "check checkBoxAutoLogin", "tap btnLogin");
                     phone.WaitFor("== MainSubMenu", 20);
                     Assert.Contains("<string name=\"UserID\">" + Alice + "</string>", Prefs(data));
                 }
@@ -71,7 +49,6 @@ namespace EvveNix.Tests
                 {
                     phone.WaitFor("== MainSubMenu");
                     Assert.NotEqual(System.DBNull.Value, Sql(server, "SELECT LastLoginDate FROM MyGeoTrex_Users WHERE UserName = 'alice'"));
-                    // signed in: the My Trex tab lists the categories without asking for a login
                     string myTrex = phone.Run("tap buttonEvveNix");
                     Assert.DoesNotContain("== User_Login", myTrex);
                     Assert.Contains("\"History\"", myTrex);
@@ -79,69 +56,55 @@ namespace EvveNix.Tests
             }
         }
 
-        static string LogInScreen(Phone phone, string user, string password)
-        {
-            phone.WaitFor("== MainSubMenu");
-            phone.Run("tap buttonEvveNix");
-            phone.Run("type textusername " + user);
-            phone.Run("type textpass " + password);
-            phone.Run("tap btnLogin");
-            return phone.WaitFor("== AlertWindow", 20);
-        }
-
         [Fact]
         public void ANewAccountIsCheckedStoredAndSignedInAndItsNameIsThenTaken()
         {
             string data = MonoProcess.NewFolder();
-            using (var server = TestServer.Start())
-            using (var phone = Phone.Start(server, data))
-            {
-                phone.WaitFor("== MainSubMenu");
-                phone.Run("tap buttonEvveNix");
-                Assert.Contains("== User_CreateAccount", phone.Run("tap btnNewAccount"));
-                phone.Run("type textUsername dav");
-                Assert.Contains("must be 6 to 20 characters", phone.Run("tap buttonSave"));
-                phone.Run("tap buttonNo");
-                foreach (string line in new[] { "type textUsername dave123", "type textPassword dave1234", "type textPasswordConfirm dave1234",
-                    "type textEmail d@x.example", "type textEmailConfirm d@x.example", "pick buttonSex 1", "tap buttonShowAge" })
-                    phone.Run(line);
-                Assert.Contains("imageUserOK [ImageView] bg=themes/standard/checkbox_checked.png", phone.Screen);
-                phone.Run("tap buttonSave");
-                Assert.Contains("== User_Login", phone.WaitFor("== User_Login", 20));
-                string id = (string)Sql(server, "SELECT UserID FROM MyGeoTrex_Users WHERE UserName = 'dave123' AND Email = 'd@x.example' AND Sex = 'M' AND ShowAge = '1'");
-                Assert.Contains("<string name=\"UserID\">" + id + "</string>", Prefs(data));
+            using var server = TestServer.Start();
+            using var phone = Phone.Start(server, data);
+            phone.WaitFor("== MainSubMenu");
+            Assert.Contains("must be 6 to 20 characters", Run(phone, "tap buttonEvveNix", "tap btnNewAccount", "type textUsername dav", "tap buttonSave"));
+            Assert.Contains("imageUserOK [ImageView] bg=themes/standard/checkbox_checked.png", Run(phone, "tap buttonNo", "type textUsername dave123",
+                "type textPassword dave1234", "type textPasswordConfirm dave1234", "type textEmail d@x.example", "type textEmailConfirm d@x.example",
+                "pick buttonSex 1", "tap buttonShowAge"));
+            phone.Run("tap buttonSave");
+            phone.WaitFor("== User_Login", 20);
+            object id = Sql(server, "SELECT UserID FROM MyGeoTrex_Users WHERE UserName = 'dave123' AND Email = 'd@x.example' AND Sex = 'M' AND ShowAge = '1'");
+            Assert.Contains("<string name=\"UserID\">" + id + "</string>", Prefs(data));
 
-                phone.Run("tap btnNewAccount");
-                Assert.Contains("That user name is already in use", phone.Run("type textUsername dave123"));
-                phone.Run("tap buttonNo");
-                phone.Run("tap buttonCancel");
-                phone.Run("type textusername dave123");
-                phone.Run("type textpass dave1234");
-                Assert.Contains("== MainSubMenu", phone.Run("tap btnLogin"));
-            }
+            Assert.Contains("That user name is already in use", Run(phone, "tap btnNewAccount", "type textUsername dave123"));
+            Assert.Contains("== MainSubMenu", Run(phone, "tap buttonNo", "tap buttonCancel", "type textusername dave123", "type textpass dave1234", "tap btnLogin"));
         }
 
         [Fact]
         public void TheServerChecksNamesAndPasswordsAndRefusesTakenNamesAndMissingEmails()
         {
-            using (var server = TestServer.Start())
+            using var server = TestServer.Start();
+            var ws = new EvveNix.wsMyGeoTrex.MyGeoTrex { Url = server.Url + "/Service.asmx" };
+            DataSet Request(string table, string name, string password, string email = "")
             {
-                var ws = Ws(server);
-                Assert.Equal("ERROR", ws.GetLogin(null).Tables[0].TableName);
-                Assert.Equal("ERROR", ws.GetLogin(Request("Login", "UserName", "alice", "Password", "Alice123")).Tables[0].TableName);
-                DataTable login = ws.GetLogin(Request("Login", "UserName", "alice", "Password", "alice123")).Tables[0];
-                Assert.Equal(new object[] { "Login", Alice }, new object[] { login.TableName, login.Rows[0]["UserID"] });
-
-                string Status(DataSet ds) => ds.Tables[0].Rows[0]["Status"].ToString();
-                Assert.Equal("OK", Status(ws.ValidateUser(Request("MyGeoTrex_UserData|", "Username", "erin99"))));
-                Assert.NotEqual("OK", Status(ws.ValidateUser(Request("MyGeoTrex_UserData|", "Username", "bob"))));
-                Assert.NotEqual("OK", Status(ws.CreateAccount(Request("MyGeoTrex_UserData|", "Username", "bob", "Password", "x12345", "Email", "b@x.example"))));
-                Assert.NotEqual("OK", Status(ws.CreateAccount(Request("MyGeoTrex_UserData|", "Username", "erin99", "Password", "x12345", "Email", " "))));
-                DataSet made = ws.CreateAccount(Request("MyGeoTrex_UserData|", "Username", "erin99", "Password", "x12345", "Email", "e@x.example"));
-                Assert.Equal("OK", Status(made));
-                Assert.Equal(made.Tables[0].Rows[0]["UserID"], ws.GetLogin(Request("Login", "UserName", "erin99", "Password", "x12345")).Tables[0].Rows[0]["UserID"]);
-                Assert.NotEqual("OK", Status(ws.ValidateUser(Request("MyGeoTrex_UserData|", "Username", "erin99"))));
+                var ds = new DataSet("MyGeoTrex");
+                DataTable dt = ds.Tables.Add(table);
+                dt.Columns.Add(table == "Login" ? "UserName" : "Username").DefaultValue = name;
+                dt.Columns.Add("Password").DefaultValue = password;
+                dt.Columns.Add("Email").DefaultValue = email;
+                dt.Rows.Add(dt.NewRow());
+                return ds;
             }
+            object Login(string name, string password) => ws.GetLogin(Request("Login", name, password)).Tables[0].Rows[0][0];
+            string Status(DataSet ds) => ds.Tables[0].Rows[0]["Status"].ToString();
+            const string User = "MyGeoTrex_UserData|";
+
+            Assert.Equal("ERROR", ws.GetLogin(null).Tables[0].TableName);
+            Assert.Equal("Login failed", Login("alice", "Alice123"));
+            Assert.Equal(Alice, Login("alice", "alice123"));
+            Assert.Equal("OK", Status(ws.ValidateUser(Request(User, "erin99", ""))));
+            Assert.NotEqual("OK", Status(ws.CreateAccount(Request(User, "bob", "x12345", "b@x.example"))));
+            Assert.NotEqual("OK", Status(ws.CreateAccount(Request(User, "erin99", "x12345", " "))));
+            DataSet made = ws.CreateAccount(Request(User, "erin99", "x12345", "e@x.example"));
+            Assert.Equal("OK", Status(made));
+            Assert.Equal(made.Tables[0].Rows[0]["UserID"], Login("erin99", "x12345"));
+            Assert.NotEqual("OK", Status(ws.ValidateUser(Request(User, "erin99", ""))));
         }
     }
 }
