@@ -253,7 +253,8 @@ namespace EvveNix
 
         /// <summary>
         /// Opens AlertWindow over AlertWindowContext. The pressed button comes back through
-        /// MSGButtonResult and MSGButtonResultIndex once ActivityComplete is set again.
+        /// MSGButtonResult and MSGButtonResultIndex once ActivityComplete is set again. A message
+        /// given as text has no code for AlertWindow to read its buttons from.
         /// </summary>
         public static void AlertMessage(string[] AlertMessage, string Caption, bool Modal, bool FullScreen, bool ShowClose)
         {
