@@ -151,8 +151,8 @@ namespace EvveNix
 
             dvItems = new DataView(Globals.dsCurrentGeoTrexpedition.Tables["MyGeoTrex_Trex_Main_Items"]);
             dvItems.RowFilter = currentFilter;
-            // Distance sort is the default. ShowLevels, called below, switches the sort to Level
-            // whenever any item has a level, and the distance order is not restored afterwards.
+            // Distance sort is the default. ShowLevels, called below, sorts by Level while it
+            // finds the levels and then restores the distance order.
             dvItems.Sort = "DistanceInMeters";
 
             slider.Visibility = ViewStates.Gone;
@@ -226,6 +226,15 @@ namespace EvveNix
                 ActivityIndicator = v4_ActivityIndicator;
                 Background = v4_Background;
             }
+        }
+        //-------------------------------------------------------------------
+        // Name: Finish
+        // Desc: Releases the events (the GPS one too) as the screen closes
+        //-------------------------------------------------------------------
+        public override void Finish()
+        {
+            base.Finish();
+            Dispose();
         }
         //-------------------------------------------------------------------
         // Name: Dispose
@@ -379,6 +388,7 @@ namespace EvveNix
                         intButtonID++;
                     }
                 }
+                dvItems.Sort = "DistanceInMeters";
             }
             else
             {
@@ -991,12 +1001,12 @@ namespace EvveNix
         //-------------------------------------------------------------------
         private void buttonLevel_Click(object sender, EventArgs e)
         {
-            // Keeps the search text and adds the level, but drops any keypad filter. The tiles are
-            // not redrawn here, so the new filter shows only at the next refresh.
+            // Keeps the search text and adds the level, but drops any keypad filter.
             if (currentFilter != string.Empty)
                 dvItems.RowFilter = "DescriptionShort LIKE '%" + EscapeFilterValue(currentFilter) + "%' AND Level='" + EscapeFilterValue(((Button)sender).Text) + "'";
             else
                 dvItems.RowFilter = "Level='" + EscapeFilterValue(((Button)sender).Text) + "'";
+            SetupCurrentViews(currIndex);
         }
         //-------------------------------------------------------------------
         // Name: buttonImage_Click
@@ -1015,8 +1025,8 @@ namespace EvveNix
         //-------------------------------------------------------------------
         private void buttonVideo_Click(object sender, EventArgs e)
         {
-            // Path is never assigned in this class, so it remains an empty string. The player is
-            // not kept or released after it starts.
+            // The player is not kept or released after it starts.
+            Path = dvItems.Table.Select("GUID='" + v1_buttonImage.Tag + "'")[0]["MediaVideoFilename"].ToString();
             Android.Media.MediaPlayer player = new Android.Media.MediaPlayer();
             player.SetDataSource(Path);
             player.Prepare();
@@ -1029,6 +1039,7 @@ namespace EvveNix
         private void buttonSound_Click(object sender, EventArgs e)
         {
             // Play sound
+            Path = dvItems.Table.Select("GUID='" + v1_buttonImage.Tag + "'")[0]["MediaSoundFilename"].ToString();
             Android.Media.MediaPlayer player = new Android.Media.MediaPlayer();
             player.SetDataSource(Path);
             player.Prepare();

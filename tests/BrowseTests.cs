@@ -54,7 +54,7 @@ namespace EvveNix.Tests
                 var miles = Seen.Values(screen, "TrexMap_Footer_labelSelectedTrexDistance").Select(d => double.Parse(d.Replace(" mi", ""))).ToArray();
                 Assert.True(miles[0] == 0.25 && miles.SequenceEqual(miles.OrderBy(d => d)));
 
-                Func<string, int> thumbs = x => Regex.Matches(x, @"Generic_imageIcon \[ImageView\]\n").Count;
+                Func<string, int> thumbs = x => Regex.Matches(x, @"Generic_imageIcon \[ImageView\] bg=\(image").Count;
                 Assert.Equal(8, thumbs(Seen.Until(phone, x => thumbs(x) >= 8)));
                 phone.Run("seek lvTrexListings 15");
                 Assert.Equal(24, Seen.Trexes(phone.WaitFor("    row 23:")).Distinct().Count());
