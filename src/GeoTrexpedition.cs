@@ -296,12 +296,13 @@ namespace EvveNix
 
         /// <summary>
         /// This hides Activity.Dispose with "new" and is called from Finish. Click handlers are
-        /// removed first, then the global tour data, the events object, the caches and any pending
+        /// removed first and the notifier follows the user's setting again, then the global tour data, the events object, the caches and any pending
         /// item loader are released and nulled.
         /// </summary>
         public new void Dispose()
         {
             RemoveEvents();
+            Globals.EnableNotifier = Globals.UserData.AutoNotify;
 
             Globals.dsCurrentGeoTrexpedition.Tables.Clear();
             Globals.dsCurrentGeoTrexpedition.Dispose();

@@ -296,8 +296,12 @@ namespace EvveNix
             {
                 Globals.dtGeoItemsCloseBy = Globals.wsEvveNix.GetMyGeoTrexGetTrexTypes();
                 Globals.dvGeoItemsCloseBy = new DataView(Globals.dtGeoItemsCloseBy);
-                Globals.dvGeoItemsCloseBy.RowFilter = Globals.UserData.TrexToShow();
-                Globals.dvGeoItemsCloseBy.Sort = "Description";
+                // Offline there is no table, and a view without one cannot filter or sort.
+                if (Globals.dtGeoItemsCloseBy != null)
+                {
+                    Globals.dvGeoItemsCloseBy.RowFilter = Globals.UserData.TrexToShow();
+                    Globals.dvGeoItemsCloseBy.Sort = "Description";
+                }
             }
             
             if (!this.tabs.TryGetValue(Convert.ToInt16(this.labelEvveNix.Tag.ToString()), out currentTab))
@@ -332,7 +336,7 @@ namespace EvveNix
                 this.tabs.Remove(iKey);
                 Globals.dtGeoItemsFeatured = Globals.wsEvveNix.GetMyGeoTrexGetTrexTypes();
                 Globals.dvGeoItemsFeatured = new DataView(Globals.dtGeoItemsFeatured);
-                Globals.dvGeoItemsFeatured.Sort = "Description";
+                if (Globals.dtGeoItemsFeatured != null) Globals.dvGeoItemsFeatured.Sort = "Description";
             }
 
             if (!this.tabs.TryGetValue(Convert.ToInt16(this.labelSelectATrex.Tag.ToString()), out currentTab))

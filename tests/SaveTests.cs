@@ -23,7 +23,7 @@ namespace EvveNix.Tests
             }
             using (var phone = Phone.Start(null, data))
             {
-                phone.WaitFor("== MainSubMenu");
+                Assert.DoesNotContain("[crash]", phone.WaitFor("== MainSubMenu"));
                 phone.Run("tap buttonSaved");
                 phone.Run("pick lvTrexCategories 1");
                 Assert.Contains("\"Courthouse Square Walk\"", phone.Run("row lvTrexListings 0 Generic_buttonSelecttrex"));
