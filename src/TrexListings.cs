@@ -552,9 +552,9 @@ namespace EvveNix {
 			previousPosition = 0;
 			previousTotal = 0;
 
-			// Clearing the close-by table makes the next load take the first-page branch. This
-			// throws if the table is already null.
-			Globals.dtGeoTrexpeditionsCloseBy.Dispose();
+			// Clearing the close-by table makes the next load take the first-page branch. The
+			// saved and user listings have none.
+			Globals.dtGeoTrexpeditionsCloseBy?.Dispose();
 			Globals.dtGeoTrexpeditionsCloseBy = null;
 			ThreadPool.QueueUserWorkItem((o) => FillDataThreaded());
 		}
@@ -571,7 +571,7 @@ namespace EvveNix {
 			previousPosition = 0;
 			previousTotal = 0;
 
-			Globals.dtGeoTrexpeditionsCloseBy.Dispose();
+			Globals.dtGeoTrexpeditionsCloseBy?.Dispose();
 			Globals.dtGeoTrexpeditionsCloseBy = null;
 			ThreadPool.QueueUserWorkItem((o) => FillDataThreaded());
 		}

@@ -18,6 +18,7 @@ namespace EvveNix.Tests
                 string menu = phone.Run("tap buttonSaved");
                 Assert.Equal(new[] { "Art", "History" }, Seen.Values(menu, "DataEntry_labelRejectReason"));
                 Assert.Equal(new[] { "Crossroads Murals" }, Seen.Trexes(phone.Run("pick lvTrexCategories 0")));
+                Assert.DoesNotContain("[crash]", phone.Run("tap buttonFeatured"));
                 phone.Run("back");
                 Assert.Equal(new[] { "Courthouse Square Walk" }, Seen.Trexes(phone.Run("pick lvTrexCategories 1")));
             }
