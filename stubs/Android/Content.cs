@@ -67,12 +67,10 @@ namespace Android.Content
 
         public Intent PutExtra(string name, string value) { Extras[name] = value; return this; }
         public Intent PutExtra(string name, bool value) { Extras[name] = value; return this; }
-        public Intent PutExtra(string name, int value) { Extras[name] = value; return this; }
         public Intent PutExtra(string name, string[] value) { Extras[name] = value; return this; }
 
         public string GetStringExtra(string name) => Extras.TryGetValue(name, out var v) ? v as string : null;
         public bool GetBooleanExtra(string name, bool defaultValue) => Extras.TryGetValue(name, out var v) && v is bool b ? b : defaultValue;
-        public int GetIntExtra(string name, int defaultValue) => Extras.TryGetValue(name, out var v) && v is int i ? i : defaultValue;
         public string[] GetStringArrayExtra(string name) => Extras.TryGetValue(name, out var v) ? v as string[] : null;
     }
 
@@ -88,7 +86,6 @@ namespace Android.Content
         ISharedPreferencesEditor PutBoolean(string key, bool value);
         ISharedPreferencesEditor PutFloat(string key, float value);
         ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor PutLong(string key, long value);
         ISharedPreferencesEditor Remove(string key);
         bool Commit();
     }
@@ -170,7 +167,6 @@ namespace Android.Content
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
             public ISharedPreferencesEditor PutFloat(string key, float value) => Put(key, value);
             public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
-            public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
             public ISharedPreferencesEditor Remove(string key) => Put(key, Removed);
 
             public bool Commit()

@@ -71,7 +71,6 @@ namespace Android.Locations
         public const string GpsProvider = "gps";
         internal static readonly LocationManager Instance = new LocationManager();
         private readonly List<ILocationListener> listeners = new List<ILocationListener>();
-        private Location last;
 
         private LocationManager() { }
 
@@ -82,15 +81,10 @@ namespace Android.Locations
 
         public void RemoveUpdates(ILocationListener listener) { lock (listeners) listeners.Remove(listener); }
 
-        public Location GetLastKnownLocation(string provider) => last;
-
-        public bool IsProviderEnabled(string provider) => provider == GpsProvider;
-
         /// <summary>A fix from the device: every listener gets it, on the UI loop.</summary>
         internal int Deliver(double latitude, double longitude)
         {
             var fix = new Location(GpsProvider) { Latitude = latitude, Longitude = longitude };
-            last = fix;
             ILocationListener[] now;
             lock (listeners) now = listeners.ToArray();
             foreach (var l in now) UiLoop.Guarded(() => l.OnLocationChanged(fix));

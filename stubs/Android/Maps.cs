@@ -65,7 +65,6 @@ namespace Android.Gms.Maps
         {
             internal MarkerClickEventArgs(Marker marker) { Marker = marker; }
             public Marker Marker { get; }
-            public bool Handled { get; set; } = true;
         }
     }
 }

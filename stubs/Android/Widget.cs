@@ -77,18 +77,18 @@ namespace Android.Widget
         public int Progress
         {
             get => progress;
-            set => SetProgress(value, false);
+            set => SetProgress(value);
         }
 
-        internal void SetProgress(int value, bool fromUser)
+        internal void SetProgress(int value)
         {
             value = Math.Max(0, Math.Min(max, value));
             if (value == progress) return;
             progress = value;
-            OnProgressChanged(fromUser);
+            OnProgressChanged();
         }
 
-        internal virtual void OnProgressChanged(bool fromUser) { }
+        internal virtual void OnProgressChanged() { }
         internal int MaxSilently { set => max = value; }
         internal int ProgressSilently { set => progress = value; }
     }
@@ -102,22 +102,21 @@ namespace Android.Widget
         public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
         public event EventHandler<StopTrackingTouchEventArgs> StopTrackingTouch;
 
-        internal override void OnProgressChanged(bool fromUser) =>
-            ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, Progress, fromUser));
+        internal override void OnProgressChanged() =>
+            ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, Progress));
 
         /// <summary>The user drags the thumb to <paramref name="value"/> and lets go.</summary>
         internal void UserSeek(int value)
         {
-            SetProgress(value, true);
+            SetProgress(value);
             StopTrackingTouch?.Invoke(this, new StopTrackingTouchEventArgs(this));
         }
 
         public class ProgressChangedEventArgs : EventArgs
         {
-            internal ProgressChangedEventArgs(SeekBar bar, int progress, bool fromUser) { SeekBar = bar; Progress = progress; FromUser = fromUser; }
+            internal ProgressChangedEventArgs(SeekBar bar, int progress) { SeekBar = bar; Progress = progress; }
             public SeekBar SeekBar { get; }
             public int Progress { get; }
-            public bool FromUser { get; }
         }
 
         public class StopTrackingTouchEventArgs : EventArgs
