@@ -295,19 +295,10 @@ namespace EvveNix
         {
             double lat = GPSLocation != null ? GPSLocation.Latitude : 39.1774826049805;
             double lng = GPSLocation != null ? GPSLocation.Longitude : -94.4880981445313;
-            double meters = DistanceInMeters(lat, lng, GeoLat, GeoLong);
+            float[] meters = new float[1];
+            Location.DistanceBetween(lat, lng, GeoLat, GeoLong, meters);
 
-            return UserData.Metric ? (meters / 1000).ToString("0.00") + " km" : (meters / 1609.344).ToString("0.00") + " mi";
-        }
-
-        private static double DistanceInMeters(double lat1, double lng1, double lat2, double lng2)
-        {
-            double dLat = (lat2 - lat1) * Math.PI / 180;
-            double dLng = (lng2 - lng1) * Math.PI / 180;
-            double a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2) +
-                Math.Cos(lat1 * Math.PI / 180) * Math.Cos(lat2 * Math.PI / 180) * Math.Sin(dLng / 2) * Math.Sin(dLng / 2);
-
-            return 6371000 * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
+            return UserData.Metric ? (meters[0] / 1000).ToString("0.00") + " km" : (meters[0] / 1609.344).ToString("0.00") + " mi";
         }
 
         #endregion
