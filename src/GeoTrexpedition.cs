@@ -296,8 +296,8 @@ namespace EvveNix
 
         /// <summary>
         /// This hides Activity.Dispose with "new" and is called from Finish. Click handlers are
-        /// removed first and the notifier follows the user's setting again, then the global tour data, the events object, the caches and any pending
-        /// item loader are released and nulled.
+        /// removed first and the notifier follows the user's setting again, then the global tour
+        /// data, the events object, the caches and any pending item loader are released and nulled.
         /// </summary>
         public new void Dispose()
         {
