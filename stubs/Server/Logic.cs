@@ -300,13 +300,16 @@ namespace EvveNix.Server
             return page;
         }
 
-        public static DataSet MyGeoTrexGetTrexInProximity(DataSet ds)
+        public static DataSet MyGeoTrexGetTrexInProximity(DataSet ds) { return Proximity(ds, "TrexMainInProximity"); }
+
+        /// <summary>The listing around the request's point, in a table of the name the caller checks.</summary>
+        static DataSet Proximity(DataSet ds, string table)
         {
             DataRow r = Row(ds);
             if (r == null) return Error("MyGeoTrex", "No request row");
             string bad = BadPoint(r);
             if (bad != null) return Error("MyGeoTrex", bad);
-            return Reply(Listing(r, "TrexMainInProximity", false), "TrexMainInProximity");
+            return Reply(Listing(r, table, false), table);
         }
 
         static string BadPoint(DataRow r)
@@ -327,14 +330,7 @@ namespace EvveNix.Server
             return Reply(Listing(r, "TrexMainInProximity", true), "TrexMainInProximity");
         }
 
-        public static DataSet MyGeoTrexCloseBy(DataSet ds)
-        {
-            DataRow r = Row(ds);
-            if (r == null) return Error("MyGeoTrex", "No request row");
-            string bad = BadPoint(r);
-            if (bad != null) return Error("MyGeoTrex", bad);
-            return Reply(Listing(r, "TrexCloseBy", false), "TrexCloseBy");
-        }
+        public static DataSet MyGeoTrexCloseBy(DataSet ds) { return Proximity(ds, "TrexCloseBy"); }
 
         // ---------- thumbnails and media ----------
 
