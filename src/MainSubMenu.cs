@@ -328,12 +328,12 @@ namespace EvveNix
 
             this.labelSelectATrex.SetTypeface(Typeface.Default, TypefaceStyle.Bold);
                      
+            // iKey duplicates the key computed again below and is not used afterwards.
             int iKey = Convert.ToInt16(this.labelSelectATrex.Tag.ToString());
 
             // Unlike the other tabs, this view applies no RowFilter, so every type is listed.
             if (Globals.dtGeoItemsFeatured == null)
             {
-                this.tabs.Remove(iKey);
                 Globals.dtGeoItemsFeatured = Globals.wsEvveNix.GetMyGeoTrexGetTrexTypes();
                 Globals.dvGeoItemsFeatured = new DataView(Globals.dtGeoItemsFeatured);
                 if (Globals.dtGeoItemsFeatured != null) Globals.dvGeoItemsFeatured.Sort = "Description";

@@ -362,7 +362,7 @@ namespace EvveNix {
 
 		/// <summary>
 		/// Releases this screen's views and every shared listing table in Globals, so any other
-		/// screen reading those globals sees null afterwards.
+		/// screen reading those globals sees null afterwards. The menu's category tables stay.
 		/// </summary>
 		public void Dispose() {
 			RemoveEvents();
@@ -382,14 +382,6 @@ namespace EvveNix {
 			if (Globals.dtGeoTrexpeditionsCloseBy != null) {
 				Globals.dtGeoTrexpeditionsCloseBy.Dispose();
 				Globals.dtGeoTrexpeditionsCloseBy = null;
-			}
-			if (Globals.dvGeoItemsFeatured != null) {
-				Globals.dvGeoItemsFeatured.Dispose();
-				Globals.dvGeoItemsFeatured = null;
-			}
-			if (Globals.dtGeoItemsFeatured != null) {
-				Globals.dtGeoItemsFeatured.Dispose();
-				Globals.dtGeoItemsFeatured = null;
 			}
 			if (Globals.dvGeoTrexpeditionsSaved != null) {
 				Globals.dvGeoTrexpeditionsSaved.Dispose();

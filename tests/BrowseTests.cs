@@ -62,7 +62,7 @@ namespace EvveNix.Tests
                 phone.Run("tap buttonFeatured");
                 Assert.Equal(new[] { "Courthouse Square Walk", "Railroad Depot Trail", "Union Station Stroll", "Jesse James Bank" },
                     Seen.Trexes(Seen.Until(phone, x => Seen.Trexes(x).Length < 20)));
-                Assert.Contains("== MainSubMenu", phone.Run("back"));
+                Assert.Equal(new[] { "Art", "Food", "History", "Nature" }, Seen.Values(phone.Run("back"), "DataEntry_labelRejectReason"));
             }
         }
 

@@ -11,7 +11,7 @@ namespace EvveNix.Tests
             using (var server = TestServer.Start())
             using (var phone = Seen.Menu(server))
             {
-                foreach (string c in new[] { "pick lvTrexCategories 2", "row lvTrexListings 0 Generic_buttonSelecttrex", "back", "back", "tap buttonSelectATrex" }) phone.Run(c);
+                foreach (string c in new[] { "pick lvTrexCategories 2", "row lvTrexListings 0 Generic_buttonSelecttrex", "back", "back" }) phone.Run(c);
                 phone.Run("gps 39.18108 -94.4881");
                 string screen = phone.WaitFor("== GeoTrexpeditionNotifierView");
                 Assert.Equal(new[] { "Courthouse Square Walk", "Pioneer Trails Loop" }, Seen.Trexes(screen).Take(2));

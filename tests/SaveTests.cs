@@ -14,7 +14,7 @@ namespace EvveNix.Tests
             using (var phone = Seen.Menu(server, data))
             {
                 foreach (string c in new[] { "pick lvTrexCategories 2", "row lvTrexListings 0 Generic_buttonSave", "back",
-                    "tap buttonSelectATrex", "pick lvTrexCategories 0", "row lvTrexListings 1 Generic_buttonSave", "back" }) phone.Run(c);
+                    "pick lvTrexCategories 0", "row lvTrexListings 1 Generic_buttonSave", "back" }) phone.Run(c);
                 string menu = phone.Run("tap buttonSaved");
                 Assert.Equal(new[] { "Art", "History" }, Seen.Values(menu, "DataEntry_labelRejectReason"));
                 Assert.Equal(new[] { "Crossroads Murals" }, Seen.Trexes(phone.Run("pick lvTrexCategories 0")));
