@@ -222,6 +222,12 @@ namespace EvveNix
                 
             case Globals.TrexCategory.MyTrex:
                 intentMainSubMenu.PutExtra("TrexMode", "mytrex");
+                // Only a signed-in user has trexes of their own to list.
+                if (!Globals.UserData.LoggedIn)
+                {
+                    Globals.pd.Dismiss();
+                    intentMainSubMenu = new Intent(this, typeof(User_Login));
+                }
                 this.StartActivity(intentMainSubMenu);
                 break;                        
             }            
@@ -313,7 +319,7 @@ namespace EvveNix
             this.SetupCurrentTab();
             
             // User is not logged into EvveNix account
-            if (Globals.UserData.UserName == null || Globals.UserData.UserName == string.Empty)
+            if (!Globals.UserData.LoggedIn)
             {
                 Android.Content.Intent intentUserLogin = new Intent(this, typeof(User_Login));
                 this.StartActivity(intentUserLogin);                                

@@ -102,6 +102,7 @@ namespace EvveNix
 			{
 				Globals.UserData.AvailableTrexTypes.Add(dr["Code"].ToString());
 			}
+			Globals.UserData.Save();
 			buttonCheckBox.SetBackgroundDrawable((buttonChecked == true) ? Globals.ImageChecked : Globals.ImageUnChecked);
 		}
 	}

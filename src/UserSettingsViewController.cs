@@ -337,6 +337,8 @@ namespace EvveNix
 			buttonTutorial.Click						-= new EventHandler(buttonTutorial_Click);
 			buttonTwitter.Click							-= new EventHandler(buttonTwitter_Click);
 			lvTrexTypes.ItemClick						-= new EventHandler<AdapterView.ItemClickEventArgs>(lvTrexTypes_ItemClick);
+			buttonDistanceIn.ItemSelected				-= new EventHandler<AdapterView.ItemSelectedEventArgs>(buttonDistanceIn_ItemClick);
+			buttonDefaultLanguage.ItemSelected			-= new EventHandler<AdapterView.ItemSelectedEventArgs>(buttonDefaultLanguage_ItemClick);
 		}
 		private void lvTrexTypes_ItemClick (object sender, AdapterView.ItemClickEventArgs e)
 		{
@@ -345,7 +347,7 @@ namespace EvveNix
 		/// <summary>
 		/// The same button links and unlinks the account. A non-empty token means the account is
 		/// linked, so a click clears both the token and its secret. The checkbox image is reset at
-		/// once, but nothing is persisted here.
+		/// once and the change is saved.
 		/// </summary>
 		private void buttonTwitter_Click (object sender, EventArgs e)
 		{
@@ -355,6 +357,7 @@ namespace EvveNix
 				buttonTwitter.SetBackgroundDrawable(Globals.ImageUnChecked);
 				Globals.UserData.TwitterToken = string.Empty;
 				Globals.UserData.TwitterTokenSecret = string.Empty;
+				Globals.UserData.Save();
 			}
 			else
 			{
@@ -427,6 +430,7 @@ namespace EvveNix
 				buttonFacebook.SetBackgroundDrawable(Globals.ImageUnChecked);
 				Globals.UserData.FacebookToken = string.Empty;
 				Globals.UserData.FacebookTokenExpires = DateTime.Parse("1/1/1900");
+				Globals.UserData.Save();
 			}
 			else
 			{

@@ -73,7 +73,13 @@ namespace EvveNix.Tests
             Assert.Contains("<string name=\"UserID\">" + id + "</string>", Prefs(data));
 
             Assert.Contains("That user name is already in use", Run(phone, "tap btnNewAccount", "type textUsername dave123"));
-            Assert.Contains("== MainSubMenu", Run(phone, "tap buttonNo", "tap buttonCancel", "type textusername dave123", "type textpass dave1234", "tap btnLogin"));
+            phone.Dispose();
+
+            using var again = Phone.Start(server, data);
+            again.WaitFor("== MainSubMenu");
+            Assert.Contains("== User_Login", Run(again, "tap buttonEvveNix", "tap buttonCancel", "pick lvTrexCategories 0"));
+            Assert.Contains("== MainSubMenu", Run(again, "type textusername dave123", "type textpass dave1234", "tap btnLogin"));
+            Assert.Contains("== TrexListings", again.Run("pick lvTrexCategories 0"));
         }
 
         [Fact]

@@ -71,18 +71,24 @@ namespace EvveNix.Tests
         public void FacebookLinkedFromSettingsUnlinksOnASecondTapAndPostsToTheWall()
         {
             string data = MonoProcess.NewFolder();
+            string token;
             using (var server = TestServer.Start())
-            using (var phone = Phone.Start(server, data))
             {
+                using (var first = Phone.Start(server, data))
+                {
+                    first.WaitFor("== MainSubMenu");
+                    first.Run("tap buttonSettings");
+                    first.Run("tap buttonFacebook");
+                    first.WaitFor("You are now signed in.");
+                    first.Run("tap buttonNo");
+                    Assert.Contains("buttonFacebook [ImageButton] bg=themes/standard/checkbox_checked.png", first.Screen);
+                    token = Regex.Match(Prefs(data), "name=\"FacebookToken\">(\\w+)<").Groups[1].Value;
+                    Assert.NotEqual("", token);
+                    Assert.Contains("buttonFacebook [ImageButton] bg=themes/standard/checkbox_unchecked.png", first.Run("tap buttonFacebook"));
+                }
+                using var phone = Phone.Start(server, data);
                 phone.WaitFor("== MainSubMenu");
-                phone.Run("tap buttonSettings");
-                phone.Run("tap buttonFacebook");
-                phone.WaitFor("You are now signed in.");
-                phone.Run("tap buttonNo");
-                Assert.Contains("buttonFacebook [ImageButton] bg=themes/standard/checkbox_checked.png", phone.Screen);
-                string token = Regex.Match(Prefs(data), "name=\"FacebookToken\">(\\w+)<").Groups[1].Value;
-                Assert.NotEqual("", token);
-                Assert.Contains("buttonFacebook [ImageButton] bg=themes/standard/checkbox_unchecked.png", phone.Run("tap buttonFacebook"));
+                Assert.Contains("buttonFacebook [ImageButton] bg=themes/standard/checkbox_unchecked.png", phone.Run("tap buttonSettings"));
                 phone.Run("tap buttonFacebook");
                 phone.WaitFor("You are now signed in.");
                 phone.Run("tap buttonNo");
