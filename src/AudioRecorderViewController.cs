@@ -61,15 +61,7 @@ namespace EvveNix
 			SetupTheme();			
 			SetupLabels();
 			SetupEvents();
-			
-			// MediaRecorder requires this order: audio source, then output format, then encoder,
-			// then output file, then Prepare. Calling them in any other order throws
-			// IllegalStateException.
-			recorder.SetAudioSource(AudioSource.Mic);
-			recorder.SetOutputFormat(OutputFormat.ThreeGpp);
-			recorder.SetAudioEncoder(AudioEncoder.AmrNb);
-			recorder.SetOutputFile( Globals.BaseDir + "/" + Globals.drTemp["GUID"].ToString() + ".3gpp");
-			recorder.Prepare();
+			SetupRecorder();
 			
 			// Prepare reads the file now, so the file must already exist when the screen opens. A
 			// recording made on this screen is not reloaded into the player.
@@ -101,6 +93,18 @@ namespace EvveNix
 			buttonDelete					= FindViewById<Button>(Resource.Id.buttonStop);
 
 			buttonSave						= FindViewById<ImageButton>(Resource.Id.buttonSave);
+		}
+		
+		private void SetupRecorder()
+		{
+			// MediaRecorder requires this order: audio source, then output format, then encoder,
+			// then output file, then Prepare. Calling them in any other order throws
+			// IllegalStateException.
+			recorder.SetAudioSource(AudioSource.Mic);
+			recorder.SetOutputFormat(OutputFormat.ThreeGpp);
+			recorder.SetAudioEncoder(AudioEncoder.AmrNb);
+			recorder.SetOutputFile( Globals.BaseDir + "/" + Globals.drTemp["GUID"].ToString() + ".3gpp");
+			recorder.Prepare();
 		}
 		
 		private void SetupTheme()
@@ -191,7 +195,7 @@ namespace EvveNix
 		private void buttonRecord_Click (object sender, EventArgs e)
 		{
 			// Each press toggles recording. Stopping also resets the recorder, which returns it to
-			// the initial state, so recording again needs the full setup to be repeated first.
+			// the initial state, so the full setup is repeated at once for the next recording.
 			IsRecording = !IsRecording;
 			if(IsRecording)
 			{	
@@ -201,6 +205,7 @@ namespace EvveNix
 			{
 				recorder.Stop();
 				recorder.Reset();
+				SetupRecorder();
 			}
 		}
 		

@@ -220,19 +220,6 @@ namespace EvveNix
             }
             catch (Exception ex) { Globals.WriteLogFile("GeoTrexEvents-->HandleTimerElapsed: " + ex.Message + "\n" + ex.StackTrace); }
             
-            //dispose progress dialog
-            if (Globals.pd != null)
-            {
-                // The dialog shown while loading from the server is closed here, after the first
-                // pass, on the UI thread.
-                this.activity.RunOnUiThread(() =>
-                {
-                    Globals.pd.Dismiss();
-                    Globals.pd.Dispose();
-                    Globals.pd = null;
-                });
-            }
-            
             timer.Enabled = true;
             timer.Start();
         }
@@ -370,6 +357,19 @@ namespace EvveNix
 
         void HandleWsMGTMyGeoTrexGetEventsCompleted(object sender, EvveNix.wsMyGeoTrex.MyGeoTrexGetEventsCompletedEventArgs args)
         {
+            //dispose progress dialog
+            if (Globals.pd != null)
+            {
+                // The dialog shown while loading from the server is closed here, once the answer
+                // has come, on the UI thread.
+                this.activity.RunOnUiThread(() =>
+                {
+                    Globals.pd.Dismiss();
+                    Globals.pd.Dispose();
+                    Globals.pd = null;
+                });
+            }
+            
             try
             {
                 // Check for Data...

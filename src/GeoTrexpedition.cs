@@ -540,14 +540,13 @@ namespace EvveNix
         }
 
         /// <summary>
-        /// On completion the player is stopped but kept, so the next tap goes through the toggle
-        /// branch rather than creating a new player.
+        /// On completion the player is kept, so the next tap goes through the toggle branch and
+        /// plays it again rather than creating a new player.
         /// </summary>
         void player_Completion(object sender, EventArgs e)
         {
             RunOnUiThread(() =>
             {
-                player.Stop();
                 buttonSound.SetBackgroundDrawable(Globals.ImageSound);
             });
         }

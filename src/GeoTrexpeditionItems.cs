@@ -319,9 +319,6 @@ namespace EvveNix
 		void player_Completion (object sender, EventArgs e)
 		{
 			RunOnUiThread(()=> {
-				// After Stop the player cannot start again without a new prepare, yet it stays
-				// non-null, so later taps call Start on a stopped player.
-				player.Stop();
 				buttonSound.SetBackgroundDrawable(Globals.ImageSound);
 			});	
 		}		

@@ -29,6 +29,10 @@ namespace EvveNix.Tests
                 string paused = phone.Run("tap buttonSound");
                 Assert.Contains("[media] paused " + server.Url + "/media/courthouse.mp3", paused);
                 Assert.Contains("buttonSound [ImageButton] bg=themes/standard/button_play_iphone.png", paused);
+
+                phone.Run("tap buttonSound");
+                phone.WaitFor("[media] stopped " + server.Url + "/media/courthouse.mp3");   // played to its end
+                Assert.Contains("[media] playing " + server.Url + "/media/courthouse.mp3", phone.Run("tap buttonSound"));
             }
         }
 
@@ -74,6 +78,8 @@ namespace EvveNix.Tests
                 string file = Path.Combine(data, Courthouse + ".3gpp");
                 Assert.Contains("== AudioRecorderViewController", phone.Run("start AudioRecorderViewController"));
                 Assert.Contains("[media] recording " + file, phone.Run("tap buttonRecord"));
+                Assert.DoesNotContain("[crash]", phone.Run("tap buttonRecord"));
+                Assert.Contains("[media] recording " + file, phone.Run("tap buttonRecord"));   // a second recording
                 Assert.DoesNotContain("[crash]", phone.Run("tap buttonRecord"));
                 Assert.True(new FileInfo(file).Length > 0);
                 Assert.Contains("[media] playing " + file, phone.Run("tap buttonPlay"));

@@ -120,6 +120,7 @@ namespace EvveNix.Tests
                 Assert.Contains("== GeoTrexpeditionItems", screen);
                 Assert.Contains("labelLongDescription [TextView] \"Stop 2: Old Bank Corner.", screen);
                 Assert.DoesNotContain("[crash]", Run(phone, "tap buttonExitGeoTrex\ntap buttonExit\nback\ngps 39.181 -94.489"));   // the scroller let go of the GPS
+                Assert.DoesNotContain("[progress]", Run(phone, "row lvTrexListings 1 Generic_buttonSelecttrex\ntap buttonContinue\nwait 2"));   // Pioneer Trails Loop has no events
             }
         }
 

@@ -12,7 +12,7 @@ namespace Android.Media
         internal const int PrepareMs = 200, DurationMs = 3000;
         internal readonly object Owner;
         internal string Source;
-        internal string State = "idle";   // idle, prepared, playing, paused, stopped
+        internal string State = "idle";   // idle, prepared, playing, paused, completed, stopped
         private bool prepared, startWhenPrepared;
         private int generation;
         private readonly Action prepared_, completion;
@@ -58,6 +58,7 @@ namespace Android.Media
 
         internal void Start()
         {
+            if (State == "stopped") throw new InvalidOperationException("IllegalStateException: start called in state stopped");
             if (!prepared) { startWhenPrepared = true; return; }
             if (State == "playing") return;
             State = "playing";
@@ -65,7 +66,7 @@ namespace Android.Media
             UiLoop.PostDelayed(DurationMs, () =>
             {
                 if (g != generation || State != "playing") return;
-                State = "stopped";
+                State = "completed";
                 completion();
             });
         }
@@ -126,7 +127,7 @@ namespace Android.Media
         {
             if (OutputFile == null) throw new InvalidOperationException("IllegalStateException: no output file");
             Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(OutputFile)));
-            using (System.IO.File.Create(OutputFile)) { }
+            using (new FileStream(OutputFile, FileMode.OpenOrCreate)) { }
         }
 
         public void Start()
