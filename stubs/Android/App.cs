@@ -106,7 +106,7 @@ namespace Android.App
         public void SetIcon(int iconId) { Icon = iconId; }
     }
 
-    public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
+    public enum ProgressDialogStyle { Spinner = 0 }
 
     /// <summary>A dialog with a spinning wheel and a message.</summary>
     public class ProgressDialog : AlertDialog

@@ -44,7 +44,7 @@ namespace Android.Content
 
     public class ContextWrapper : Context { }
 
-    public enum FileCreationMode { Private = 0, WorldReadable = 1, WorldWriteable = 2, Append = 32768 }
+    public enum FileCreationMode { Private = 0 }
 
     /// <summary>What to start: an activity class of the app, or an action for another app.</summary>
     public class Intent : Java.Lang.Object
@@ -86,7 +86,6 @@ namespace Android.Content
         ISharedPreferencesEditor PutBoolean(string key, bool value);
         ISharedPreferencesEditor PutFloat(string key, float value);
         ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor Remove(string key);
         bool Commit();
     }
 
@@ -122,7 +121,6 @@ namespace Android.Content
                     case "boolean": values[key] = v == "true"; break;
                     case "float": values[key] = float.Parse(v, inv); break;
                     case "int": values[key] = int.Parse(v, inv); break;
-                    case "long": values[key] = long.Parse(v, inv); break;
                 }
             }
         }
@@ -143,7 +141,6 @@ namespace Android.Content
                     case bool b: map.Add(new XElement("boolean", new XAttribute("name", kv.Key), new XAttribute("value", b ? "true" : "false"))); break;
                     case float f: map.Add(new XElement("float", new XAttribute("name", kv.Key), new XAttribute("value", f.ToString("R", inv)))); break;
                     case int i: map.Add(new XElement("int", new XAttribute("name", kv.Key), new XAttribute("value", i.ToString(inv)))); break;
-                    case long l: map.Add(new XElement("long", new XAttribute("name", kv.Key), new XAttribute("value", l.ToString(inv)))); break;
                 }
             }
             Directory.CreateDirectory(Path.GetDirectoryName(file));
@@ -167,7 +164,6 @@ namespace Android.Content
             public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
             public ISharedPreferencesEditor PutFloat(string key, float value) => Put(key, value);
             public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
-            public ISharedPreferencesEditor Remove(string key) => Put(key, Removed);
 
             public bool Commit()
             {
@@ -189,7 +185,7 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
-    public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+    public enum ScreenOrientation { Portrait = 1 }
 
     [Flags]
     public enum PackageInfoFlags { MetaData = 128 }
@@ -301,7 +297,7 @@ namespace Android.Telephony
 namespace Android.Views.InputMethods
 {
     [Flags]
-    public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+    public enum HideSoftInputFlags { }
 
     public sealed class InputMethodManager : Java.Lang.Object
     {

@@ -11,7 +11,7 @@ namespace Android.Graphics
     }
 
     [System.Flags]
-    public enum PaintFlags { UnderlineText = 8, StrikeThruText = 16 }
+    public enum PaintFlags { UnderlineText = 8 }
 
     public class Typeface : Java.Lang.Object
     {
@@ -19,7 +19,7 @@ namespace Android.Graphics
         public static Typeface Default { get; } = new Typeface();
     }
 
-    public enum TypefaceStyle { Normal = 0, Bold = 1, Italic = 2, BoldItalic = 3 }
+    public enum TypefaceStyle { Normal = 0, Bold = 1 }
 
     public sealed class Bitmap : Java.Lang.Object
     {

@@ -216,7 +216,6 @@ namespace Android.Runtime
     {
         private static readonly XNamespace A = "http://schemas.android.com/apk/res/android";
         private static Dictionary<string, Type> viewTypes;
-        private static Dictionary<string, string> strings;
 
         internal static View Inflate(int layoutId, Context context, ViewGroup root)
         {
@@ -241,45 +240,16 @@ namespace Android.Runtime
                     string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase)) : null;
                 if (file == null) throw new InvalidOperationException("Resources$NotFoundException: layout file Resources/layout/" + name + ".axml is missing");
             }
-            XElement rootElement = XDocument.Load(file).Root;
-            if (rootElement.Name.LocalName == "merge")
-            {
-                var group = new FrameLayout { Context = context };
-                foreach (var c in rootElement.Elements()) Build(c, context, group);
-                return group;
-            }
-            return Build(rootElement, context, null);
+            return Build(XDocument.Load(file).Root, context, null);
         }
 
         private static View Build(XElement e, Context context, ViewGroup parent)
         {
             string tag = e.Name.LocalName;
-            if (tag == "requestFocus") return null;
-            if (tag == "include")
-            {
-                string layout = (string)e.Attribute("layout") ?? "";
-                View included = InflateFile(layout.Substring(layout.IndexOf('/') + 1), context);
-                Apply(e, included);
-                parent?.AddChild(included);
-                return included;
-            }
-            if (tag == "merge")
-            {
-                foreach (var c in e.Elements()) Build(c, context, parent);
-                return null;
-            }
             View view;
-            if (tag == "fragment")
-            {
-                string cls = (string)e.Attribute("class") ?? (string)e.Attribute(A + "name") ?? "";
-                var frame = new FragmentFrame { Context = context };
-                if (cls.EndsWith(".MapFragment") || cls.EndsWith(".SupportMapFragment")) frame.Fragment = new Android.Gms.Maps.MapFragment();
-                else frame.Fragment = new PlainFragment();
-                view = frame;
-            }
+            if (tag == "fragment") view = new FragmentFrame { Context = context, Fragment = new Android.Gms.Maps.MapFragment() };
             else
             {
-                if (tag == "view") tag = (string)e.Attribute("class") ?? "View";
                 string shortName = tag.Substring(tag.LastIndexOf('.') + 1);
                 if (ViewTypes.TryGetValue(shortName, out Type t)) view = (View)Activator.CreateInstance(t, true);
                 else view = e.HasElements ? new ViewGroup() : new View();
@@ -315,42 +285,12 @@ namespace Android.Runtime
                 string text = (string)e.Attribute(A + "text");
                 if (text != null) tv.SetTextSilently(Text(text));
             }
-            if (view is CompoundButton cb && (string)e.Attribute(A + "checked") == "true") cb.CheckedSilently = true;
-            if (view is ProgressBar pb)
-            {
-                if (int.TryParse((string)e.Attribute(A + "max"), out int max)) pb.MaxSilently = max;
-                if (int.TryParse((string)e.Attribute(A + "progress"), out int progress)) pb.ProgressSilently = progress;
-            }
         }
 
         private static string Text(string value)
         {
-            if (value.StartsWith("@string/"))
-            {
-                string key = value.Substring(8);
-                return Strings.TryGetValue(key, out var s) ? s : value;
-            }
             if (value.StartsWith("\\@")) value = value.Substring(1);
             return value.Replace("\\n", "\n").Replace("\\'", "'").Replace("\\\"", "\"");
-        }
-
-        private static Dictionary<string, string> Strings
-        {
-            get
-            {
-                if (strings != null) return strings;
-                strings = new Dictionary<string, string>();
-                string dir = Path.Combine(Stage.BaseDir, "Resources", "values");
-                if (Directory.Exists(dir))
-                    foreach (var f in Directory.GetFiles(dir, "*.xml"))
-                        try
-                        {
-                            foreach (var s in XDocument.Load(f).Root.Elements("string"))
-                                strings[(string)s.Attribute("name")] = s.Value;
-                        }
-                        catch (System.Xml.XmlException) { }
-                return strings;
-            }
         }
 
         private static Dictionary<string, Type> ViewTypes
@@ -372,6 +312,4 @@ namespace Android.Runtime
     {
         internal Fragment Fragment;
     }
-
-    internal sealed class PlainFragment : Fragment { }
 }

@@ -6,7 +6,7 @@ using Android.Runtime;
 
 namespace Android.Locations
 {
-    public enum Availability { OutOfService = 0, TemporarilyUnavailable = 1, Available = 2 }
+    public enum Availability { }
 
     public interface ILocationListener : IJavaObject
     {
@@ -23,7 +23,7 @@ namespace Android.Locations
         public double Latitude { get; set; }
         public double Longitude { get; set; }
 
-        /// <summary>Distance in metres on the WGS84 ellipsoid (Vincenty's inverse formula); results[1], [2]: initial and final bearing.</summary>
+        /// <summary>Distance in metres on the WGS84 ellipsoid (Vincenty's inverse formula).</summary>
         public static void DistanceBetween(double startLatitude, double startLongitude, double endLatitude, double endLongitude, float[] results)
         {
             if (results == null || results.Length < 1) throw new ArgumentException("results is null or has length < 1");
@@ -32,10 +32,10 @@ namespace Android.Locations
             double U1 = Math.Atan((1 - f) * Math.Tan(ToRad(startLatitude)));
             double U2 = Math.Atan((1 - f) * Math.Tan(ToRad(endLatitude)));
             double sinU1 = Math.Sin(U1), cosU1 = Math.Cos(U1), sinU2 = Math.Sin(U2), cosU2 = Math.Cos(U2);
-            double lambda = L, sinSigma = 0, cosSigma = 1, sigma = 0, cosSqAlpha = 1, cos2SigmaM = 0, sinLambda = 0, cosLambda = 1;
+            double lambda = L, sinSigma = 0, cosSigma = 1, sigma = 0, cosSqAlpha = 1, cos2SigmaM = 0;
             for (int i = 0; i < 100; i++)
             {
-                sinLambda = Math.Sin(lambda); cosLambda = Math.Cos(lambda);
+                double sinLambda = Math.Sin(lambda), cosLambda = Math.Cos(lambda);
                 double t1 = cosU2 * sinLambda, t2 = cosU1 * sinU2 - sinU1 * cosU2 * cosLambda;
                 sinSigma = Math.Sqrt(t1 * t1 + t2 * t2);
                 if (sinSigma == 0) break;
@@ -55,14 +55,9 @@ namespace Android.Locations
             double deltaSigma = B * sinSigma * (cos2SigmaM + B / 4 * (cosSigma * (-1 + 2 * cos2SigmaM * cos2SigmaM)
                                 - B / 6 * cos2SigmaM * (-3 + 4 * sinSigma * sinSigma) * (-3 + 4 * cos2SigmaM * cos2SigmaM)));
             results[0] = (float)(b * A * (sigma - deltaSigma));
-            if (results.Length > 1)
-                results[1] = (float)ToDeg(Math.Atan2(cosU2 * sinLambda, cosU1 * sinU2 - sinU1 * cosU2 * cosLambda));
-            if (results.Length > 2)
-                results[2] = (float)ToDeg(Math.Atan2(cosU1 * sinLambda, -sinU1 * cosU2 + cosU1 * sinU2 * cosLambda));
         }
 
         private static double ToRad(double d) => d * Math.PI / 180;
-        private static double ToDeg(double r) => r * 180 / Math.PI;
     }
 
     /// <summary>Hands the device's GPS fixes to the listeners that asked for them.</summary>

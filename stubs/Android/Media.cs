@@ -39,7 +39,7 @@ namespace Android.Media
 
         internal void Prepare()
         {
-            if (Missing()) throw new IOException("Prepare failed.: status=0x1");
+            if (Missing()) throw new IOException("no file to play at " + Source);
             prepared = true; State = "prepared";
         }
 
@@ -88,7 +88,7 @@ namespace Android.Media
 
         public void SetDataSource(string path)
         {
-            if (string.IsNullOrEmpty(path)) throw new IOException("setDataSource failed.: status=0x80000000");
+            if (string.IsNullOrEmpty(path)) throw new IOException("no path to play");
             playback.SetSource(path);
         }
 
@@ -104,22 +104,21 @@ namespace Android.Media
         public event EventHandler Completion;
     }
 
-    public enum AudioSource { Default = 0, Mic = 1 }
-    public enum OutputFormat { Default = 0, ThreeGpp = 1, Mpeg4 = 2 }
-    public enum AudioEncoder { Default = 0, AmrNb = 1 }
+    public enum AudioSource { Mic = 1 }
+    public enum OutputFormat { ThreeGpp = 1 }
+    public enum AudioEncoder { AmrNb = 1 }
 
     /// <summary>Records "audio": the output file gets placeholder bytes.</summary>
     public class MediaRecorder : Java.Lang.Object
     {
         internal string OutputFile;
         internal bool Recording;
-        private AudioSource source; private OutputFormat format; private AudioEncoder encoder;
 
         public MediaRecorder() { }
 
-        public void SetAudioSource(AudioSource audioSource) { source = audioSource; }
-        public void SetOutputFormat(OutputFormat outputFormat) { format = outputFormat; }
-        public void SetAudioEncoder(AudioEncoder audioEncoder) { encoder = audioEncoder; }
+        public void SetAudioSource(AudioSource audioSource) { }
+        public void SetOutputFormat(OutputFormat outputFormat) { }
+        public void SetAudioEncoder(AudioEncoder audioEncoder) { }
         public void SetOutputFile(string path) { OutputFile = path; }
 
         public void Prepare()

@@ -55,7 +55,6 @@ namespace Android.Widget
     {
         internal CompoundButton() { }
         public bool Checked { get; set; }
-        internal bool CheckedSilently { set => Checked = value; }
     }
 
     public class CheckBox : CompoundButton { internal CheckBox() { } }
@@ -89,8 +88,6 @@ namespace Android.Widget
         }
 
         internal virtual void OnProgressChanged() { }
-        internal int MaxSilently { set => max = value; }
-        internal int ProgressSilently { set => progress = value; }
     }
 
     public abstract class AbsSeekBar : ProgressBar { internal AbsSeekBar() { } }
@@ -168,7 +165,7 @@ namespace Android.Widget
         public event EventHandler Completion;
     }
 
-    public enum ScrollState { Idle = 0, TouchScroll = 1, Fling = 2 }
+    public enum ScrollState { Idle = 0 }
 
     public interface IAdapter : IJavaObject
     {

@@ -8,12 +8,11 @@ namespace EvveNix.Server
 {
     public static class Db
     {
-        public static string DataDir, DbPath, MediaDir;
+        public static string DbPath, MediaDir;
         public static readonly object Gate = new object();
 
         public static void Init(string dataDir, string seedDir)
         {
-            DataDir = dataDir;
             DbPath = Path.Combine(dataDir, "server.db3");
             MediaDir = Path.Combine(dataDir, "media");
             Directory.CreateDirectory(MediaDir);

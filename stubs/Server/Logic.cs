@@ -10,8 +10,6 @@ namespace EvveNix.Server
 {
     public static partial class Logic
     {
-        const string ZeroUser = "00000000-0000-0000-0000-000000000000";
-
         // ---------- sign-in and accounts ----------
 
         public static DataSet GetLogin(DataSet ds)
