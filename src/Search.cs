@@ -34,9 +34,6 @@ namespace EvveNix
         private Button buttonSearch;
         private Button buttonCancel;
 
-        public Search()
-        {}
-
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);
@@ -49,11 +46,6 @@ namespace EvveNix
             SetupTheme();
             SetupLabels();
             SetupEvents();
-        }
-
-        public void Dispose()
-        {
-            RemoveEvents();
         }
 
         private void SetupOutlets()

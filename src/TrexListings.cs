@@ -554,7 +554,7 @@ namespace EvveNix {
 
 			// Clearing the close-by table makes the next load take the first-page branch. The
 			// saved and user listings have none.
-			Globals.dtGeoTrexpeditionsCloseBy?.Dispose();
+			if (Globals.dtGeoTrexpeditionsCloseBy != null) {Globals.dtGeoTrexpeditionsCloseBy.Dispose();}
 			Globals.dtGeoTrexpeditionsCloseBy = null;
 			ThreadPool.QueueUserWorkItem((o) => FillDataThreaded());
 		}
@@ -571,7 +571,7 @@ namespace EvveNix {
 			previousPosition = 0;
 			previousTotal = 0;
 
-			Globals.dtGeoTrexpeditionsCloseBy?.Dispose();
+			if (Globals.dtGeoTrexpeditionsCloseBy != null) {Globals.dtGeoTrexpeditionsCloseBy.Dispose();}
 			Globals.dtGeoTrexpeditionsCloseBy = null;
 			ThreadPool.QueueUserWorkItem((o) => FillDataThreaded());
 		}
