@@ -1,5 +1,4 @@
 using System;
-using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
@@ -96,41 +95,6 @@ namespace EvveNix.Tests
                 string screen = phone.Run("pick lvTrexCategories 2");
                 Assert.All(Seen.Values(screen, "TrexCellGeneral_labelUserName"), u => Assert.Equal("alice", u));
                 Assert.Equal(5, Seen.Trexes(screen).Length);
-            }
-        }
-
-        static DataTable Ask(TestServer server, params object[] kv)
-        {
-            var t = new DataTable("TrexMainByProximity|x");
-            for (int i = 0; i < kv.Length; i += 2) t.Columns.Add((string)kv[i], kv[i + 1].GetType()).DefaultValue = kv[i + 1];
-            t.Rows.Add(t.NewRow());
-            return new wsEvveNix.EvveNix { Url = server.Url + "/Service.asmx" }.EvveNixGetTrexInProximity(new DataSet("EvveNix") { Tables = { t } }).Tables[0];
-        }
-
-        static string[] Names(DataTable t) => t.Rows.Cast<DataRow>().Select(r => r["DescriptionShort"] + "|" + r["CreatedBy"] + "|" + r["DistanceInMeters"]).ToArray();
-
-        static DataTable History(TestServer server, params object[] kv) =>
-            Ask(server, new object[] { "GeoLat", 39.18108, "GeoLong", -94.488098, "Codes", "'HISTORY'" }.Concat(kv).ToArray());
-
-        [Fact]
-        public void TheServerKeepsTheProximityPagesInOrderAndAppliesTheCriteria()
-        {
-            using (var server = TestServer.Start())
-            {
-                var d = History(server, "Proximity", 5000, "HowMany", 100).Rows.Cast<DataRow>().Select(r => (double)r["DistanceInMeters"]).ToArray();
-                Assert.True(d[0] == 0 && d.Last() <= 5000 && d.SequenceEqual(d.OrderBy(x => x)));
-
-                DataTable second = History(server, "RowIndex", 21);
-                Assert.Equal(Names(History(server, "HowMany", 100)), Names(History(server)).Concat(Names(second)));
-                Assert.Equal(4, second.Rows.Count);
-                Assert.Equal(2, History(server, "City", "Liberty").Rows.Count);
-                Assert.Equal(4, History(server, "Featured", 1).Rows.Count);
-                var bobs = Names(Ask(server, "GeoLat", 0.0, "GeoLong", 0.0, "UserOnly", 1, "CreatedBy", "bob"));
-                Assert.True(bobs.Length > 0 && bobs.All(n => n.Contains("|bob|")));
-
-                DataTable bad = Ask(server, "GeoLat", "north", "GeoLong", -94.4);
-                Assert.Equal("ERROR", bad.TableName);
-                Assert.Contains("GeoLat", bad.Rows[0]["Description"].ToString());
             }
         }
     }

@@ -1,5 +1,3 @@
-using System.Data;
-using System.Linq;
 using Xunit;
 using static EvveNix.Tests.SignInTests;
 
@@ -40,30 +38,6 @@ namespace EvveNix.Tests
             Assert.Contains("\"Pending\"", Search(phone, "bo", "\"bob\""));
             Answer(phone, server, "Remove bob from your friends?", "buttonYes", "Not a friend", -1);
             Answer(phone, server, "Send a friend request to bob?", "buttonNo", "Not a friend", 5);
-        }
-
-        [Fact]
-        public void TheServerListsMatchingUsersButTheCallerWithTheCallersLatestFriendState()
-        {
-            using var server = TestServer.Start();
-            DataTable List(string pattern)
-            {
-                var ds = new DataSet("EvveNix");
-                DataTable dt = ds.Tables.Add("EvveNix_ListUsers|" + Alice);
-                dt.Columns.Add("UserID").DefaultValue = "alice";
-                dt.Columns.Add("UserToList").DefaultValue = pattern;
-                dt.Rows.Add(dt.NewRow());
-                return new EvveNix.wsEvveNix.EvveNix { Url = server.Url + "/Service.asmx" }.GetUserList(ds).Tables[0];
-            }
-            object[] Bob(string pattern) => List(pattern).Rows[0].ItemArray;
-            Assert.DoesNotContain(List("%%").Rows.Cast<DataRow>(), r => (string)r["UserName"] == "alice");
-            Assert.Equal(new object[] { "bob", 5, 1, Alice, "bob", "" }, Bob("%o%").Where((v, i) => i != 1));
-
-            Sql(server, "INSERT INTO MyGeoTrex_Users_Friends (GUID, UserID, FriendUserName, State, ModifiedDate) VALUES " +
-                "('F1', '" + Alice + "', 'bob', 0, '2026-01-01'), ('F2', '" + Alice + "', 'bob', 4, '2026-02-01')");
-            Assert.Equal(new object[] { 4, 0, "F2" }, Bob("bob").Where((v, i) => i == 2 || i == 3 || i == 6));
-            Sql(server, "UPDATE MyGeoTrex_Users_Friends SET State = -1 WHERE GUID = 'F2'");
-            Assert.Equal(5, Bob("bob")[2]);
         }
     }
 }

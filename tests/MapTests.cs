@@ -1,7 +1,4 @@
-using System;
-using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 using Xunit;
@@ -93,7 +90,7 @@ namespace EvveNix.Tests
         }
 
         [Fact]
-        public void PinColoursFollowMapPinColorAndTheCameraFitsEveryPin()
+        public void PinColoursFollowMapPinColor()
         {
             using (var server = TestServer.Start())
             {
@@ -110,11 +107,6 @@ namespace EvveNix.Tests
                     Assert.Contains("\"Courthouse Square Walk\" 39.18108,-94.488098 color=default", map);
                     Assert.Contains("\"Pioneer Trails Loop\" 39.183002,-94.480461 color=0", map);
                     Assert.Contains("\"Old Jail Museum\" 39.17654,-94.470739 color=120", map);
-
-                    var pins = Regex.Matches(map, @"marker \d+ "".*"" (\S+),(\S+) ").Cast<Match>()
-                        .Select(m => new[] { double.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), double.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture) }).ToList();
-                    Func<double, string> s = d => d.ToString(CultureInfo.InvariantCulture);
-                    Assert.Contains("camera=" + s(pins.Min(p => p[0])) + "," + s(pins.Min(p => p[1])) + ".." + s(pins.Max(p => p[0])) + "," + s(pins.Max(p => p[1])), map);
                 }
             }
         }

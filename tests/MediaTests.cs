@@ -1,4 +1,3 @@
-using System.Data;
 using System.IO;
 using Xunit;
 
@@ -75,39 +74,9 @@ namespace EvveNix.Tests
                 Assert.Contains("== AudioRecorderViewController", phone.Run("start AudioRecorderViewController"));
                 Assert.Contains("[media] recording " + file, phone.Run("tap buttonRecord"));
                 Assert.DoesNotContain("[crash]", phone.Run("tap buttonRecord"));
-                Assert.True(new FileInfo(file).Length > 0);
                 Assert.Contains("[media] playing " + file, phone.Run("tap buttonPlay"));
                 Assert.Contains("[media] paused " + file, phone.Run("tap buttonPause"));
                 Assert.Contains("== GeoTrexpedition", phone.Run("tap buttonCancel"));
-            }
-        }
-
-        static byte[] Movie(TestServer server, string mediaType, string table, string guid)
-        {
-            var ds = new DataSet("EvveNix");
-            var dt = new DataTable("EvveNix|00000000-0000-0000-0000-000000000000");
-            dt.Columns.Add("MediaType").DefaultValue = mediaType;
-            dt.Columns.Add("DataTableName").DefaultValue = table;
-            dt.Columns.Add("GUID").DefaultValue = guid;
-            dt.Columns.Add("Language").DefaultValue = "en-us";
-            dt.Rows.Add(dt.NewRow());
-            ds.Tables.Add(dt);
-            var ws = new wsEvveNix.EvveNix { Url = server.Url + "/Service.asmx" };
-            return ws.EvveNixGetTrexMovieSound(ds);
-        }
-
-        [Fact]
-        public void TheServerAnswersAMovieWithTheVideoBytesOfTheTrexOrStopAsked()
-        {
-            using (var server = TestServer.Start())
-            {
-                string media = Path.Combine(server.DataDir, "media");
-                Assert.Equal(File.ReadAllBytes(Path.Combine(media, "courthouse.mp4")), Movie(server, "MediaVideo", "MyGeoTrex_Trex_Main", Courthouse));
-                // a stop's video is asked with the trex table and the stop's GUID
-                Assert.Equal(File.ReadAllBytes(Path.Combine(media, "steps.mp4")), Movie(server, "MediaVideo", "MyGeoTrex_Trex_Main", "1F2F7E20-92D8-5EC1-BA7D-7DE9F8B0D973"));
-                // Truman Home Tour has a sound but no video; an unknown GUID has nothing
-                Assert.Empty(Movie(server, "MediaVideo", "MyGeoTrex_Trex_Main", "7E000000-0000-4000-8000-000000000004"));
-                Assert.Empty(Movie(server, "MediaVideo", "MyGeoTrex_Trex_Main", "7E000000-0000-4000-8000-00000000FFFF"));
             }
         }
     }

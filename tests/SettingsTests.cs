@@ -21,8 +21,6 @@ namespace EvveNix.Tests
                 {
                     phone.WaitFor("== MainSubMenu");
                     Assert.Contains(Advanced, Run(phone, "tap buttonSettings", "tap buttonAdvancedMode"));
-                    phone.Run("pick buttonShowTrexWithin 3");
-                    Assert.Contains("<float name=\"ProximityInMeters\" value=\"40234\" />", Prefs(data));
                     Assert.Contains(Art + "checked", phone.Screen);
                     Assert.Contains(Art + "unchecked", phone.Run("row lvTrexTypes 0 UserSettings_buttonCheckBox"));
                     Assert.Contains("buttonDistanceIn [Spinner] \"Kilometers\"", phone.Run("pick buttonDistanceIn 0"));

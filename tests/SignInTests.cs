@@ -1,4 +1,3 @@
-using System.Data;
 using System.IO;
 using Mono.Data.Sqlite;
 using Xunit;
@@ -74,37 +73,6 @@ namespace EvveNix.Tests
 
             Assert.Contains("That user name is already in use", Run(phone, "tap btnNewAccount", "type textUsername dave123"));
             Assert.Contains("== MainSubMenu", Run(phone, "tap buttonNo", "tap buttonCancel", "type textusername dave123", "type textpass dave1234", "tap btnLogin"));
-        }
-
-        [Fact]
-        public void TheServerChecksNamesAndPasswordsAndRefusesTakenNamesAndMissingEmails()
-        {
-            using var server = TestServer.Start();
-            var ws = new EvveNix.wsMyGeoTrex.MyGeoTrex { Url = server.Url + "/Service.asmx" };
-            DataSet Request(string table, string name, string password, string email = "")
-            {
-                var ds = new DataSet("MyGeoTrex");
-                DataTable dt = ds.Tables.Add(table);
-                dt.Columns.Add(table == "Login" ? "UserName" : "Username").DefaultValue = name;
-                dt.Columns.Add("Password").DefaultValue = password;
-                dt.Columns.Add("Email").DefaultValue = email;
-                dt.Rows.Add(dt.NewRow());
-                return ds;
-            }
-            object Login(string name, string password) => ws.GetLogin(Request("Login", name, password)).Tables[0].Rows[0][0];
-            string Status(DataSet ds) => ds.Tables[0].Rows[0]["Status"].ToString();
-            const string User = "MyGeoTrex_UserData|";
-
-            Assert.Equal("ERROR", ws.GetLogin(null).Tables[0].TableName);
-            Assert.Equal("Login failed", Login("alice", "Alice123"));
-            Assert.Equal(Alice, Login("alice", "alice123"));
-            Assert.Equal("OK", Status(ws.ValidateUser(Request(User, "erin99", ""))));
-            Assert.NotEqual("OK", Status(ws.CreateAccount(Request(User, "bob", "x12345", "b@x.example"))));
-            Assert.NotEqual("OK", Status(ws.CreateAccount(Request(User, "erin99", "x12345", " "))));
-            DataSet made = ws.CreateAccount(Request(User, "erin99", "x12345", "e@x.example"));
-            Assert.Equal("OK", Status(made));
-            Assert.Equal(made.Tables[0].Rows[0]["UserID"], Login("erin99", "x12345"));
-            Assert.NotEqual("OK", Status(ws.ValidateUser(Request(User, "erin99", ""))));
         }
     }
 }

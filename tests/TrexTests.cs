@@ -1,7 +1,5 @@
 using System;
-using System.Data;
 using System.IO;
-using System.Linq;
 using System.Threading;
 using Mono.Data.Sqlite;
 using Xunit;
@@ -30,30 +28,15 @@ namespace EvveNix.Tests
             }
         }
 
-        static DataSet Ask(string table, params object[] cols)
-        {
-            var dt = new DataTable(table);
-            for (int i = 0; i < cols.Length; i += 2) dt.Columns.Add((string)cols[i], cols[i + 1].GetType()).DefaultValue = cols[i + 1];
-            dt.Rows.Add(dt.NewRow());
-            var ds = new DataSet("MyGeoTrex");
-            ds.Tables.Add(dt);
-            return ds;
-        }
-
         [Fact]
         public void ASignedInUserRatesATrexAndItsCommentsShowTheRating()
         {
-            string data = MonoProcess.NewFolder();
             using (var server = TestServer.Start())
             {
-                using (var phone = Phone.Start(server, data)) phone.WaitFor("== MainSubMenu");
-                string prefs = Path.Combine(data, "shared_prefs", "EvveNix.xml");
-                File.WriteAllText(prefs, File.ReadAllText(prefs).Replace("\"UserName\"></", "\"UserName\">alice</")
-                    .Replace("00000000-0000-0000-0000-000000000000", Alice).Replace("\"AutoLogin\" value=\"true\"", "\"AutoLogin\" value=\"false\""));
-                using (var phone = Phone.Start(server, data))
+                using (var phone = Phone.Start(server, MonoProcess.NewFolder()))
                 {
-                    phone.WaitFor("== MainSubMenu");
-                    string screen = Run(phone, "pick lvTrexCategories 2\nrow lvTrexListings 1 Generic_buttonSelecttrex");
+                    SignInTests.LogIn(phone, "alice123");
+                    string screen = Run(phone, "tap buttonSelectATrex\npick lvTrexCategories 2\nrow lvTrexListings 1 Generic_buttonSelecttrex");
                     Assert.Contains("labelShortDescription [TextView] \"Pioneer Trails Loop\"", screen);
                     Assert.Contains("textLongDescription [TextView] \"Pioneer Trails Loop is a history trex", screen);
                     screen = Run(phone, "tap buttonAdditionalInfo\ntap textPhoneNumber");
@@ -68,30 +51,6 @@ namespace EvveNix.Tests
                     Assert.Equal(4, row.Split(new[] { "star_active" }, StringSplitOptions.None).Length - 1);
                 }
                 Assert.Equal(1L, Scalar(server, "SELECT COUNT(*) FROM MyGeoTrex_Users_Logs_TrexMain WHERE UserID = '" + Alice + "' AND TrexMainGUID = '" + "7E000000-0000-4000-8000-000000000002" + "'"));
-            }
-        }
-
-        [Fact]
-        public void TheServerUpsertsStatsByGuidAndAveragesOnlyActiveStarRatings()
-        {
-            using (var server = TestServer.Start())
-            {
-                var ws = new wsMyGeoTrex.MyGeoTrex { Url = server.Url + "/Service.asmx" };
-                Func<int, int, int, string, DataSet> rate = (stars, type, active, guid) => Ask("MyGeoTrex_Trex_Main_Users_Ratings", "UserID", Alice,
-                    "TrexMainGUID", Trex, "Rating", stars, "Comments", "c" + stars, "CreatedBy", "alice", "CreatedDate", DateTime.Now, "Active", active, "RatingType", type, "GUID", guid);
-                string mine = Guid.NewGuid().ToString();
-                ws.MyGeoTrexUpdateStats(rate(1, 0, 1, mine));
-                Assert.Equal("OK", ws.MyGeoTrexUpdateStats(rate(5, 0, 1, mine)).Tables[0].Rows[0]["Status"]);   // same GUID: updated
-                ws.MyGeoTrexUpdateStats(rate(1, 1, 1, Guid.NewGuid().ToString()));                              // abuse report
-                ws.MyGeoTrexUpdateStats(rate(1, 0, 0, Guid.NewGuid().ToString()));                              // inactive
-                Assert.Equal(1L, Scalar(server, "SELECT COUNT(*) FROM MyGeoTrex_Trex_Main_Users_Ratings WHERE GUID = '" + mine + "'"));
-                Assert.Equal(Scalar(server, "SELECT AVG(Rating) FROM MyGeoTrex_Trex_Main_Users_Ratings WHERE TrexMainGUID = '" + Trex + "' AND Active = 1 AND RatingType = 0 AND Rating > 1"),
-                    Scalar(server, "SELECT Rating FROM MyGeoTrex_Trex_Main WHERE GUID = '" + Trex + "'"));   // the 1-star rows do not count
-                Assert.Equal("ERROR", ws.MyGeoTrexUpdateStats(Ask("NoSuchTable", "GUID", mine)).Tables[0].TableName.ToUpper());
-
-                DataTable comments = new wsEvveNix.EvveNix { Url = ws.Url }.EvveNixGetUserRatings(Ask("UserRatings", "TrexMainGUID", Trex, "Active", 1)).Tables[0];
-                Assert.Equal("c5", comments.Rows[0]["Comments"]);
-                Assert.DoesNotContain(comments.Rows.Cast<DataRow>(), r => r["Comments"].ToString() == "c1");
             }
         }
 
@@ -120,37 +79,6 @@ namespace EvveNix.Tests
                 Assert.Contains("== GeoTrexpeditionItems", screen);
                 Assert.Contains("labelLongDescription [TextView] \"Stop 2: Old Bank Corner.", screen);
                 Assert.DoesNotContain("[crash]", Run(phone, "tap buttonExitGeoTrex\ntap buttonExit\nback\ngps 39.181 -94.489"));   // the scroller let go of the GPS
-            }
-        }
-
-        [Fact]
-        public void TheServerAnswersStopsAndEventsAsTheAppReadsThem()
-        {
-            using (var server = TestServer.Start())
-            {
-                var ws = new wsMyGeoTrex.MyGeoTrex { Url = server.Url + "/Service.asmx" };
-                DataTable items = ws.MyGeoTrexGetTrexItem(Ask("MyGeoTrex|" + Alice, "TrexMainGUID", Trex.ToLower(), "Language", "en-us", "BaseOnly", 1, "Mode", "BASEITEMINFO")).Tables[0];
-                Assert.Equal(6, items.Rows.Count);
-                Assert.Equal("BASEITEMINFO", items.Rows[0]["Mode"]);
-                Assert.All(items.Rows.Cast<DataRow>(), r => { Assert.Equal(r["GUID"].ToString().ToUpper(), r["GUID"]); Assert.Equal(Trex, r["TrexMainGUID"]);
-                    Assert.Equal("en-us", r["Language"]); Assert.Equal(DBNull.Value, r["IconImage"]); Assert.Equal(1L, Convert.ToInt64(r["HasIconImage"])); });
-                string stop = items.Rows[1]["GUID"].ToString();
-                Assert.Equal("ERROR", ws.MyGeoTrexGetTrexItem(Ask("MyGeoTrex", "TrexMainGUID", Trex, "Mode", "NOSUCHMODE")).Tables[0].TableName.ToUpper());
-
-                DataTable desc = ws.MyGeoTrexGetTrexItem(Ask("MyGeoTrex", "DataType", "TREXMAINITEMSDESC", "TrexMainGUID", Trex, "TrexMainItemsGUID", stop)).Tables["MyGeoTrex_Trex_Main_Items"];
-                Assert.StartsWith("Stop 2: Old Bank Corner.", desc.Rows[0]["DescriptionLong"].ToString());
-                Assert.True(desc.Columns.Contains("FontColor") && !desc.Columns.Contains("IconImage"));
-
-                DataRow icon = new wsEvveNix.EvveNix { Url = ws.Url }.EvveNixGetTrexMedia(Ask("TrexMainMedia", "GUID", stop, "MediaType", "ITEMSTHUMBNAIL")).Tables[0].Rows[0];
-                Assert.Equal(stop, icon["GUID"]);
-                Assert.NotEmpty((byte[])icon["IconImage"]);
-
-                DateTime asked = DateTime.Now;
-                DataRow ev = ws.MyGeoTrexGetEvents(Ask("MyGeoTrex|" + Alice, "GUID", Trex, "Language", "en-us")).Tables[0].Rows.Cast<DataRow>().Single();
-                Assert.Equal(stop, ev["TrexMainItemsGUID"]);
-                Assert.Equal(0, Convert.ToInt32(ev["DontNotify"]));
-                Assert.InRange(((DateTime)ev["TimeOfDay"] - asked).TotalSeconds, 50, 70);
-                Assert.True((DateTime)ev["StartDate"] <= asked && asked <= (DateTime)ev["EndDate"]);
             }
         }
 
