@@ -22,8 +22,6 @@ namespace EvveNix.Tests
                     phone.WaitFor("== MainSubMenu");
                     Assert.Contains(Advanced, Run(phone, "tap buttonSettings", "tap buttonAdvancedMode"));
                     phone.Run("pick buttonShowTrexWithin 3");
-                    Assert.Contains("<float name=\"ProximityInMeters\" value=\"40234\" />", Prefs(data));
-                    Assert.Contains("buttonDistanceIn [Spinner] \"Kilometers\"", phone.Run("pick buttonDistanceIn 0"));
                     Assert.Contains(Art + "checked", phone.Screen);
                     Assert.Contains(Art + "unchecked", phone.Run("row lvTrexTypes 0 UserSettings_buttonCheckBox"));
                     string myTrex = Run(phone, "tap buttonDone", "tap buttonEvveNix", "tap buttonCancel");
@@ -33,12 +31,13 @@ namespace EvveNix.Tests
                 using (var phone = Phone.Start(server, data))
                 {
                     phone.WaitFor("== MainSubMenu");
-                    phone.Run("pick lvTrexCategories 2");
-                    Assert.Matches("labelSelectedTrexDistance \\[TextView\\] \"[0-9.]+ km\"", phone.WaitFor(" km\""));
-                    string settings = Run(phone, "back", "tap buttonSettings");
+                    string settings = phone.Run("tap buttonSettings");
                     Assert.Contains(Advanced, settings);
-                    Assert.Contains("buttonDistanceIn [Spinner] \"Kilometers\"", settings);
+                    Assert.Contains("buttonShowTrexWithin [Spinner] \"25 miles\"", settings);
                     Assert.Contains(Art + "unchecked", settings);
+                    Assert.Contains("buttonDistanceIn [Spinner] \"Kilometers\"", phone.Run("pick buttonDistanceIn 0"));
+                    Run(phone, "tap buttonDone", "pick lvTrexCategories 2");
+                    Assert.Matches("labelSelectedTrexDistance \\[TextView\\] \"[0-9.]+ km\"", phone.WaitFor(" km\""));
                 }
             }
         }
