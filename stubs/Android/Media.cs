@@ -58,7 +58,7 @@ namespace Android.Media
 
         internal void Start()
         {
-            if (State == "stopped") throw new InvalidOperationException("IllegalStateException: start called in state stopped");
+            if (State == "stopped") throw new InvalidOperationException("IllegalStateException: started after Stop without a new prepare");
             if (!prepared) { startWhenPrepared = true; return; }
             if (State == "playing") return;
             State = "playing";
