@@ -149,7 +149,7 @@ namespace EvveNix.Tests
                 DataRow ev = ws.MyGeoTrexGetEvents(Ask("MyGeoTrex|" + Alice, "GUID", Trex, "Language", "en-us")).Tables[0].Rows.Cast<DataRow>().Single();
                 Assert.Equal(stop, ev["TrexMainItemsGUID"]);
                 Assert.Equal(0, Convert.ToInt32(ev["DontNotify"]));
-                Assert.InRange(((DateTime)ev["TimeOfDay"] - asked).TotalSeconds, 50, 70);
+                Assert.Equal(Scalar(server, "SELECT TimeOfDay FROM MyGeoTrex_Trex_Main_Items_Events"), ((DateTime)ev["TimeOfDay"]).ToString("s"));
                 Assert.True((DateTime)ev["StartDate"] <= asked && asked <= (DateTime)ev["EndDate"]);
             }
         }
@@ -160,9 +160,9 @@ namespace EvveNix.Tests
             using (var server = TestServer.Start())
             {
                 // The seed event is due in 5 minutes (a reminder minute), a second one in 3 (not one).
-                Scalar(server, "UPDATE MyGeoTrex_Trex_Main_Items_Events SET DueInSeconds = 310 WHERE TrexMainGUID = '" + Trex + "'");
-                Scalar(server, "INSERT INTO MyGeoTrex_Trex_Main_Items_Events (GUID, TrexMainGUID, TrexMainItemsGUID, Language, Description, Duration, Occurs, DaysOfWeek, DueInSeconds) " +
-                    "SELECT 'E2', TrexMainGUID, '5D2E6864-3F35-53FA-900C-C926959E4C5A', Language, 'Clock chimes', 60, 0, 127, 190 FROM MyGeoTrex_Trex_Main_Items_Events WHERE TrexMainGUID = '" + Trex + "'");
+                Scalar(server, "UPDATE MyGeoTrex_Trex_Main_Items_Events SET TimeOfDay = strftime('%Y-%m-%dT%H:%M:%S', 'now', 'localtime', '+310 seconds') WHERE TrexMainGUID = '" + Trex + "'");
+                Scalar(server, "INSERT INTO MyGeoTrex_Trex_Main_Items_Events (GUID, TrexMainGUID, TrexMainItemsGUID, Language, Description, Duration, Occurs, DaysOfWeek, TimeOfDay) " +
+                    "SELECT 'E2', TrexMainGUID, '5D2E6864-3F35-53FA-900C-C926959E4C5A', Language, 'Clock chimes', 60, 0, 127, strftime('%Y-%m-%dT%H:%M:%S', 'now', 'localtime', '+190 seconds') FROM MyGeoTrex_Trex_Main_Items_Events WHERE TrexMainGUID = '" + Trex + "'");
                 Globals.wsURL = server.Url + "/Service.asmx";
                 var phone = new Device.Phone(MonoProcess.NewFolder());
                 Func<string, string> until = text => { string s = ""; for (int i = 0; i < 40 && !s.Contains(text); i++) s = phone.Run("wait 1"); return s; };

@@ -145,9 +145,7 @@ namespace EvveNix.Server
                     qty++;
                     if (Haversine(lat, lng, Convert.ToDouble(t["GeoLat"]), Convert.ToDouble(t["GeoLong"])) <= within) near++;
                 }
-                string desc = c["Description"].ToString();
-                if (!desc.Contains("|")) desc += "|";
-                dt.Rows.Add(c["GUID"], code, c["CodeType"], c["Language"], desc, c["PeopleOnTrexDescription"], qty, near);
+                dt.Rows.Add(c["GUID"], code, c["CodeType"], c["Language"], c["Description"], c["PeopleOnTrexDescription"], qty, near);
             }
             return Reply(dt, "TrexTypes");
         }
@@ -270,7 +268,6 @@ namespace EvveNix.Server
                 o["DistanceInMeters"] = Math.Round(d, 1);
                 o["DistanceGrouping"] = Math.Round(d);
                 o["IsLocal"] = 0;
-                o["IsCompleted"] = 0;
                 o["IsFavorite"] = favs.Contains(o["GUID"].ToString()) ? 1 : 0;
                 dt.Rows.Add(o);
             }
@@ -355,7 +352,7 @@ namespace EvveNix.Server
             var dt = new DataTable(asked);
             dt.Columns.Add("GUID", typeof(string));
             dt.Columns.Add("ThumbNail", typeof(byte[]));
-            dt.Rows.Add(guid, t.Rows[0]["ThumbNail"] == DBNull.Value ? Media.Png : t.Rows[0]["ThumbNail"]);
+            dt.Rows.Add(guid, t.Rows[0]["ThumbNail"]);
             var result = new DataSet("MyGeoTrex");
             result.Tables.Add(dt);
             return result;

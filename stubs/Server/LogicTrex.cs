@@ -96,7 +96,6 @@ namespace EvveNix.Server
             foreach (string c in new[] { "StartDate", "EndDate", "TimeOfDay" }) dt.Columns.Add(c, typeof(DateTime));
             foreach (string c in new[] { "Duration", "Occurs", "DaysOfWeek", "Active", "DontNotify" }) dt.Columns.Add(c, typeof(int));
             dt.Columns.Add("ModifiedDate", typeof(string));
-            DateTime now = DateTime.Now;
             foreach (DataRow x in rows)
             {
                 DataRow o = dt.NewRow();
@@ -104,25 +103,10 @@ namespace EvveNix.Server
                 o["GUID"] = o["GUID"].ToString().ToUpperInvariant();
                 o["TrexMainGUID"] = o["TrexMainGUID"].ToString().ToUpperInvariant();
                 o["TrexMainItemsGUID"] = o["TrexMainItemsGUID"].ToString().ToUpperInvariant();
-                if (x["DueInSeconds"] != DBNull.Value)
-                {
-                    // Dated from the moment it is asked for: running since yesterday, due DueInSeconds from now.
-                    DateTime due = now.AddSeconds(Convert.ToDouble(x["DueInSeconds"]));
-                    o["StartDate"] = now.Date.AddDays(-1);
-                    o["EndDate"] = now.Date.AddDays(2).AddSeconds(-1);
-                    o["TimeOfDay"] = new DateTime(due.Year, due.Month, due.Day, due.Hour, due.Minute, due.Second);
-                }
-                else
-                {
-                    o["StartDate"] = ParseDate(x["StartDate"]);
-                    o["EndDate"] = ParseDate(x["EndDate"]);
-                    o["TimeOfDay"] = ParseDate(x["TimeOfDay"]);
-                }
-                o["Duration"] = Convert.ToInt32(x["Duration"]);
-                o["Occurs"] = Convert.ToInt32(x["Occurs"]);
-                o["DaysOfWeek"] = Convert.ToInt32(x["DaysOfWeek"]);
-                o["Active"] = 1;
-                o["DontNotify"] = 0;
+                o["StartDate"] = ParseDate(x["StartDate"]);
+                o["EndDate"] = ParseDate(x["EndDate"]);
+                o["TimeOfDay"] = ParseDate(x["TimeOfDay"]);
+                foreach (string c in new[] { "Duration", "Occurs", "DaysOfWeek", "Active", "DontNotify" }) o[c] = Convert.ToInt32(x[c]);
                 dt.Rows.Add(o);
             }
             return dt;
@@ -144,7 +128,7 @@ namespace EvveNix.Server
 
         // ---------- whole trexes ----------
 
-        static readonly string[] ServerOnly = { "Featured", "DueInSeconds" };
+        static readonly string[] ServerOnly = { "Featured" };
 
         static DataTable ForClient(DataTable t, string name)
         {
@@ -401,8 +385,8 @@ namespace EvveNix.Server
             DataRow r = Row(ds);
             string user = Str(r, "UserID");
             DataTable t = Db.Query("SELECT F.GUID, F.UserID, F.TrexMainGUID, D.DescriptionShort, M.Code FROM MyGeoTrex_Users_Favorites F " +
-                "JOIN MyGeoTrex_Trex_Main M ON M.GUID = F.TrexMainGUID LEFT JOIN MyGeoTrex_Trex_Main_Descriptions D ON D.TrexMainGUID = M.GUID AND D.Language = 'en-us' " +
-                "WHERE F.UserID = @u COLLATE NOCASE AND F.Active = 1 AND M.Active = 1", "@u", user);
+                "JOIN MyGeoTrex_Trex_Main M ON M.GUID = F.TrexMainGUID LEFT JOIN MyGeoTrex_Trex_Main_Descriptions D ON D.TrexMainGUID = M.GUID AND D.Language = @l " +
+                "WHERE F.UserID = @u COLLATE NOCASE AND F.Active = 1 AND M.Active = 1", "@u", user, "@l", Str(r, "Language", "en-us"));
             return Reply(t, "Favorites");
         }
 

@@ -182,8 +182,7 @@ CREATE TABLE MyGeoTrex_Trex_Main_Items_Media_Descriptions (
 	ModifiedBy TEXT DEFAULT ''
 );
 
--- DueInSeconds is server-only: when set, the reply dates the event around the moment it is asked for
--- (running from yesterday to tomorrow, starting DueInSeconds after the request).
+-- DontNotify (not in the app's local table) is sent to the app, which reminds only of events with 0.
 CREATE TABLE MyGeoTrex_Trex_Main_Items_Events (
 	GUID TEXT NOT NULL PRIMARY KEY DEFAULT (upper(hex(randomblob(16)))),
 	TrexMainGUID TEXT DEFAULT '',
@@ -196,7 +195,7 @@ CREATE TABLE MyGeoTrex_Trex_Main_Items_Events (
 	Duration INTEGER DEFAULT 60,
 	Occurs INTEGER DEFAULT 0,
 	DaysOfWeek INTEGER DEFAULT 0,
-	DueInSeconds INTEGER,
+	DontNotify INTEGER DEFAULT 0,
 	Active INTEGER DEFAULT 1,
 	CreatedDate TEXT DEFAULT (strftime('%Y-%m-%dT%H:%M:%S','now')),
 	CreatedBy TEXT DEFAULT '',
