@@ -36,7 +36,7 @@ namespace EvveNix.Tests
                     Assert.Contains("buttonShowTrexWithin [Spinner] \"25 miles\"", settings);
                     Assert.Contains(Art + "unchecked", settings);
                     Assert.Contains("buttonDistanceIn [Spinner] \"Kilometers\"", phone.Run("pick buttonDistanceIn 0"));
-                    Run(phone, "tap buttonDone", "pick lvTrexCategories 2");
+                    Run(phone, "tap buttonDone", "tap buttonSelectATrex", "pick lvTrexCategories 2");
                     Assert.Matches("labelSelectedTrexDistance \\[TextView\\] \"[0-9.]+ km\"", phone.WaitFor(" km\""));
                 }
             }
