@@ -1,14 +1,9 @@
-// Stand-in for the app's backend: blank placeholder bytes for images, sound and video.
-using System;
+// Stand-in for the app's backend: blank placeholder bytes for sound and video.
 
 namespace EvveNix.Server
 {
     public static class Media
     {
-        // A valid 1x1 transparent PNG.
-        public static readonly byte[] Png = Convert.FromBase64String(
-            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
-
         public static byte[] Placeholder(string kind)
         {
             switch ((kind ?? "").ToLowerInvariant())
@@ -17,13 +12,11 @@ namespace EvveNix.Server
                     // The start of an MP4 file (an ftyp box); nothing here decodes it.
                     return new byte[] { 0, 0, 0, 0x18, (byte)'f', (byte)'t', (byte)'y', (byte)'p', (byte)'m', (byte)'p', (byte)'4', (byte)'2',
                         0, 0, 0, 0, (byte)'m', (byte)'p', (byte)'4', (byte)'2', (byte)'i', (byte)'s', (byte)'o', (byte)'m' };
-                case "sound":
+                default:
                     // An MP3 frame header followed by silence.
                     var b = new byte[417];
                     b[0] = 0xFF; b[1] = 0xFB; b[2] = 0x90; b[3] = 0x64;
                     return b;
-                default:
-                    return Png;
             }
         }
     }
