@@ -62,7 +62,8 @@ namespace EvveNix.Tests
             {
                 phone.WaitFor("== MainSubMenu");
                 Assert.Contains("textViewBody [TextView] \"You must sign in", Run(phone, Path0 + "\ntap buttonRating"));
-                string screen = Run(phone, "tap buttonNo\ntap buttonContinue");
+                Run(phone, "tap buttonNo\ntap buttonContinue");
+                string screen = Seen.Until(phone, x => x.Contains("v4_lblDistance") && x.Contains("v1_Background [ImageView] bg=(image"));
                 Assert.Contains("v1_lblDescription [TextView] \"Courthouse Steps\"", screen);
                 Assert.Contains("v4_lblDistance [TextView] \"0.50 mi\"", screen);
                 Assert.Contains("v1_Background [ImageView] bg=(image", screen);   // the icon fetched for the tile
@@ -79,7 +80,8 @@ namespace EvveNix.Tests
                 Assert.Contains("== GeoTrexpeditionItems", screen);
                 Assert.Contains("labelLongDescription [TextView] \"Stop 2: Old Bank Corner.", screen);
                 Assert.DoesNotContain("[crash]", Run(phone, "tap buttonExitGeoTrex\ntap buttonExit\nback\ngps 39.181 -94.489"));   // the scroller let go of the GPS
-                Assert.DoesNotContain("[progress]", Run(phone, "row lvTrexListings 1 Generic_buttonSelecttrex\ntap buttonContinue\nwait 2"));   // Pioneer Trails Loop has no events
+                Run(phone, "row lvTrexListings 1 Generic_buttonSelecttrex\ntap buttonContinue");   // Pioneer Trails Loop has no events
+                Assert.DoesNotContain("[progress]", Seen.Until(phone, x => !x.Contains("[progress]")));
             }
         }
 
