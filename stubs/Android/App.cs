@@ -111,9 +111,8 @@ namespace Android.App
     /// <summary>A dialog with a spinning wheel and a message.</summary>
     public class ProgressDialog : AlertDialog
     {
-        internal ProgressDialogStyle Style;
         public ProgressDialog(Context context) { }
-        public void SetProgressStyle(ProgressDialogStyle style) { Style = style; }
+        public void SetProgressStyle(ProgressDialogStyle style) { }
     }
 
     public abstract class Fragment : Java.Lang.Object { }

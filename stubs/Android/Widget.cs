@@ -27,9 +27,6 @@ namespace Android.Widget
     {
         internal TextView() { }
         private string text = "";
-        internal Color? TextColor;
-        internal Typeface Typeface;
-        internal TypefaceStyle TypefaceStyle;
 
         /// <summary>Setting the text, from code or from the user, tells the text watchers.</summary>
         public string Text
@@ -40,8 +37,8 @@ namespace Android.Widget
 
         public PaintFlags PaintFlags { get; set; }
 
-        public void SetTextColor(Color color) { TextColor = color; }
-        public void SetTypeface(Typeface tf, TypefaceStyle style) { Typeface = tf; TypefaceStyle = style; }
+        public void SetTextColor(Color color) { }
+        public void SetTypeface(Typeface tf, TypefaceStyle style) { }
 
         public event EventHandler<Android.Text.AfterTextChangedEventArgs> AfterTextChanged;
 
