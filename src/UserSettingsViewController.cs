@@ -483,9 +483,9 @@ namespace EvveNix
 			buttonAutoNotify.SetBackgroundDrawable			(Globals.UserData.AutoNotify ? 	Globals.ImageChecked : Globals.ImageUnChecked);
 		}
 		/// <summary>
-		/// Turning auto-login off also clears the signed-in identity: the user name is emptied and
-		/// the UserID is set to the all-zero GUID string. This is done before Save, so the flag and
-		/// the identity are stored together.
+		/// Turning auto-login off also clears the signed-in identity: the user name is emptied,
+		/// the UserID is set to the all-zero GUID string and the sign-in ends. This is done before Save,
+		/// so the flag and the identity are stored together.
 		/// </summary>
 		private void buttonAutoLogin_Click (object sender, EventArgs e)
 		{
@@ -496,6 +496,7 @@ namespace EvveNix
 			{
 				Globals.UserData.UserName = string.Empty;
 				Globals.UserData.UserID = "00000000-0000-0000-0000-000000000000";
+				Globals.UserData.LoggedIn = false;
 			}
 			Globals.UserData.Save();
 		}

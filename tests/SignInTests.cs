@@ -51,6 +51,7 @@ namespace EvveNix.Tests
                     string myTrex = phone.Run("tap buttonEvveNix");
                     Assert.DoesNotContain("== User_Login", myTrex);
                     Assert.Contains("\"History\"", myTrex);
+                    Assert.Contains("== User_Login", Run(phone, "tap buttonSettings", "tap buttonAutoLogin", "tap buttonDone", "tap buttonEvveNix"));
                 }
             }
         }

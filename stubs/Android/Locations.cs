@@ -26,7 +26,7 @@ namespace Android.Locations
         /// <summary>Distance in metres on the WGS84 ellipsoid (Vincenty's inverse formula).</summary>
         public static void DistanceBetween(double startLatitude, double startLongitude, double endLatitude, double endLongitude, float[] results)
         {
-            if (results == null || results.Length < 1) throw new ArgumentException("results is null or has length < 1");
+            if (results == null || results.Length < 1) throw new ArgumentException("a results array with room for the distance is needed");
             const double a = 6378137.0, f = 1 / 298.257223563, b = a * (1 - f);
             double L = ToRad(endLongitude - startLongitude);
             double U1 = Math.Atan((1 - f) * Math.Tan(ToRad(startLatitude)));

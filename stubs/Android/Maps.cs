@@ -97,7 +97,7 @@ namespace Android.Gms.Maps.Model
 
             public LatLngBounds Build()
             {
-                if (s > n) throw new InvalidOperationException("IllegalStateException: no included points");
+                if (s > n) throw new InvalidOperationException("IllegalStateException: Include was never called, so the bounds are empty");
                 return new LatLngBounds(new LatLng(s, w), new LatLng(n, e));
             }
         }
