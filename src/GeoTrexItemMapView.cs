@@ -65,9 +65,7 @@ namespace EvveNix
             // The path is theme folder plus device suffix: theme Blue on an iPad opens
             // Blue/menu_bg_ipad.png. A missing asset throws here.
             imageBackground.SetBackgroundDrawable(Drawable.CreateFromStream(Application.Context.Assets.Open(Globals.UserData.Theme + "/menu_bg" + (Globals.deviceType == Globals.DeviceType.iPad ? "_ipad" : "_iphone") + ".png"), null));
-            // The suffix is added after a name that already ends in _iphone, so an iPad opens
-            // Theme/back_button_iphone_ipad.png.
-            buttonClose.SetBackgroundDrawable(Drawable.CreateFromStream(Application.Context.Assets.Open(Globals.UserData.Theme + "/back_button_iphone" + (Globals.deviceType == Globals.DeviceType.iPad ? "_ipad" : "_iphone") + ".png"), null));
+            buttonClose.SetBackgroundDrawable(Drawable.CreateFromStream(Application.Context.Assets.Open(Globals.UserData.Theme + "/back_button" + (Globals.deviceType == Globals.DeviceType.iPad ? "_ipad" : "_iphone") + ".png"), null));
         }
         private void SetupLabels()
         {
