@@ -94,8 +94,8 @@ namespace EvveNix
 			}
 			else
 			{
-				// Not a copy. The MarkerID column and any SingleItem filtering change the shared
-				// current-expedition table.
+				// Not a copy. The MarkerID column changes the shared current-expedition table;
+				// SingleItem filtering works on a clone of it.
 				dtItems = Globals.dsCurrentGeoTrexpedition.Tables["MyGeoTrex_Trex_Main_Items"];
 			}
 
@@ -106,7 +106,7 @@ namespace EvveNix
 				DataRow[] _drItem = dtItems.Copy ().Select ("GUID='" + _SingleItem + "'");
 				if (_drItem.Length > 0) 
 				{
-					dtItems.Clear ();
+					dtItems = dtItems.Clone ();
 					dtItems.ImportRow (_drItem [0]);	
 				}
 			}
