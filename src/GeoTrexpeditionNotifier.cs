@@ -45,8 +45,8 @@ namespace EvveNix
 		private double oldGPSLat 	= 0;
 		private double oldGPSLong 	= 0;
 		/// <summary>
-		/// Set while a web lookup is in flight so later GPS updates are dropped; cleared only at
-		/// the end of Handle_MGTwsEvveNixCloseByCompleted.
+		/// Set while a lookup is in flight so later GPS updates are dropped; cleared by
+		/// Handle_MGTwsEvveNixCloseByCompleted, or after the local lookup when offline.
 		/// </summary>
 		private bool 		IsInNotify 		= false;
 		private DateTime 	LastTimeNotified;
@@ -81,9 +81,9 @@ namespace EvveNix
 		// Set the notifier back to closest
 		public  void CheckForClosest()
 		{
-			// Resetting the last position forces the next handled location to count as a move, so
-			// the lookup runs again at once.
-			LastTimeNotified 	= DateTime.Now;
+			// Resetting the last position forces the next handled location to count as a move, and
+			// the last lookup time to count as long ago, so the lookup runs again at once.
+			LastTimeNotified 	= DateTime.MinValue;
 			oldGPSLat = 0;
 			oldGPSLong = 0;
 
@@ -169,12 +169,10 @@ namespace EvveNix
 					oldGPSLat = e.Latitude;
 					oldGPSLong = e.Longitude;
 
-					// Seconds is only the seconds part of the span, so a gap of 1 minute 3 seconds
-					// gives Seconds 3; the TotalMinutes test keeps such gaps from being read as
-					// short.
+					// Moves within 5 seconds of the last lookup are dropped.
 					TimeSpan td = DateTime.Now - LastTimeNotified;
 
-					if (td.Seconds <= 5 && td.TotalMinutes == 0)
+					if (td.TotalSeconds <= 5)
 						return;
 
 					LastTimeNotified = DateTime.Now;
@@ -202,9 +200,8 @@ namespace EvveNix
 							return;
 						}
 
-						// From here the flag stays set until the web callback clears it; the
-						// offline branch never clears it, so after an offline notify all later
-						// updates are ignored.
+						// From here the flag stays set until the web callback clears it, or the
+						// offline branch once its local lookup is done.
 						IsInNotify = true;
 
                         Globals.GPSLocationOn = false;
@@ -271,6 +268,7 @@ namespace EvveNix
 						else
 						{
                             Globals.dtTrexNotifier = Globals.Database.Get_TrexCloseByByGeoLatGeoLongLanguageProximity(Globals.UserData.Language, 50000f, sTrexTypes, 10, "%");
+							IsInNotify = false;
 
 							if (Globals.dtTrexNotifier.Rows.Count == 0)
 								return;
