@@ -165,6 +165,8 @@ namespace EvveNix
                         // Check to see if the message should be displayed
                         if (happensIn == 120 || happensIn == 60 || happensIn == 30 || happensIn == 15 || happensIn == 10 || happensIn == 5 || happensIn <= 0)
                         {
+                            // A row that raises no alert leaves no answer from an earlier one.
+                            dontNotify = 0;
                             switch (Convert.ToInt16(drRows[i]["Occurs"]))
                             {
                                 case 0: //Once
@@ -179,16 +181,16 @@ namespace EvveNix
                                         isGeoSpotLoaded = SendEventAlert(drRows[i]["Description"].ToString(), happensIn < 0 ? 0 : happensIn, drRows[i]["TrexMainItemsGUID"].ToString());
                                     break;
                                 case 3: //Monthly
-                                   if (DateTime.Now.Day == rowtime.Day) 
+                                   if (DateTime.Now.Day == Convert.ToDateTime(drRows[i]["StartDate"]).Day) 
                                         isGeoSpotLoaded = SendEventAlert(drRows[i]["Description"].ToString(), happensIn < 0 ? 0 : happensIn, drRows[i]["TrexMainItemsGUID"].ToString());
                                     break;
                                 case 4: //Yearly
-                                    if (DateTime.Now.Day == rowtime.Day) 
+                                    if (DateTime.Now.Month == Convert.ToDateTime(drRows[i]["StartDate"]).Month && DateTime.Now.Day == Convert.ToDateTime(drRows[i]["StartDate"]).Day) 
                                         isGeoSpotLoaded = SendEventAlert(drRows[i]["Description"].ToString(), happensIn < 0 ? 0 : happensIn, drRows[i]["TrexMainItemsGUID"].ToString());
                                     break;
                                 case 5: //Every
-                                    if (DateTime.Now.Month == rowtime.Month)
-                                        if (DateTime.Now.Day == rowtime.Day) 
+                                    if (DateTime.Now.Month == Convert.ToDateTime(drRows[i]["StartDate"]).Month)
+                                        if (DateTime.Now.Day == Convert.ToDateTime(drRows[i]["StartDate"]).Day) 
                                             isGeoSpotLoaded = SendEventAlert(drRows[i]["Description"].ToString(), happensIn < 0 ? 0 : happensIn, drRows[i]["TrexMainItemsGUID"].ToString());
                                     break;
                             }
