@@ -102,9 +102,8 @@ namespace EvveNix
         private bool InSlider = false;
         private bool IsLocal = false;
         /// <summary>
-        /// Index into dvItems of the row shown in the first tile. It is reset to 0 only when auto
-        /// scroll is toggled. The slider passes its own position straight to SetupCurrentViews and
-        /// does not store it here.
+        /// Index into dvItems of the row shown in the first tile. It is reset to 0 when auto scroll
+        /// is toggled, and set to the slider's position when the user lets go of the slider.
         /// </summary>
         private int currIndex = 0;
         private string Path = string.Empty;
@@ -917,6 +916,7 @@ namespace EvveNix
         void slider_StopTrackingTouch(object sender, SeekBar.StopTrackingTouchEventArgs e)
         {
             InSlider = false;
+            currIndex = e.SeekBar.Progress;
             SetupCurrentViews(e.SeekBar.Progress);
         }
         //-------------------------------------------------------------------
@@ -992,7 +992,7 @@ namespace EvveNix
         //-------------------------------------------------------------------
         void slider_ProgressChanged(object sender, SeekBar.ProgressChangedEventArgs e)
         {
-            InSlider = true;
+            InSlider = e.FromUser;
             SetupCurrentViews(e.Progress);
         }
         //-------------------------------------------------------------------

@@ -96,21 +96,26 @@ namespace Android.Widget
         public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
         public event EventHandler<StopTrackingTouchEventArgs> StopTrackingTouch;
 
+        private bool fromUser;
+
         internal override void OnProgressChanged() =>
-            ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, Progress));
+            ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, Progress, fromUser));
 
         /// <summary>The user drags the thumb to <paramref name="value"/> and lets go.</summary>
         internal void UserSeek(int value)
         {
+            fromUser = true;
             SetProgress(value);
+            fromUser = false;
             StopTrackingTouch?.Invoke(this, new StopTrackingTouchEventArgs(this));
         }
 
         public class ProgressChangedEventArgs : EventArgs
         {
-            internal ProgressChangedEventArgs(SeekBar bar, int progress) { SeekBar = bar; Progress = progress; }
+            internal ProgressChangedEventArgs(SeekBar bar, int progress, bool fromUser) { SeekBar = bar; Progress = progress; FromUser = fromUser; }
             public SeekBar SeekBar { get; }
             public int Progress { get; }
+            public bool FromUser { get; }
         }
 
         public class StopTrackingTouchEventArgs : EventArgs
