@@ -71,6 +71,9 @@ namespace EvveNix.Tests
                 phone.Run("row lvTrexListings 0 Generic_buttonSelecttrex");
                 phone.Run("tap buttonContinue");
                 phone.WaitFor("v1_lblDescription");
+                // a map opened on one stop outside listing mode leaves the trex's other stops in place
+                Assert.Contains("marker 0 \"Old Bank Corner\"", phone.Run("start GeoTrexMapView SingleItem=F6DEBFB6-C1A0-59F9-9049-1A72D06C24F5"));
+                phone.Run("tap buttonFinish");
 
                 string map = phone.Run("tap buttonMore");
                 Assert.Equal(6, Count(map, @"^    marker \d+ "));

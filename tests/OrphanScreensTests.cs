@@ -21,6 +21,7 @@ namespace EvveNix.Tests
                 {
                     { "GeoTrexpeditionUserDefs", "buttonDone [Button] \"Done\"", "tap buttonDone" },
                     { "GeoTrexItemMapView", "GeoTrexItemMapView_background [ImageView] bg=themes/standard/menu_bg_iphone.png", "tap GeoTrexItemMapView_buttonclose" },
+                    { "GeoTrexItemMapView", "GeoTrexItemMapView_buttonclose [ImageButton] bg=themes/standard/back_button_iphone.png", "tap GeoTrexItemMapView_buttonclose" },
                     { "NewGeoTrexpedition", "labelHeader [TextView] \"New Trex\"", null },
                     { "NewGeoTrexpeditionItems", "buttonAdd [Button] \"+\"", null },
                     { "NewGeoTrexpeditionItem", "labelKeyPadID [TextView] \"Keypad ID\"", null },

@@ -70,6 +70,12 @@ namespace EvveNix.Tests
                 screen = Run(phone, "gps 39.18 -94.49");
                 Assert.Contains("v4_lblDescription [TextView] \"Blacksmith Shop\"", screen);
                 Assert.Contains("v4_lblDistance [TextView] \"0.61 mi\"", screen);
+                // the slider's place survives a location update; after auto scroll is back, updates redraw the tiles again
+                Run(phone, "tap buttonAutoScroll\nseek seekBarScroll 2");
+                Assert.Contains("v1_lblDescription [TextView] \"Courthouse Steps\"", Run(phone, "gps 39.181 -94.489"));
+                screen = Run(phone, "tap buttonAutoScroll\ngps 39.18 -94.49");
+                Assert.Contains("v4_lblDescription [TextView] \"Blacksmith Shop\"", screen);
+                Assert.Contains("v4_lblDistance [TextView] \"0.61 mi\"", screen);
                 screen = Run(phone, "tap buttonLevel2");
                 Assert.Contains("v3_lblDescription [TextView] \"Pioneer Spring\"", screen);
                 Assert.DoesNotContain("Courthouse Steps", screen);
@@ -90,10 +96,12 @@ namespace EvveNix.Tests
         {
             using (var server = TestServer.Start())
             {
-                // The seed event is due in 5 minutes (a reminder minute), a second one in 3 (not one).
+                // The seed event is due in 5 minutes (a reminder minute), a second one in 3 (not one), a monthly one in 5 but on yesterday's day of the month.
                 Scalar(server, "UPDATE MyGeoTrex_Trex_Main_Items_Events SET TimeOfDay = strftime('%Y-%m-%dT%H:%M:%S', 'now', 'localtime', '+310 seconds') WHERE TrexMainGUID = '" + Trex + "'");
                 Scalar(server, "INSERT INTO MyGeoTrex_Trex_Main_Items_Events (GUID, TrexMainGUID, TrexMainItemsGUID, Language, Description, Duration, Occurs, DaysOfWeek, TimeOfDay) " +
                     "SELECT 'E2', TrexMainGUID, '5D2E6864-3F35-53FA-900C-C926959E4C5A', Language, 'Clock chimes', 60, 0, 127, strftime('%Y-%m-%dT%H:%M:%S', 'now', 'localtime', '+190 seconds') FROM MyGeoTrex_Trex_Main_Items_Events WHERE TrexMainGUID = '" + Trex + "'");
+                Scalar(server, "INSERT INTO MyGeoTrex_Trex_Main_Items_Events (GUID, TrexMainGUID, TrexMainItemsGUID, Language, Description, Duration, Occurs, DaysOfWeek, StartDate, EndDate, TimeOfDay) " +
+                    "SELECT 'E3', TrexMainGUID, TrexMainItemsGUID, Language, 'Market day', 60, 3, 127, strftime('%Y-%m-%dT%H:%M:%S', 'now', 'localtime', '-1 day'), EndDate, TimeOfDay FROM MyGeoTrex_Trex_Main_Items_Events WHERE GUID = '7CB9676D-E21A-528E-8CE6-9A315674D48B'");
                 Globals.wsURL = server.Url + "/Service.asmx";
                 var phone = new Device.Phone(MonoProcess.NewFolder());
                 Func<string, string> until = text => { string s = ""; for (int i = 0; i < 40 && !s.Contains(text); i++) s = phone.Run("wait 1"); return s; };
@@ -108,6 +116,8 @@ namespace EvveNix.Tests
                 screen = until("== GeoTrexpeditionItems");
                 Assert.Contains("labelShortDescription [TextView] \"Old Bank Corner\"", screen);
                 Assert.DoesNotContain("Clock chimes", screen + phone.Run("wait 2"));
+                ThreadPool.QueueUserWorkItem(o => Globals.geoTrexEvents.TestEvent());
+                Assert.DoesNotContain("Market day", screen + phone.Run("wait 3"));
                 foreach (string c in "tap buttonExitGeoTrex\ntap buttonExit\nback".Split('\n')) phone.Run(c);
             }
         }
