@@ -206,8 +206,7 @@ namespace EvveNix
             Android.Content.Intent intentMainSubMenu = new Intent(this, typeof(TrexListings));
             
             intentMainSubMenu.PutExtra("TrexType", row["Code"].ToString());
-            // The Settings category has no case, so no listing is opened from it and the spinner
-            // stays shown.
+            // The Settings category opens no listing, so its case closes the spinner again.
             switch (selectedTrex)
             {
             case Globals.TrexCategory.Saved:
@@ -230,6 +229,10 @@ namespace EvveNix
                 }
                 this.StartActivity(intentMainSubMenu);
                 break;                        
+
+            default:
+                Globals.pd.Dismiss();
+                break;
             }            
         }
         

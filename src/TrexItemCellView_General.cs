@@ -240,9 +240,8 @@ namespace EvveNix
 			try
 			{
 				ws.EvveNixUpdateStatsCompleted += new EvveNixUpdateStatsCompletedEventHandler(HandleWsEvveNixUpdateStatsCompleted);
-				ws.EvveNixUpdateStatsAsync(ds);
-				// The spinner is shown after the async call starts, so a very fast reply could
-				// hide a dialog that has not yet been created.
+				// The spinner is queued for the UI thread before the async call starts, so the
+				// reply's close always comes after it.
 				context.RunOnUiThread( () => 
 				                      {
 					Globals.pd = new ProgressDialog(context);
@@ -250,6 +249,7 @@ namespace EvveNix
 					Globals.pd.SetTitle(Globals.GEN_PLEASEWAIT);
 					Globals.pd.Show();
 				});
+				ws.EvveNixUpdateStatsAsync(ds);
 			}
 			catch (Exception ex)
 			{

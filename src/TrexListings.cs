@@ -166,9 +166,11 @@ namespace EvveNix {
 					Globals.dvGeoTrexpeditionsCloseBy = new DataView(Globals.dtGeoTrexpeditionsCloseBy);
 					dt.Dispose();
 				} else {
-					for (int i=0; i < dt.Rows.Count; i++) {
-						Globals.dtGeoTrexpeditionsCloseBy.ImportRow(dt.Rows[i]);
-					}	
+					// The adapter reads the table on the UI thread, so the rows are added there.
+					DataTable dtCloseBy = Globals.dtGeoTrexpeditionsCloseBy;
+					RunOnUiThread(() => { for (int i=0; i < dt.Rows.Count; i++) {
+						dtCloseBy.ImportRow(dt.Rows[i]);
+					} });
 				}
 				dv = Globals.dvGeoTrexpeditionsCloseBy;
 				break;
@@ -204,8 +206,9 @@ namespace EvveNix {
 						}
 					} else {
 						// Offline, the user's list comes from the local database and replaces the
-						// table. Globals.dvGeoTrexpeditionsEvveNix is not rebuilt on this path.
+						// table and its view.
 						Globals.dtEvveNix = (DataTable)Globals.Database.Get_MYGeoTrex_TrexTypeCodesByCodeTypeLanguage(Globals.UserData.UserID, Globals.UserData.Language, "TREXTYPE");
+						Globals.dvGeoTrexpeditionsEvveNix = new DataView(Globals.dtEvveNix);
 					}
 				}
 				dv = Globals.dvGeoTrexpeditionsEvveNix;

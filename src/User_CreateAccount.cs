@@ -349,6 +349,8 @@ namespace EvveNix
                     dsIn.Tables.Add(dtUserData);
 
                     DataSet dsOut = Globals.wsMyGeoTrex.ValidateUser(dsIn);
+                    // No answer (offline or a failed call) leaves the tick as it is.
+                    if (dsOut == null || dsOut.Tables.Count == 0 || dsOut.Tables[0].Rows.Count == 0) return;
                     // The status is compared upper-cased here. Anything but "OK" clears the tick
                     // and warns that the name is taken.
                     if (dsOut.Tables[0].Rows[0]["Status"].ToString().ToUpper() != "OK")
@@ -600,32 +602,32 @@ namespace EvveNix
         {
             // All checked labels are reset to white first, so only the field that fails this time
             // shows red.
-            labelUsername.SetTextColor(new Android.Graphics.Color(255, 255, 255, 1));
-            labelEmail.SetTextColor(new Android.Graphics.Color(255, 255, 255, 1));
-            labelEmailConfirm.SetTextColor(new Android.Graphics.Color(255, 255, 255, 1));
-            labelPassword.SetTextColor(new Android.Graphics.Color(255, 255, 255, 1));
-            labelPasswordConfirm.SetTextColor(new Android.Graphics.Color(255, 255, 255, 1));
+            labelUsername.SetTextColor(new Android.Graphics.Color(255, 255, 255, 255));
+            labelEmail.SetTextColor(new Android.Graphics.Color(255, 255, 255, 255));
+            labelEmailConfirm.SetTextColor(new Android.Graphics.Color(255, 255, 255, 255));
+            labelPassword.SetTextColor(new Android.Graphics.Color(255, 255, 255, 255));
+            labelPasswordConfirm.SetTextColor(new Android.Graphics.Color(255, 255, 255, 255));
             
             // The checks run in order and stop at the first failure, so the user sees one message
             // at a time.
             if (textUsername.Text.Length<6 || textUsername.Text.Length>20)
             {
-                labelUsername.SetTextColor(new Android.Graphics.Color(255, 0, 0, 1));
+                labelUsername.SetTextColor(new Android.Graphics.Color(255, 0, 0, 255));
                 Globals.AlertMessage(Globals.MessageCode.GEN_UsernameTooShort,true);
                 return false;
             }
 
             if (textPassword.Text.Length < 6 || textPassword.Text.Length > 20)
             {
-                labelPassword.SetTextColor(new Android.Graphics.Color(255, 0, 0, 1));
+                labelPassword.SetTextColor(new Android.Graphics.Color(255, 0, 0, 255));
                 Globals.AlertMessage(Globals.MessageCode.GEN_PasswordTooShort,true);
                 return false;
             }
 
             if (textPassword.Text != textPasswordConfirm.Text)
             {
-                labelPassword.SetTextColor(new Android.Graphics.Color(255, 0, 0, 1));
-                labelPasswordConfirm.SetTextColor(new Android.Graphics.Color(255, 0, 0, 1));
+                labelPassword.SetTextColor(new Android.Graphics.Color(255, 0, 0, 255));
+                labelPasswordConfirm.SetTextColor(new Android.Graphics.Color(255, 0, 0, 255));
                 Globals.AlertMessage(Globals.MessageCode.GEN_PasswordsDontMatch,true);
                 return false;
             }
@@ -633,8 +635,8 @@ namespace EvveNix
             // Emails are compared exactly and untrimmed. Two empty fields pass.
             if (textEmail.Text != textEmailConfirm.Text)
             {
-                labelEmail.SetTextColor(new Android.Graphics.Color(255, 0, 0, 1));
-                labelEmailConfirm.SetTextColor(new Android.Graphics.Color(255, 0, 0, 1));
+                labelEmail.SetTextColor(new Android.Graphics.Color(255, 0, 0, 255));
+                labelEmailConfirm.SetTextColor(new Android.Graphics.Color(255, 0, 0, 255));
                 Globals.AlertMessage(Globals.MessageCode.GEN_EmailsDontMatch,true);
                 return false;
             }
@@ -664,7 +666,7 @@ namespace EvveNix
             // string for Convert.ToDateTime. For example, 5 March 2000 reads as Month 2 and
             // becomes "3/5/2000 00:00:00 AM". The birthday is only captured when the picker is
             // clicked. If it never is, Save sends the default DateTime.
-            birthday = Convert.ToDateTime((buttonBirthday.Month + 1).ToString() + "/" + buttonBirthday.DayOfMonth + "/" + buttonBirthday.Year + " 00:00:00 AM");
+            birthday = Convert.ToDateTime((buttonBirthday.Month + 1).ToString() + "/" + buttonBirthday.DayOfMonth + "/" + buttonBirthday.Year + " 00:00:00 AM", System.Globalization.CultureInfo.InvariantCulture);
         }
 	}
 }

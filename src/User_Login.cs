@@ -244,7 +244,7 @@ namespace EvveNix
 					}
 				});			
 	
-				if (args.Result == null || args.Result.DataSetName.ToUpper() != "MYGEOTREX" || args.Result.Tables.Count == 0 || args.Result.Tables[0].TableName.ToUpper() != "LOGIN")
+				if (args.Error != null || args.Result == null || args.Result.DataSetName.ToUpper() != "MYGEOTREX" || args.Result.Tables.Count == 0 || args.Result.Tables[0].TableName.ToUpper() != "LOGIN" || args.Result.Tables[0].Rows.Count == 0)
 				{
 					RunOnUiThread(() => {
 						Globals.AlertWindowContext = this;
