@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -100,18 +101,19 @@ namespace EvveNix.Tests
     {
         public string Screen { get; private set; }
 
-        Phone(string dataDir, string url) : base("Device", "Device.exe", "--data " + dataDir,
-            "EVVENIX_WSURL", url + "/Service.asmx", "EVVENIX_TWITTER_URL", url, "EVVENIX_FACEBOOK_URL", url)
+        Phone(string dataDir, string url, string[] environment) : base("Device", "Device.exe", "--data " + dataDir,
+            new[] { "EVVENIX_WSURL", url + "/Service.asmx", "EVVENIX_TWITTER_URL", url, "EVVENIX_FACEBOOK_URL", url }.Concat(environment).ToArray())
         {
             Read();
         }
 
         /// <summary>
-        /// Starts the app against the server (or against a closed port when there is none).
+        /// Starts the app against the server (or against a closed port when there is none), with
+        /// further environment variables as name, value pairs.
         /// </summary>
-        public static Phone Start(TestServer server, string dataDir)
+        public static Phone Start(TestServer server, string dataDir, params string[] environment)
         {
-            return new Phone(dataDir, server != null ? server.Url : "http://127.0.0.1:9");
+            return new Phone(dataDir, server != null ? server.Url : "http://127.0.0.1:9", environment);
         }
 
         public string Run(string command)

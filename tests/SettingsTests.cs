@@ -24,7 +24,8 @@ namespace EvveNix.Tests
                     phone.Run("pick buttonShowTrexWithin 3");
                     Assert.Contains(Art + "checked", phone.Screen);
                     Assert.Contains(Art + "unchecked", phone.Run("row lvTrexTypes 0 UserSettings_buttonCheckBox"));
-                    string myTrex = Run(phone, "tap buttonDone", "tap buttonEvveNix", "tap buttonCancel");
+                    Assert.DoesNotContain("[progress]", Run(phone, "tap buttonDone", "pick lvTrexCategories 0"));   // no listing opens from Settings
+                    string myTrex = Run(phone, "tap buttonEvveNix", "tap buttonCancel");
                     Assert.DoesNotContain("\"Art\"", myTrex);
                     Assert.Contains("\"Food\"", myTrex);
                 }

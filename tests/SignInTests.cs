@@ -52,6 +52,9 @@ namespace EvveNix.Tests
                     Assert.DoesNotContain("== User_Login", myTrex);
                     Assert.Contains("\"History\"", myTrex);
                     Assert.Contains("== User_Login", Run(phone, "tap buttonSettings", "tap buttonAutoLogin", "tap buttonDone", "tap buttonEvveNix"));
+                    server.Dispose();
+                    Run(phone, "type textusername alice", "type textpass alice123", "tap btnLogin");
+                    Assert.Contains("Login failed", phone.WaitFor("Login failed", 10));
                 }
             }
         }
@@ -61,15 +64,15 @@ namespace EvveNix.Tests
         {
             string data = MonoProcess.NewFolder();
             using var server = TestServer.Start();
-            using var phone = Phone.Start(server, data);
+            using var phone = Phone.Start(server, data, "LANG", "en_GB.UTF-8");   // a day-first device
             phone.WaitFor("== MainSubMenu");
             Assert.Contains("must be 6 to 20 characters", Run(phone, "tap buttonEvveNix", "tap btnNewAccount", "type textUsername dav", "tap buttonSave"));
             Assert.Contains("imageUserOK [ImageView] bg=themes/standard/checkbox_checked.png", Run(phone, "tap buttonNo", "type textUsername dave123",
                 "type textPassword dave1234", "type textPasswordConfirm dave1234", "type textEmail d@x.example", "type textEmailConfirm d@x.example",
-                "pick buttonSex 1", "tap buttonShowAge"));
+                "pick buttonSex 1", "tap buttonShowAge", "date buttonBirthday 2000-03-25", "tap buttonBirthday"));
             phone.Run("tap buttonSave");
             phone.WaitFor("== User_Login", 20);
-            object id = Sql(server, "SELECT UserID FROM MyGeoTrex_Users WHERE UserName = 'dave123' AND Email = 'd@x.example' AND Sex = 'M' AND ShowAge = '1'");
+            object id = Sql(server, "SELECT UserID FROM MyGeoTrex_Users WHERE UserName = 'dave123' AND Email = 'd@x.example' AND Sex = 'M' AND ShowAge = '1' AND Birthday LIKE '25/03/2000%'");
             Assert.Contains("<string name=\"UserID\">" + id + "</string>", Prefs(data));
 
             Assert.Contains("That user name is already in use", Run(phone, "tap btnNewAccount", "type textUsername dave123"));
@@ -80,6 +83,11 @@ namespace EvveNix.Tests
             Assert.Contains("== User_Login", Run(again, "tap buttonEvveNix", "tap buttonCancel", "pick lvTrexCategories 0"));
             Assert.Contains("== MainSubMenu", Run(again, "type textusername dave123", "type textpass dave1234", "tap btnLogin"));
             Assert.Contains("== TrexListings", again.Run("pick lvTrexCategories 0"));
+            again.Dispose();
+
+            using var offline = Phone.Start(null, data);
+            offline.WaitFor("== MainSubMenu");
+            Assert.DoesNotContain("[crash]", Run(offline, "tap buttonEvveNix", "tap btnNewAccount", "type textUsername erin123"));
         }
     }
 }
