@@ -158,6 +158,8 @@ namespace EvveNix {
 																Globals.Country,
 																_SortOrder,
 																Globals.CreatedBy);
+				// With no answer the service has shown its alert, and the page is empty.
+				if (dt == null) {dt = new DataTable();}
 				// The first page becomes the shared table and its view. Later pages are imported
 				// row by row into the existing table so the adapter's view keeps showing the
 				// growing list.
@@ -195,6 +197,7 @@ namespace EvveNix {
 															Globals.Country, 
 															_SortOrder,
 															Globals.UserData.UserName);
+						if (dt == null) {dt = new DataTable();}
 						if (Globals.dtEvveNix == null) {
 							Globals.dtEvveNix = dt.Copy();
 							Globals.dvGeoTrexpeditionsEvveNix = new DataView(Globals.dtEvveNix);

@@ -62,6 +62,8 @@ namespace EvveNix.Tests
                 Assert.Equal(new[] { "Courthouse Square Walk", "Railroad Depot Trail", "Union Station Stroll", "Jesse James Bank" },
                     Seen.Trexes(Seen.Until(phone, x => Seen.Trexes(x).Length < 20)));
                 Assert.Equal(new[] { "Art", "Food", "History", "Nature" }, Seen.Values(phone.Run("back"), "DataEntry_labelRejectReason"));
+                server.Dispose();
+                Assert.DoesNotContain("[crash]", phone.Run("pick lvTrexCategories 2"));   // no answer: an empty list
             }
         }
 
