@@ -158,6 +158,8 @@ namespace EvveNix {
 																Globals.Country,
 																_SortOrder,
 																Globals.CreatedBy);
+				// With no answer the service has shown its alert, and the page is empty.
+				if (dt == null) {dt = new DataTable();}
 				// The first page becomes the shared table and its view. Later pages are imported
 				// row by row into the existing table so the adapter's view keeps showing the
 				// growing list.
@@ -166,9 +168,11 @@ namespace EvveNix {
 					Globals.dvGeoTrexpeditionsCloseBy = new DataView(Globals.dtGeoTrexpeditionsCloseBy);
 					dt.Dispose();
 				} else {
-					for (int i=0; i < dt.Rows.Count; i++) {
-						Globals.dtGeoTrexpeditionsCloseBy.ImportRow(dt.Rows[i]);
-					}	
+					// The adapter reads the table on the UI thread, so the rows are added there.
+					DataTable dtCloseBy = Globals.dtGeoTrexpeditionsCloseBy;
+					RunOnUiThread(() => { for (int i=0; i < dt.Rows.Count; i++) {
+						dtCloseBy.ImportRow(dt.Rows[i]);
+					} });
 				}
 				dv = Globals.dvGeoTrexpeditionsCloseBy;
 				break;
@@ -193,6 +197,7 @@ namespace EvveNix {
 															Globals.Country, 
 															_SortOrder,
 															Globals.UserData.UserName);
+						if (dt == null) {dt = new DataTable();}
 						if (Globals.dtEvveNix == null) {
 							Globals.dtEvveNix = dt.Copy();
 							Globals.dvGeoTrexpeditionsEvveNix = new DataView(Globals.dtEvveNix);
@@ -204,8 +209,9 @@ namespace EvveNix {
 						}
 					} else {
 						// Offline, the user's list comes from the local database and replaces the
-						// table. Globals.dvGeoTrexpeditionsEvveNix is not rebuilt on this path.
+						// table and its view.
 						Globals.dtEvveNix = (DataTable)Globals.Database.Get_MYGeoTrex_TrexTypeCodesByCodeTypeLanguage(Globals.UserData.UserID, Globals.UserData.Language, "TREXTYPE");
+						Globals.dvGeoTrexpeditionsEvveNix = new DataView(Globals.dtEvveNix);
 					}
 				}
 				dv = Globals.dvGeoTrexpeditionsEvveNix;
