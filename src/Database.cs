@@ -376,9 +376,9 @@ namespace EvveNix {
 
 		public void DelayIfInUse() {
 			int i = 0;
-			while (SQLConnection.State == System.Data.ConnectionState.Fetching ||
+			while (SQLConnection != null && (SQLConnection.State == System.Data.ConnectionState.Fetching ||
 			      SQLConnection.State == System.Data.ConnectionState.Executing ||
-			      SQLConnection.State == System.Data.ConnectionState.Connecting) {
+			      SQLConnection.State == System.Data.ConnectionState.Connecting)) {
 				// The loop polls every 10 ms and gives up after 500 tries, so a busy connection
 				// causes a wait of about 5 seconds at most.
 				Thread.Sleep(10);
@@ -541,10 +541,10 @@ namespace EvveNix {
 						Globals.WriteLogFile("Error Saving NewDataRow\nError: " + e.Message + "\nQuery: " + SQLCommand.CommandText 
 						                     + "\n" + e.StackTrace);
 						SQLCommand.CommandText = CreateInsertUpdateQuery(dataRow, Prefix, QueryMode.Insert);
+						return false;
 					}
 				}
-				// True is returned even when the insert throws, because that error is only logged.
-				// False comes only from failures outside the two executes.
+				// A failing update is only retried as the insert; a failing insert returns false.
 				return true;
 			} catch (Exception e) {
 				Globals.WriteLogFile("Error Save NewDataRow\nError: " + e.Message + "\nQuery: "  + SQLCommand.CommandText + "\n" + e.StackTrace);
@@ -651,16 +651,14 @@ namespace EvveNix {
 					case "System.Boolean":
 						SQLCommand.Parameters.Add("@" + sColumn + "_", DbType.Boolean).Value = dataRow[sColumn];
 						break;
-					case "System.Single":
 					case "System.Int":
 					case "System.Int16":
 					case "System.Int32":
 					case "System.Int64":
-						// Single is bound with the same Int64 type as the integer types.
 						SQLCommand.Parameters.Add("@" + sColumn + "_", DbType.Int64).Value = dataRow[sColumn];
 						break;
 					case "System.Double":
-					case "System.float":
+					case "System.Single":
 						SQLCommand.Parameters.Add("@" + sColumn + "_", DbType.Double).Value = dataRow[sColumn];
 						break;
 					case "System.Decimal":
@@ -710,7 +708,7 @@ namespace EvveNix {
 					if (s.IndexOf("--KEY_") != -1) {
 						// The key is the text after "--KEY_" up to the line break. The stored SQL
 						// is everything after the first place that key text appears.
-						string Key = s.Substring(s.IndexOf("--KEY_"), s.IndexOf('\n', s.IndexOf("--KEY_")) - 1);
+						string Key = s.Substring(s.IndexOf("--KEY_"), s.IndexOf('\n', s.IndexOf("--KEY_")) - s.IndexOf("--KEY_"));
 						Key = Key.Replace("--KEY_", String.Empty);
 						Key = Key.Replace("\r", String.Empty).Replace("\n", String.Empty);
 						string Val = s.Substring(s.IndexOf(Key) + Key.Length);
