@@ -27,13 +27,13 @@ namespace EvveNix
             SetupMainLabels();
             string sql = @"SELECT ModifiedDate AS CodesModifiedDate, 
                             IFNULL((SELECT ModifiedDate 
-		                    FROM MyGeoTrex_Codes_Descriptions WHERE Language='" + SqlEscape(Globals.UserData.Language==null ? "en-us" : Globals.UserData.Language) +@"' 
+		                    FROM MyGeoTrex_Codes_Descriptions WHERE Language='" + SqlEscape(Globals.UserData == null || Globals.UserData.Language==null ? "en-us" : Globals.UserData.Language) +@"' 
 		                    ORDER BY ModifiedDate DESC LIMIT 1),'1/1/1900') AS CodesDescModifiedDate
                             FROM MyGeoTrex_Codes ORDER BY ModifiedDate DESC LIMIT 1";
 
             var i = dbMGT.GetDataTable("MyGeoTrex_Codes", sql);
             DataSet ds = new DataSet("MyGeoTrex");
-            DataTable dtMGT_Codes = new DataTable(Globals.UserData.Language == null ? "en-us" : Globals.UserData.Language);
+            DataTable dtMGT_Codes = new DataTable(Globals.UserData == null || Globals.UserData.Language == null ? "en-us" : Globals.UserData.Language);
             dtMGT_Codes.Columns.Add("CodesModifiedDate",typeof(DateTime)).DefaultValue = Convert.ToDateTime("1/1/1900 12:00 AM");
             dtMGT_Codes.Columns.Add("CodesDescModifiedDate", typeof(DateTime)).DefaultValue = Convert.ToDateTime("1/1/1900 12:00 AM");
             dtMGT_Codes.Rows.Add(dtMGT_Codes.NewRow());
@@ -92,7 +92,7 @@ namespace EvveNix
                         }
                         catch (Exception ex)
                         {
-                           
+                            throw;
                         }
                         finally
                         {
@@ -108,11 +108,13 @@ namespace EvveNix
             }
             catch (Exception ex)
             {
-                if (dtMGT_Codes.Rows.Count == 0)
+                Globals.WriteLogFile("Error MGTDatabase: " + ex.Message);
+                if (i.Rows.Count == 0)
                 {
                     Globals.AlertMessage(new string[] { "First Time Error!", "You MUST have Internet access for first time use!", "OK" }, string.Empty, false, true, false);
                     return;
                 }
+                SetupGlobalTables();//if the update failed then get the exisiting database codes
             }
         }
 
@@ -389,7 +391,7 @@ namespace EvveNix
             try
             {
                 string SPCmd;
-                dbMGT.GetProcs.TryGetValue("Get_MyGeoTrex_Trex_Main_Items_MediaByTrexMainGUIDLanguage".ToUpper(), out SPCmd);
+                dbMGT.GetProcs.TryGetValue("MyGeoTrex_Get_MyGeoTrex_Trex_Main_Items_MediaByTrexMainGUIDLanguage".ToUpper(), out SPCmd);
                 SPCmd = SPCmd.Replace("@Active_", "'1'")
                             .Replace("@StartsDate_", "'" + SQliteDateFormat(StartsDate.ToString()) + @"'")
                             .Replace("@TrexMainGUID_", "'" + SqlEscape(TrexMainGUID) + @"'");
@@ -774,7 +776,7 @@ namespace EvveNix
             {
                 if (Globals.GPSLocation == null || Globals.GPSLocation.Latitude ==0)
                 {
-                    dvTmp.Table.Rows[i]["DistanceInMeters"] = "N/A"; 
+                    dvTmp.Table.Rows[i]["DistanceInMeters"] = DBNull.Value; 
                     continue;
                 }
                 float[] results = new float[10];
