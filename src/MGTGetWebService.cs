@@ -60,9 +60,10 @@ namespace EvveNix
                 ws.Url = Globals.wsURL;
 
                 DataTable dt = new DataTable("Favorites");
-                // Sends a single Favorites table whose only column defaults to the current user
-                // ID. No row is added to the table.
+                // Sends a single Favorites table with one row whose only column defaults to the
+                // current user ID.
                 dt.Columns.Add("UserID", typeof(string)).DefaultValue = Globals.UserData.UserID;
+                dt.Rows.Add(dt.NewRow());
                 ds.Tables.Add(dt);
 
                 return ws.MyGeoTrexGetFavorites(ds);
@@ -252,9 +253,8 @@ namespace EvveNix
                 dt.Columns.Add("TrexMainItemsGUID", typeof(string)).DefaultValue = TrexMainItemsGUID;
                 dt.Columns.Add("Language", typeof(string)).DefaultValue = Globals.UserData.Language;
                 dt.Columns.Add("IgnoreLanguage", typeof(int)).DefaultValue = Globals.UserData.IgnoreLanguage ? 1 : 0;
-                // StartsDate is today at midnight. The date is built through a text round trip of
-                // the short date format and the current culture, then parsed back.
-                dt.Columns.Add("StartsDate", typeof(DateTime)).DefaultValue = DateTime.Parse(DateTime.Now.ToShortDateString() + " 12:00:00 AM");
+                // StartsDate is today at midnight.
+                dt.Columns.Add("StartsDate", typeof(DateTime)).DefaultValue = DateTime.Today;
                 dt.Columns.Add("GPSOnly", typeof(int)).DefaultValue = 1;
                 dt.Columns.Add("Mode", typeof(string)).DefaultValue = "LongDescription";
 
@@ -479,14 +479,13 @@ namespace EvveNix
                 DataTable odt = ds.Tables[i].Clone();
                 for (int j = 0; j < ds.Tables[i].Rows.Count; j++)
                 {
-                    // ModifiedDate is stamped on every row visited, before its state is checked,
-                    // so each table must have a ModifiedDate column. Writing to an Unchanged row
-                    // makes it Modified, so this row is always copied.
-                    ds.Tables[i].Rows[j]["ModifiedDate"] = DateTime.Now;
                     switch (ds.Tables[i].Rows[j].RowState)
                     {
                         case DataRowState.Added:
                         case DataRowState.Modified:
+                            // ModifiedDate is stamped on each copied row, so each table with such
+                            // rows must have a ModifiedDate column.
+                            ds.Tables[i].Rows[j]["ModifiedDate"] = DateTime.Now;
                             // ImportRow copies the row's values and its current RowState into the
                             // cloned table, so the copied row is still Added or Modified until the
                             // next two calls change that.
@@ -644,10 +643,10 @@ namespace EvveNix
                 drRow["Language"] = Globals.UserData.Language;
                 drRow["UserGUID"] = isUser ? Globals.UserData.UserID : string.Empty;
                 drRow["UserFavorites"] = userFavorites ? 1 : 0;
-                // Coordinates are sent as 0 when a GPS location exists, and as the fixed pair
-                // below when it does not.
-                drRow["GeoLat"] = Globals.GPSLocation != null ? 0 : 39.1774826049805;
-                drRow["GeoLong"] = Globals.GPSLocation != null ? 0 : -94.4880981445313;
+                // The GPS location is sent when it exists, and the fixed pair below when it does
+                // not.
+                drRow["GeoLat"] = Globals.GPSLocation != null ? Globals.GPSLocation.Latitude : 39.1774826049805;
+                drRow["GeoLong"] = Globals.GPSLocation != null ? Globals.GPSLocation.Longitude : -94.4880981445313;
                 // Proximity values under 500 are replaced with 10000000, so a small or unset
                 // preference gives a very wide search. For example, 250 is sent as 10000000, while
                 // 800 is sent as is.
