@@ -117,8 +117,8 @@ namespace EvveNix
 			dtMGT.Columns.Add("TrexMainGUID", typeof(string)).DefaultValue = _TrexMainGUID;
 			dtMGT.Columns.Add("TrexMainItemsGUID", typeof(string)).DefaultValue = TrexMainItemGUID;
 			dtMGT.Columns.Add("Language", typeof(string)).DefaultValue = Globals.UserData.Language;
-			// Sets midnight today, built through the local short-date format and parsed back.
-			dtMGT.Columns.Add("StartsDate", typeof(DateTime)).DefaultValue = DateTime.Parse(DateTime.Now.ToShortDateString() + " 12:00:00 AM");
+			// Sets midnight today.
+			dtMGT.Columns.Add("StartsDate", typeof(DateTime)).DefaultValue = DateTime.Today;
 			dtMGT.Columns.Add("BaseOnly", typeof(int)).DefaultValue = 1;
 			dtMGT.Columns.Add("MediaTypes", typeof(string)).DefaultValue = string.Empty;
 			dtMGT.Columns.Add("Mode", typeof(string)).DefaultValue = mode.ToString().ToUpper();
@@ -140,8 +140,9 @@ namespace EvveNix
 		{
 			try
 			{
-				// The handler detaches itself, so each client delivers at most one completion.
-				_MGTws.MyGeoTrexGetTrexItemCompleted -= Handle_MGTwsMyGeoTrexGetTrexItemCompleted;
+				// The handler detaches itself from the client that replied, so each client delivers
+				// at most one completion.
+				((wsMyGeoTrex.MyGeoTrex)sender).MyGeoTrexGetTrexItemCompleted -= Handle_MGTwsMyGeoTrexGetTrexItemCompleted;
 				
 				if(args.Result != null && args.Result.GetType() == typeof(DataSet))
 				{

@@ -183,11 +183,33 @@ namespace EvveNix
 		{
 			IsGettingImage = true;
 
+			string mediaRow = string.Empty;
+			switch(_mode)
+			{
+				case MediaType.Sound:
+					mediaRow = "MediaSound";
+					break;
+				case MediaType.FullImage:
+					mediaRow = "MediaImage";
+					break;
+				case MediaType.ThumbNail:
+					mediaRow = "ThumbNail";
+					break;
+				case MediaType.ItemsBackground:
+					mediaRow = "BackgroundImage";
+					break;
+				case MediaType.ItemsThumbNail:
+					mediaRow = "IconImage";
+					break;
+				case MediaType.ItemsSplash:
+					mediaRow = "SplashImage";
+					break;
+			}
             if(drRow == null) { 
                 imageData = mediaCache.GetItem(_TrexMainItemsGUID);
             }
             else { 
-                imageData = mediaCache.GetItem(drRow["GUID"].ToString());
+                imageData = mediaCache.GetItem(drRow["GUID"].ToString() + "|" + drRow.Table.TableName + "|" + mediaRow);
             }     
 			if (imageData == null)
 			{
@@ -205,25 +227,6 @@ namespace EvveNix
 					// IsGettingImage stays true on this path and is only cleared by the completion
 					// handler.
 					return;
-				}
-				string mediaRow = string.Empty;
-				switch(_mode)
-				{
-					case MediaType.Sound:
-						mediaRow = "MediaSound";
-						break;
-					case MediaType.FullImage:
-						mediaRow = "MediaImage";
-						break;
-					case MediaType.ThumbNail:
-						mediaRow = "ThumbNail";
-						break;
-					case MediaType.ItemsBackground:
-						mediaRow = "BackgroundImage";
-						break;
-					case MediaType.ItemsThumbNail:
-						mediaRow = "IconImage";
-						break;
 				}
 				// Single quotes in the GUID are doubled so the value stays inside the SQL string
 				// literal.
@@ -302,9 +305,8 @@ namespace EvveNix
 				dtTmp.Columns.Add("MediaType", typeof(string)).DefaultValue = _mode.ToString().ToUpper();
 			}
 			dtTmp.Columns.Add("Language", typeof(string)).DefaultValue = Globals.UserData.Language;
-			// StartsDate is today's date at midnight, for example 00:00 of the current day, built
-			// through the current culture's short date format.
-			dtTmp.Columns.Add("StartsDate", typeof(DateTime)).DefaultValue = DateTime.Parse(DateTime.Now.ToShortDateString() + " 12:00:00 AM");
+			// StartsDate is today's date at midnight, for example 00:00 of the current day.
+			dtTmp.Columns.Add("StartsDate", typeof(DateTime)).DefaultValue = DateTime.Today;
 			dtTmp.Rows.Add(dtTmp.NewRow());
 			dsTmp.Tables.Add(dtTmp);
 			_MGTws.EvveNixGetTrexMediaAsync(dsTmp);
@@ -354,7 +356,7 @@ namespace EvveNix
 										break;
 									case MediaType.ItemsBackground:
 										if (dsReturn.Tables [0].Rows [0] ["BackgroundImage"] != DBNull.Value) {
-											mediaCache.AddItem (drRow ["GUID"] == null ? _TrexMainItemsGUID : drRow ["GUID"].ToString () + "|" + drRow.Table.TableName + "|BackgroundImage", (byte[])dsReturn.Tables [0].Rows [0] ["BackgroundImage"]);
+											mediaCache.AddItem (drRow == null ? _TrexMainItemsGUID : drRow ["GUID"].ToString () + "|" + drRow.Table.TableName + "|BackgroundImage", (byte[])dsReturn.Tables [0].Rows [0] ["BackgroundImage"]);
 											try {
 												drRow ["BackgroundImage"] = new byte[1] { 1 }; // Don't want two copies of each media in memory, so clear the one in the table
 												drRow.AcceptChanges ();
@@ -364,7 +366,7 @@ namespace EvveNix
 										break;
 									case MediaType.ItemsSplash:
 										if (dsReturn.Tables [0].Rows [0] ["SplashImage"] != DBNull.Value) {
-											mediaCache.AddItem (drRow ["GUID"] == null ? _TrexMainItemsGUID : drRow ["GUID"].ToString () + "|" + drRow.Table.TableName + "|SplashImage", (byte[])dsReturn.Tables [0].Rows [0] ["SplashImage"]);
+											mediaCache.AddItem (drRow == null ? _TrexMainItemsGUID : drRow ["GUID"].ToString () + "|" + drRow.Table.TableName + "|SplashImage", (byte[])dsReturn.Tables [0].Rows [0] ["SplashImage"]);
 											try {
 												drRow ["SplashImage"] = new byte[1] { 1 }; // Don't want two copies of each media in memory, so clear the one in the table
 												drRow.AcceptChanges ();
