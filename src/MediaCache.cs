@@ -126,6 +126,12 @@ namespace EvveNix
                     this.DeleteItem(Key);
                 }
 
+                // A file left by an earlier eviction is rewritten, so it holds the new content.
+                if (System.IO.File.Exists(_cacheFilePath + "/" + Key + ".png"))
+                {
+                    System.IO.File.WriteAllBytes(_cacheFilePath + "/" + Key + ".png", Value);
+                }
+
                 // When full, eviction advances a round-robin index into dictionary enumeration
                 // order, which is not guaranteed to be insertion order.
                 if (_cacheToFileSystem && _mediaCache.Count >= _maxItems)
