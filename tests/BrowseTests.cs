@@ -91,7 +91,11 @@ namespace EvveNix.Tests
             using (var server = TestServer.Start())
             using (var phone = Seen.Menu(server))
             {
+                phone.Run("gps 39.18108 -94.4881");   // the tab's counts are taken at this fix
+                phone.WaitFor("== GeoTrexpeditionNotifierView");
+                phone.Run("tap buttonDone");
                 Seen.SignIn(phone);
+                Assert.Contains("TrexCellGeneral_editTextUD2Text [TextView] \"24/24\"", phone.Screen);
                 string screen = phone.Run("pick lvTrexCategories 2");
                 Assert.All(Seen.Values(screen, "TrexCellGeneral_labelUserName"), u => Assert.Equal("alice", u));
                 Assert.Equal(5, Seen.Trexes(screen).Length);

@@ -78,6 +78,15 @@ namespace EvveNix.Tests
             t.Rows[0].SetAdded();
             Assert.True(db.SaveDataSet(ds, "MyGeoTrex", "alice", true));
             Assert.Equal("1 Third", Seen.Scalar(file, "SELECT COUNT(*) || ' ' || MAX(Code) FROM MyGeoTrex_Codes"));
+
+            DataTable items = db.GetDataTable("MyGeoTrex_Trex_Main_Items", "SELECT * FROM MyGeoTrex_Trex_Main_Items");   // its REAL columns read as Single
+            DataRow item = items.NewRow();
+            item["GUID"] = "I1";
+            item["DistanceInMeters"] = 602.5f;
+            items.Rows.Add(item);
+            ds.Tables.Add(items);
+            Assert.True(db.SaveDataSet(ds, "MyGeoTrex", "alice", true));
+            Assert.Equal(602.5, Convert.ToDouble(Seen.Scalar(file, "SELECT DistanceInMeters FROM MyGeoTrex_Trex_Main_Items")));
         }
     }
 }
