@@ -61,17 +61,30 @@ namespace EvveNix
 			SetupTheme();			
 			SetupLabels();
 			SetupEvents();
-			SetupRecorder();
 			
-			// Prepare reads the file now, so the file must already exist when the screen opens. A
-			// recording made on this screen is not reloaded into the player.
-			player.SetDataSource(Globals.BaseDir + "/" + Globals.drTemp["GUID"].ToString() + ".3gpp");
-			player.Prepare();
+			// Prepare reads the file now, so a recording made before is loaded only when there is
+			// one. A recording made on this screen is loaded into the player as it stops.
+			if (System.IO.File.Exists(Globals.BaseDir + "/" + Globals.drTemp["GUID"].ToString() + ".3gpp") && new System.IO.FileInfo(Globals.BaseDir + "/" + Globals.drTemp["GUID"].ToString() + ".3gpp").Length > 0)
+			{
+				player.SetDataSource(Globals.BaseDir + "/" + Globals.drTemp["GUID"].ToString() + ".3gpp");
+				player.Prepare();
+			}
 		}		
 		
+		public override void Finish ()
+		{
+			base.Finish ();
+			Dispose();
+		}
+		
+		/// <summary>
+		/// Also releases the recorder and the player, which hold the microphone and the file.
+		/// </summary>
 		public void Dispose()
 		{
 			RemoveEvents();
+			recorder.Release();
+			player.Release();
 		}
 		
 		private void SetupOutlets()
@@ -194,18 +207,22 @@ namespace EvveNix
 		
 		private void buttonRecord_Click (object sender, EventArgs e)
 		{
-			// Each press toggles recording. Stopping also resets the recorder, which returns it to
-			// the initial state, so the full setup is repeated at once for the next recording.
+			// Each press toggles recording. The recorder is set up as each recording starts, since
+			// its Prepare empties the file. Stopping resets it to the initial state and loads the
+			// new recording into the player.
 			IsRecording = !IsRecording;
 			if(IsRecording)
 			{	
+				SetupRecorder();
 				recorder.Start();
 			}
 			else
 			{
 				recorder.Stop();
 				recorder.Reset();
-				SetupRecorder();
+				player.Reset();
+				player.SetDataSource(Globals.BaseDir + "/" + Globals.drTemp["GUID"].ToString() + ".3gpp");
+				player.Prepare();
 			}
 		}
 		

@@ -137,8 +137,15 @@ namespace EvveNix
                 RunOnUiThread(() =>
                 {
                     // This assumes the main table has at least one row with SplashImage set. An
-                    // empty table or a DBNull throws here, and the catch logs it.
-                    imageMain.SetBackgroundDrawable(new BitmapDrawable(BitmapFactory.DecodeByteArray(((byte[])Globals.dsCurrentGeoTrexpedition.Tables[0].Rows[0]["SplashImage"]), 0, ((byte[])Globals.dsCurrentGeoTrexpedition.Tables[0].Rows[0]["SplashImage"]).Length)));
+                    // empty table or a DBNull throws here, on the UI thread, and this catch logs it.
+                    try
+                    {
+                        imageMain.SetBackgroundDrawable(new BitmapDrawable(BitmapFactory.DecodeByteArray(((byte[])Globals.dsCurrentGeoTrexpedition.Tables[0].Rows[0]["SplashImage"]), 0, ((byte[])Globals.dsCurrentGeoTrexpedition.Tables[0].Rows[0]["SplashImage"]).Length)));
+                    }
+                    catch (Exception e)
+                    {
+                        Globals.WriteLogFile("GetTrexpetionFullFromLocalDB failed\n" + "Error: " + e.Message + "\n" + e.StackTrace);
+                    }
                 });
 
                 AddImagesToCache((DataTable)Globals.dsCurrentGeoTrexpedition.Tables[1]);
@@ -296,13 +303,20 @@ namespace EvveNix
 
         /// <summary>
         /// This hides Activity.Dispose with "new" and is called from Finish. Click handlers are
-        /// removed first and the notifier follows the user's setting again, then the global tour
-        /// data, the events object, the caches and any pending item loader are released and nulled.
+        /// removed first, the notifier follows the user's setting again and the sound player is
+        /// released, then the global tour data, the events object, the caches and any pending item
+        /// loader are released and nulled.
         /// </summary>
         public new void Dispose()
         {
             RemoveEvents();
             Globals.EnableNotifier = Globals.UserData.AutoNotify;
+
+            if (player != null)
+            {
+                player.Release();
+                player = null;
+            }
 
             Globals.dsCurrentGeoTrexpedition.Tables.Clear();
             Globals.dsCurrentGeoTrexpedition.Dispose();
@@ -516,16 +530,15 @@ namespace EvveNix
             
             try
             {
-                // The MediaPlayer is created and prepared on the UI thread. Preparing is
-                // asynchronous, and player_Prepared starts playback.
-                RunOnUiThread(() =>
-                {
-                    player = new Android.Media.MediaPlayer();
-                    player.SetDataSource(this, Android.Net.Uri.Parse(drMain["MediaSoundFilename"].ToString()));
-                    player.Prepared += new EventHandler(player_Prepared);
-                    player.Completion += new EventHandler(player_Completion);
-                    player.PrepareAsync();
-                });
+                // The MediaPlayer is created on this worker thread, so a source that cannot be set
+                // is caught below. Preparing is asynchronous: player_Prepared starts playback and
+                // player_Error closes the spinner when the source cannot be opened.
+                player = new Android.Media.MediaPlayer();
+                player.SetDataSource(this, Android.Net.Uri.Parse(drMain["MediaSoundFilename"].ToString()));
+                player.Prepared += new EventHandler(player_Prepared);
+                player.Completion += new EventHandler(player_Completion);
+                player.Error += new EventHandler<Android.Media.MediaPlayer.ErrorEventArgs>(player_Error);
+                player.PrepareAsync();
             }
             catch
             {
@@ -535,8 +548,26 @@ namespace EvveNix
                     {
                         Globals.pd.Dismiss(); Globals.pd.Dispose(); Globals.pd = null;
                     }
+                    player = null;
                 });
             }
+        }
+
+        /// <summary>
+        /// The source could not be opened: the spinner closes and the player is dropped, so the
+        /// next tap tries again.
+        /// </summary>
+        void player_Error(object sender, Android.Media.MediaPlayer.ErrorEventArgs e)
+        {
+            RunOnUiThread(() =>
+            {
+                if (Globals.pd != null)
+                {
+                    Globals.pd.Dismiss(); Globals.pd.Dispose(); Globals.pd = null;
+                }
+                player.Release();
+                player = null;
+            });
         }
 
         /// <summary>

@@ -74,21 +74,23 @@ namespace EvveNix
 			buttonTwitter.Visibility = Globals.UserData.TwitterToken != string.Empty ? ViewStates.Visible : ViewStates.Gone;
 			
 			
-			// The long text and its font fields are fetched from the web service only when they
-			// are missing. They are written back into the shared row, so later openings reuse
-			// them.
+			// The long text and its font fields are fetched from the web service, off the UI
+			// thread, only when they are missing; the long text is shown when they come. They are
+			// written back into the shared row on the UI thread, so later openings reuse them.
 			if (_drTrexMainItem["DescriptionLong"] == DBNull.Value || _drTrexMainItem["DescriptionLong"].ToString() == string.Empty)
 			{
-			    DataSet ds = Globals.wsMyGeoTrex.GetMyGeoTrexGetTrexItem(_drTrexMainItem["TrexMainGUID"].ToString(), _drTrexMainItem["GUID"].ToString(), EvveNix.MGTGetWebService.ItemsDataType.TREXMAINITEMSDESC);
-				
-				if (ds != null)
-				{
-					_drTrexMainItem["DescriptionLong"] = ds.Tables[0].Rows[0]["DescriptionLong"].ToString();
-					_drTrexMainItem["FontName"] = ds.Tables[0].Rows[0]["FontName"].ToString();
-					_drTrexMainItem["FontSize"] = ds.Tables[0].Rows[0]["FontSize"].ToString();
-					_drTrexMainItem["FontStyle"] = ds.Tables[0].Rows[0]["FontStyle"].ToString();
-				}
-				
+				ThreadPool.QueueUserWorkItem(o => {
+					DataSet ds = Globals.wsMyGeoTrex.GetMyGeoTrexGetTrexItem(_drTrexMainItem["TrexMainGUID"].ToString(), _drTrexMainItem["GUID"].ToString(), EvveNix.MGTGetWebService.ItemsDataType.TREXMAINITEMSDESC);
+					
+					if (ds != null)
+						RunOnUiThread(() => {
+							_drTrexMainItem["DescriptionLong"] = ds.Tables[0].Rows[0]["DescriptionLong"].ToString();
+							_drTrexMainItem["FontName"] = ds.Tables[0].Rows[0]["FontName"].ToString();
+							_drTrexMainItem["FontSize"] = ds.Tables[0].Rows[0]["FontSize"].ToString();
+							_drTrexMainItem["FontStyle"] = ds.Tables[0].Rows[0]["FontStyle"].ToString();
+							labelLongDescription.Text = _drTrexMainItem["DescriptionLong"].ToString();
+						});
+				});
 			}
 			
 			labelShortDescription.Text = _drTrexMainItem["DescriptionShort"].ToString();
@@ -145,12 +147,17 @@ namespace EvveNix
 		}
 		
 		/// <summary>
-		/// Besides detaching the handlers, this restarts the shared events timer, presumably paused
-		/// while this screen is open.
+		/// Besides detaching the handlers and releasing the sound player, this restarts the shared
+		/// events timer, presumably paused while this screen is open.
 		/// </summary>
 		public new void Dispose ()
 		{		
 			RemoveEvents ();
+			if (player != null)
+			{
+				player.Release();
+				player = null;
+			}
 			if (Globals.geoTrexEvents != null)
 			{
 				Globals.geoTrexEvents.timer.Enabled = true;
@@ -283,25 +290,20 @@ namespace EvveNix
     	}			
 	
   		/// <summary>
-  		/// Creation is posted back to the UI thread, so the catch here only covers the posting
-  		/// itself; errors inside the lambda escape it.
+  		/// The player is created on this worker thread, so the catch covers a source that cannot
+  		/// be set; it closes the spinner and drops the player, and the next tap tries again.
   		/// </summary>
   		void GetAudioFile ()
 		{
 			try{
-			RunOnUiThread(() => {
-	
-							
-					player = new Android.Media.MediaPlayer ();
-					player.SetDataSource (this, Android.Net.Uri.Parse (_drTrexMainItem["MediaSoundFilename"].ToString ()));
-					player.Prepared += new EventHandler (player_Prepared);
-					player.Completion += new EventHandler (player_Completion);
-					// Preparation is asynchronous; player_Prepared dismisses the spinner and
-					// starts playback.
-					player.PrepareAsync ();
-
-				}			
-			);
+				player = new Android.Media.MediaPlayer ();
+				player.SetDataSource (this, Android.Net.Uri.Parse (_drTrexMainItem["MediaSoundFilename"].ToString ()));
+				player.Prepared += new EventHandler (player_Prepared);
+				player.Completion += new EventHandler (player_Completion);
+				player.Error += new EventHandler<Android.Media.MediaPlayer.ErrorEventArgs> (player_Error);
+				// Preparation is asynchronous; player_Prepared dismisses the spinner and
+				// starts playback, player_Error closes it when the source cannot be opened.
+				player.PrepareAsync ();
 			}
 			catch
 			{
@@ -312,8 +314,22 @@ namespace EvveNix
 						Globals.pd.Dispose ();
 						Globals.pd = null;
 					}
+					player = null;
 				});		
 			}
+		}		
+		
+		void player_Error (object sender, Android.Media.MediaPlayer.ErrorEventArgs e)
+		{
+			RunOnUiThread(()=> {
+				if (Globals.pd != null) {
+					Globals.pd.Dismiss ();
+					Globals.pd.Dispose ();
+					Globals.pd = null;
+				}
+				player.Release();
+				player = null;
+			});	
 		}		
 		
 		void player_Completion (object sender, EventArgs e)

@@ -95,8 +95,8 @@ namespace EvveNix
 		private void HandleWsEvveNixGetUserRatingsCompleted (object sender, EvveNixGetUserRatingsCompletedEventArgs args)
 		{
 			// The result table is copied so this screen owns the rows it later clears and
-			// disposes.
-			dtUserComments = args.Result.Tables [0].Copy ();
+			// disposes. A failed call leaves the list empty and still hides the dialog.
+			dtUserComments = args.Error == null ? args.Result.Tables [0].Copy () : new DataTable ();
 			dvUserComments = new DataView (dtUserComments);
 
 			// List and dialog changes must run on the UI thread.

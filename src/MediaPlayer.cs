@@ -52,8 +52,7 @@ namespace EvveNix
             // The temp file is named after the GUID, so playing the same item again overwrites it.
             sfile = Globals.TmpDir + "/" + this.Intent.GetStringExtra("GUID") + ".mp4";
 
-            // The wait dialog is dismissed in PlayVideo; if no video is found, nothing dismisses
-            // it.
+            // The wait dialog is dismissed in PlayVideo, or where no video can be had.
             Globals.pd = new ProgressDialog(this);
             Globals.pd.SetMessage(Globals.GEN_PLEASEWAIT);
             Globals.pd.SetIcon(0);
@@ -78,8 +77,8 @@ namespace EvveNix
             {
                 DataTable dtMedia = Globals.Database.dbMGT.GetDataTable("tmp","SELECT MediaVideo, MediaVideoType FROM MyGeoTrex_Trex_Main_Descriptions WHERE TrexMainGUID='" + SqlQuote(this.Intent.GetStringExtra("GUID")) + "' AND Language='" + SqlQuote(Globals.UserData.Language) + "'");
 
-                // Assumes a row exists for the GUID and language; an empty result throws here.
-                if (dtMedia.Rows[0]["MediaVideo"] != System.DBNull.Value)
+                // Without a row for the GUID and language there is no video, and the screen closes.
+                if (dtMedia.Rows.Count > 0 && dtMedia.Rows[0]["MediaVideo"] != System.DBNull.Value)
                 {
                     FileStream fs = new FileStream(sfile, FileMode.Create, FileAccess.Write);
                     fs.Write(((Byte[])dtMedia.Rows[0]["MediaVideo"]), 0, ((Byte[])dtMedia.Rows[0]["MediaVideo"]).Length);
@@ -91,6 +90,13 @@ namespace EvveNix
                             
                     this.PlayVideo();                        
                 }                         
+                else
+                {
+                    Globals.pd.Dismiss();
+                    Globals.pd.Dispose();
+                    Globals.pd = null;
+                    this.Finish();
+                }
             }
             else
             {
@@ -141,6 +147,17 @@ namespace EvveNix
             catch (System.Exception ex)
             {
                 Globals.WriteLogFile("GeoTrexpeditinoBase-->MovieCompleted: " + ex.Message + "\n" + ex.StackTrace);
+                // The call failed: the wait dialog closes and the user is told.
+                this.RunOnUiThread(() =>
+                {
+                    if (Globals.pd != null)
+                    {
+                        Globals.pd.Dismiss();
+                        Globals.pd.Dispose();
+                        Globals.pd = null;
+                    }
+                    Globals.AlertMessage(Globals.MessageCode.GEN_UnableToConnect);
+                });
             }
         }
         

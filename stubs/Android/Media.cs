@@ -15,11 +15,11 @@ namespace Android.Media
         internal string State = "idle";   // idle, prepared, playing, paused, completed, stopped
         private bool prepared, startWhenPrepared;
         private int generation;
-        private readonly Action prepared_, completion;
+        private readonly Action prepared_, completion, error;
 
-        internal Playback(object owner, Action onPrepared, Action onCompletion)
+        internal Playback(object owner, Action onPrepared, Action onCompletion, Action onError = null)
         {
-            Owner = owner; prepared_ = onPrepared; completion = onCompletion;
+            Owner = owner; prepared_ = onPrepared; completion = onCompletion; error = onError;
         }
 
         internal void SetSource(string source)
@@ -48,7 +48,8 @@ namespace Android.Media
             int g = generation;
             UiLoop.PostDelayed(PrepareMs, () =>
             {
-                if (g != generation || Missing()) return;
+                if (g != generation) return;
+                if (Missing()) { error?.Invoke(); return; }
                 prepared = true;
                 if (State == "idle") State = "prepared";
                 prepared_();
@@ -73,6 +74,8 @@ namespace Android.Media
 
         internal void Pause() { if (State == "playing") { State = "paused"; generation++; } }
         internal void Stop() { State = "stopped"; prepared = false; generation++; }
+        internal void Reset() { State = "idle"; prepared = false; generation++; }
+        internal void Release() { Stop(); lock (Stage.Gate) Stage.Media.Remove(this); }
         internal bool IsPlaying => State == "playing";
     }
 
@@ -82,7 +85,8 @@ namespace Android.Media
 
         public MediaPlayer()
         {
-            playback = new Playback(this, () => Prepared?.Invoke(this, EventArgs.Empty), () => Completion?.Invoke(this, EventArgs.Empty));
+            playback = new Playback(this, () => Prepared?.Invoke(this, EventArgs.Empty), () => Completion?.Invoke(this, EventArgs.Empty),
+                () => Error?.Invoke(this, new ErrorEventArgs()));
         }
 
         public bool IsPlaying => playback.IsPlaying;
@@ -100,9 +104,15 @@ namespace Android.Media
         public void Start() => playback.Start();
         public void Pause() => playback.Pause();
         public void Stop() => playback.Stop();
+        public void Reset() => playback.Reset();
+        public void Release() => playback.Release();
 
         public event EventHandler Prepared;
         public event EventHandler Completion;
+        /// <summary>Raised when an asynchronous prepare cannot open the source.</summary>
+        public event EventHandler<ErrorEventArgs> Error;
+
+        public class ErrorEventArgs : EventArgs { }
     }
 
     public enum AudioSource { Mic = 1 }
@@ -147,5 +157,11 @@ namespace Android.Media
         }
 
         public void Reset() { Recording = false; OutputFile = null; }
+
+        public void Release()
+        {
+            Reset();
+            lock (Stage.Gate) Stage.Media.Remove(this);
+        }
     }
 }
