@@ -32,6 +32,16 @@ namespace EvveNix.Tests
                 phone.Run("tap buttonSound");
                 phone.WaitFor("[media] stopped " + server.Url + "/media/courthouse.mp3");   // played to its end
                 Assert.Contains("[media] playing " + server.Url + "/media/courthouse.mp3", phone.Run("tap buttonSound"));
+
+                // a stop's sound; leaving the stop, then the trex, lets go of each player
+                phone.Run("tap buttonContinue");
+                phone.WaitFor("v1_lblDescription");
+                phone.Run("tap v1_buttonImage");
+                phone.Run("tap buttonSound");
+                phone.WaitFor("[media] playing " + server.Url + "/media/steps.mp3");
+                Assert.DoesNotContain("steps.mp3", phone.Run("tap buttonExitGeoTrex"));
+                phone.Run("tap buttonExit");
+                Assert.DoesNotContain("[media]", phone.Run("tap buttonCancel"));
             }
         }
 
@@ -49,6 +59,16 @@ namespace EvveNix.Tests
                 Assert.Contains("== MediaPlayer", video);
                 Assert.Equal(File.ReadAllBytes(Path.Combine(server.DataDir, "media", "courthouse.mp4")), File.ReadAllBytes(file));
                 Assert.Contains("== GeoTrexpedition", phone.WaitFor("== GeoTrexpedition", 15));
+
+                // no saved copy of this trex on the device: the screen closes
+                string local = phone.Run("start MediaPlayer GUID=" + Courthouse + " FromLocalDB=true");
+                Assert.Contains("== GeoTrexpedition", local);
+                Assert.DoesNotContain("[progress]", local);
+
+                // the server is gone: the wait closes and the user is told
+                server.Dispose();
+                phone.Run("tap buttonMovie");
+                Assert.DoesNotContain("[progress]", phone.WaitFor("== AlertWindow", 30));
             }
         }
 
@@ -82,7 +102,9 @@ namespace EvveNix.Tests
                 Assert.DoesNotContain("[crash]", phone.Run("tap buttonRecord"));
                 Assert.Contains("[media] playing " + file, phone.Run("tap buttonPlay"));
                 Assert.Contains("[media] paused " + file, phone.Run("tap buttonPause"));
-                Assert.Contains("== GeoTrexpedition", phone.Run("tap buttonCancel"));
+                string left = phone.Run("tap buttonCancel");
+                Assert.Contains("== GeoTrexpedition", left);
+                Assert.DoesNotContain("[media]", left);   // the recorder and its player let go
             }
         }
     }

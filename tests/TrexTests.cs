@@ -49,6 +49,10 @@ namespace EvveNix.Tests
                     Assert.Contains("\"Lovely square\"", row);
                     Assert.Contains("\"alice\"", row);
                     Assert.Equal(4, row.Split(new[] { "star_active" }, StringSplitOptions.None).Length - 1);
+                    server.Dispose();   // the comments call fails: an empty list, the dialog hidden
+                    screen = Run(phone, "tap buttonDone\nrow lvTrexListings 1 Generic_buttonUserComments\nwait 2");
+                    Assert.Contains("== GeoTrexpeditionUserComments", screen);
+                    Assert.DoesNotContain("[progress]", screen);
                 }
                 Assert.Equal(1L, Scalar(server, "SELECT COUNT(*) FROM MyGeoTrex_Users_Logs_TrexMain WHERE UserID = '" + Alice + "' AND TrexMainGUID = '" + "7E000000-0000-4000-8000-000000000002" + "'"));
             }
