@@ -237,8 +237,9 @@ namespace EvveNix
 				ws.Dispose ();
 				ws = null;
 
-				// A null result, or a DataSet named "error", leaves the previous list showing.
-				if (e.Result != null && e.Result.DataSetName != "error") {
+				// A failed call, a null result, or a DataSet named "error", leaves the previous list
+				// showing.
+				if (e.Error == null && e.Result != null && e.Result.DataSetName != "error") {
 					this.dtFriendList = e.Result.Tables[0];
 					this.dvFriendList = new DataView(dtFriendList);
 

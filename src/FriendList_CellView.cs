@@ -185,7 +185,7 @@ namespace EvveNix
             catch (Exception ex)
             {
                 // Only errors raised while starting the async call land here; a failure reported
-                // in the completion args is not checked.
+                // in the completion args is checked by the completion handler.
                 Globals.WriteLogFile("Error Saving Rating!: " + ex.Message);
             }
         }
@@ -204,6 +204,9 @@ namespace EvveNix
                     }
                 }
                 catch (Exception) { }
+
+                // A failed request, on the network or on the server, leaves the row's status as it was.
+                if (args.Error != null || args.Result.Tables[0].TableName.ToUpper() == "ERROR") return;
 
                 // A result of -1 (unfriend) is shown as 5, the not-a-friend status, so the next
                 // tap sends an add again. Example: 4 stays 4; -1 becomes 5.

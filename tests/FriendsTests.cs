@@ -38,6 +38,15 @@ namespace EvveNix.Tests
             Assert.Contains("\"Pending\"", Search(phone, "bo", "\"bob\""));
             Answer(phone, server, "Remove bob from your friends?", "buttonYes", "Not a friend", -1);
             Answer(phone, server, "Send a friend request to bob?", "buttonNo", "Not a friend", 5);
+
+            // the network goes: a request and a search fail and leave the row as it was
+            server.Dispose();
+            Run(phone, "row FriendListView 0 buttonSelectFriend", "tap buttonYes");
+            Assert.Contains("textStatus [TextView] \"Not a friend\"", phone.WaitFor("== FriendList_Base", 20));
+            phone.Run("tap ButtonSearch");
+            string failed = Search(phone, "bo", "== FriendList_Base");
+            Assert.DoesNotContain("[crash]", failed);
+            Assert.Contains("textStatus [TextView] \"Not a friend\"", failed);
         }
     }
 }
