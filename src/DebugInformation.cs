@@ -211,14 +211,19 @@ namespace EvveNix
 		{
 			try
 			{
+				// The error log shown here is added to the mailed log, so deleting it below loses
+				// none of its lines.
+				if (File.Exists (Globals.BaseDir + "/errors.txt"))
+					File.AppendAllText (Globals.BaseDir + "/Logs.txt", File.ReadAllText (Globals.BaseDir + "/errors.txt"));
+
 				Intent mailServiceIntent = new Intent (Intent.ActionSendto, Uri.FromParts("mailto", "support@evvenix.example", null));
 
-				mailServiceIntent.SetDataAndType (Uri.Parse ("file://" + Globals.BaseDir + "/Logs.txt"), "text/UTF8");
+				mailServiceIntent.PutExtra (Intent.ExtraStream, Uri.Parse ("file://" + Globals.BaseDir + "/Logs.txt"));
 
 				this.StartActivity (mailServiceIntent);
 
 				// The error log is deleted as soon as the mail activity is started, not after the
-				// mail is sent, so if sending is cancelled the log is gone.
+				// mail is sent; if sending is cancelled its lines are still in Logs.txt.
 				File.Delete(Globals.BaseDir + "/errors.txt");
 			}
 			catch (Exception ex) {
@@ -232,7 +237,7 @@ namespace EvveNix
 			{
 				Intent mailServiceIntent = new Intent (Intent.ActionSendto, Uri.FromParts("mailto", "support@evvenix.example", null));
 
-				mailServiceIntent.SetDataAndType (Uri.Parse ("file://" + Globals.BaseDir + "/Database/MGT.db3"), "application/octet-stream");
+				mailServiceIntent.PutExtra (Intent.ExtraStream, Uri.Parse ("file://" + Globals.BaseDir + "/Database/MGT.db3"));
 
 				this.StartActivity (mailServiceIntent);
 			}

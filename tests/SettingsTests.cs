@@ -1,4 +1,5 @@
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using Xunit;
@@ -52,7 +53,9 @@ namespace EvveNix.Tests
             string debug = Run(phone, "tap buttonSettings", "tap buttonDebug");
             Assert.Contains("NOT ALL REQUIRED DATABASE RECORDS RETREIVED", debug);
             Assert.Contains("VersionInfo [TextView] \"Ver: 1.0\"", debug);
-            Assert.Contains("[intent] android.intent.action.SENDTO file://" + data + "/Database/MGT.db3", phone.Run("tap ButtonEmailDatabase"));
+            Assert.Contains("[intent] android.intent.action.SENDTO mailto:support@evvenix.example file://" + data + "/Database/MGT.db3", phone.Run("tap ButtonEmailDatabase"));
+            Assert.Contains("[intent] android.intent.action.SENDTO mailto:support@evvenix.example file://" + data + "/Logs.txt", phone.Run("tap ButtonEmailLogs"));
+            Assert.Contains("NOT ALL REQUIRED DATABASE RECORDS RETREIVED", File.ReadAllText(Path.Combine(data, "Logs.txt")));
             Assert.Contains("LogsBody [TextView]\n", phone.Run("tap ButtonClearLogs"));
             Assert.Contains("== UserSettingsViewController", phone.Run("tap ButtonContinue"));
         }

@@ -52,6 +52,7 @@ namespace Android.Content
         public const string ActionCall = "android.intent.action.CALL";
         public const string ActionSendto = "android.intent.action.SENDTO";
         public const string ActionView = "android.intent.action.VIEW";
+        public const string ExtraStream = "android.intent.extra.STREAM";
 
         internal readonly Type Component;
         internal readonly string Action;
@@ -68,6 +69,7 @@ namespace Android.Content
         public Intent PutExtra(string name, string value) { Extras[name] = value; return this; }
         public Intent PutExtra(string name, bool value) { Extras[name] = value; return this; }
         public Intent PutExtra(string name, string[] value) { Extras[name] = value; return this; }
+        public Intent PutExtra(string name, Android.OS.IParcelable value) { Extras[name] = value; return this; }
 
         public string GetStringExtra(string name) => Extras.TryGetValue(name, out var v) ? v as string : null;
         public bool GetBooleanExtra(string name, bool defaultValue) => Extras.TryGetValue(name, out var v) && v is bool b ? b : defaultValue;
@@ -255,6 +257,8 @@ namespace Android.OS
 
     public interface IBinder : IJavaObject { }
 
+    public interface IParcelable : IJavaObject { }
+
     public static class Build
     {
         public static class VERSION
@@ -268,7 +272,7 @@ namespace Android.OS
 
 namespace Android.Net
 {
-    public abstract class Uri : Java.Lang.Object
+    public abstract class Uri : Java.Lang.Object, Android.OS.IParcelable
     {
         public static Uri Parse(string uriString) => new StringUri(uriString);
         public static Uri FromParts(string scheme, string ssp, string fragment) =>

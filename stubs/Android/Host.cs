@@ -143,7 +143,8 @@ namespace Android.Runtime
         {
             if (intent.Component == null)
             {
-                lock (Gate) StartedIntents.Add((intent.Action ?? "(no action)") + (intent.Data != null ? " " + intent.Data : "") + (intent.MimeType != null ? " " + intent.MimeType : ""));
+                lock (Gate) StartedIntents.Add((intent.Action ?? "(no action)") + (intent.Data != null ? " " + intent.Data : "") + (intent.MimeType != null ? " " + intent.MimeType : "")
+                    + (intent.Extras.TryGetValue(Intent.ExtraStream, out var stream) ? " " + stream : ""));
                 return;
             }
             var activity = (Activity)Activator.CreateInstance(intent.Component);

@@ -25,7 +25,7 @@
 //       marker N "title" LAT,LNG color=HUE|default
 //   [media] playing|paused|stopped SOURCE               media players (video: only on this screen)
 //   [media] recording PATH                              a recorder that is recording
-//   [intent] ACTION DATA [TYPE]                         an intent for another app, since the last print
+//   [intent] ACTION DATA [TYPE] [STREAM]                an intent for another app, since the last print
 //   [progress] "message"                                an open progress dialog
 //   -- end --
 using System;
