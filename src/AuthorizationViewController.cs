@@ -169,6 +169,9 @@ namespace EvveNix
 				string _oauth_verifier = null;
 				string _oauth_tokenexpires = null;
 				
+				// The base call comes first: Completed may finish the screen, which disposes this client.
+				base.OnPageFinished (view, url);
+				
 				if(sURL.StartsWith(callbackURL))
 				{
 					NameValueCollection nvp = 	System.Web.HttpUtility.ParseQueryString(sURL.Substring(callbackURL.Length + 1));
@@ -194,8 +197,6 @@ namespace EvveNix
 						Completed.Invoke(this, new OAUTHCompletedEventArgs(_oauth_token,_oauth_tokenexpires, _oauth_verifier));
 					}	
 				}
-				
-				base.OnPageFinished (view, url);
 			}
 			#endregion
 		}

@@ -133,7 +133,7 @@ namespace EvveNix.Facebook
 			//Login to token granting authority
 			Globals.ActivityComplete=false;
 
-			Intent viewController  = new Intent(this.activity.ApplicationContext,facebookView.GetType());
+			Intent viewController  = new Intent(this.activity.ApplicationContext,typeof(AuthorizationViewController));
 			viewController.PutExtra("url", callUrl);
 			viewController.PutExtra("callbackURL", callbackURL);
 			viewController.PutExtra ("mode", "facebook");
@@ -225,6 +225,11 @@ namespace EvveNix.Facebook
 
 		private void Verified(string token, string tokenExpires)
 		{
+			// A refused or failed sign-in gives no token: the stored one stays and no success is
+			// shown.
+			if (token == null)
+				return;
+
 			Globals.UserData.FacebookToken = token;
 			try {
 				// The expiry string is read as whole hours from its first comma-separated field;

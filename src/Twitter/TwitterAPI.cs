@@ -177,6 +177,13 @@ namespace EvveNix.Twitter
 			var response = client.Execute(request);
 			var qs = HttpUtility.ParseQueryString (response.Content);
 
+			// A refused or failed exchange gives no token: the stored ones stay and no success is
+			// shown.
+			if(qs["oauth_token"] == null)
+			{
+				return;
+			}
+
 			Globals.UserData.TwitterToken = qs["oauth_token"];
 			Globals.UserData.TwitterTokenSecret = qs["oauth_token_secret"];
 			Globals.UserData.TwitterUserID = qs["user_id"];
