@@ -64,6 +64,16 @@ namespace EvveNix.Tests
                 phone.Run("tap buttonNo");
                 Assert.Equal("twitter|I am on the trex " + trex + " #evvenix\n", WaitForPost(server, phone, "twitter|"));
                 Assert.Contains("== GeoTrexpedition", phone.Run("screen"));
+
+                // the network goes between the sign-in page and the token exchange: nothing is stored or shown
+                server.Dispose();
+                phone.Run("back");
+                phone.Run("back");
+                phone.Run("tap buttonEvveNix");
+                phone.Run("tap btnTwitter");
+                phone.Run("start AuthorizationViewController url=http://cb.example/done?oauth_token=t&oauth_verifier=v callbackURL=http://cb.example/done mode=twitter");
+                Assert.DoesNotContain("You are now signed in.", phone.Run("wait 2"));
+                Assert.Matches("name=\"TwitterToken\">\\d+-\\w+<", Prefs(data));
             }
         }
 

@@ -172,13 +172,19 @@ namespace EvveNix.Twitter
 		/// </summary>
 		private void Verified (string token, string verifier)
 		{
+			// A refused sign-in brings no token back, and the exchange below cannot be signed
+			// without one.
+			if(token == null)
+			{
+				return;
+			}
+
 			RestRequest request = new RestRequest("oauth/access_token");
 			client.Authenticator = OAuth1Authenticator.ForAccessToken(ConsumerKey, ConsumerSecret, token, oauth_token_secret,verifier);
 			var response = client.Execute(request);
 			var qs = HttpUtility.ParseQueryString (response.Content);
 
-			// A refused or failed exchange gives no token: the stored ones stay and no success is
-			// shown.
+			// A failed exchange gives no token: the stored ones stay and no success is shown.
 			if(qs["oauth_token"] == null)
 			{
 				return;
