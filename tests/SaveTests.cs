@@ -22,12 +22,15 @@ namespace EvveNix.Tests
                 phone.Run("back");
                 Assert.Equal(new[] { "Courthouse Square Walk" }, Seen.Trexes(phone.Run("pick lvTrexCategories 1")));
             }
+            Seen.Scalar(data + "/Database/MGT.db3", "UPDATE MyGeoTrex_Trex_Main SET SplashImage = NULL");   // a saved trex without its splash image
             using (var phone = Phone.Start(null, data))
             {
                 Assert.DoesNotContain("[crash]", phone.WaitFor("== MainSubMenu"));
                 phone.Run("tap buttonSaved");
                 phone.Run("pick lvTrexCategories 1");
-                Assert.Contains("\"Courthouse Square Walk\"", phone.Run("row lvTrexListings 0 Generic_buttonSelecttrex"));
+                string trex = phone.Run("row lvTrexListings 0 Generic_buttonSelecttrex");
+                Assert.Contains("\"Courthouse Square Walk\"", trex);
+                Assert.DoesNotContain("[crash]", trex);
                 phone.Run("tap buttonContinue");
                 Assert.Contains("v2_lblDescription [TextView] \"Old Bank Corner\"", phone.WaitFor("== GeoTrexItemsScroller"));
             }
