@@ -348,20 +348,27 @@ namespace EvveNix
                     dtUserData.Rows.Add( Globals.Database.SetDBDefaults(dtUserData.NewRow()));
                     dsIn.Tables.Add(dtUserData);
 
-                    DataSet dsOut = Globals.wsMyGeoTrex.ValidateUser(dsIn);
-                    // No answer (offline or a failed call) leaves the tick as it is.
-                    if (dsOut == null || dsOut.Tables.Count == 0 || dsOut.Tables[0].Rows.Count == 0) return;
-                    // The status is compared upper-cased here. Anything but "OK" clears the tick
-                    // and warns that the name is taken.
-                    if (dsOut.Tables[0].Rows[0]["Status"].ToString().ToUpper() != "OK")
+                    // The service is asked off the UI thread, and its answer is shown on it.
+                    ThreadPool.QueueUserWorkItem(o =>
                     {
-                        imageUserOK.SetBackgroundDrawable(Globals.ImageUnChecked);
-                        Globals.AlertMessageHalf( Globals.MessageCode.GEN_UserExists,true);
-                    }
-                    else
-                    {
-                        imageUserOK.SetBackgroundDrawable(Globals.ImageChecked);
-                    }
+                        DataSet dsOut = Globals.wsMyGeoTrex.ValidateUser(dsIn);
+                        // No answer (offline or a failed call) leaves the tick as it is.
+                        if (dsOut == null || dsOut.Tables.Count == 0 || dsOut.Tables[0].Rows.Count == 0) return;
+                        RunOnUiThread(() =>
+                        {
+                            // The status is compared upper-cased here. Anything but "OK" clears the
+                            // tick and warns that the name is taken.
+                            if (dsOut.Tables[0].Rows[0]["Status"].ToString().ToUpper() != "OK")
+                            {
+                                imageUserOK.SetBackgroundDrawable(Globals.ImageUnChecked);
+                                Globals.AlertMessageHalf( Globals.MessageCode.GEN_UserExists,true);
+                            }
+                            else
+                            {
+                                imageUserOK.SetBackgroundDrawable(Globals.ImageChecked);
+                            }
+                        });
+                    });
 
                 }
 
