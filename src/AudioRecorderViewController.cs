@@ -64,9 +64,10 @@ namespace EvveNix
 			
 			// Prepare reads the file now, so a recording made before is loaded only when there is
 			// one. A recording made on this screen is loaded into the player as it stops.
-			if (System.IO.File.Exists(Globals.BaseDir + "/" + Globals.drTemp["GUID"].ToString() + ".3gpp") && new System.IO.FileInfo(Globals.BaseDir + "/" + Globals.drTemp["GUID"].ToString() + ".3gpp").Length > 0)
+			string recording = Globals.BaseDir + "/" + Globals.drTemp["GUID"].ToString() + ".3gpp";
+			if (System.IO.File.Exists(recording) && new System.IO.FileInfo(recording).Length > 0)
 			{
-				player.SetDataSource(Globals.BaseDir + "/" + Globals.drTemp["GUID"].ToString() + ".3gpp");
+				player.SetDataSource(recording);
 				player.Prepare();
 			}
 		}		

@@ -167,6 +167,7 @@ namespace EvveNix
                         {
                             // A row that raises no alert leaves no answer from an earlier one.
                             dontNotify = 0;
+                            DateTime rowStart = Convert.ToDateTime(drRows[i]["StartDate"]);
                             switch (Convert.ToInt16(drRows[i]["Occurs"]))
                             {
                                 case 0: //Once
@@ -181,16 +182,16 @@ namespace EvveNix
                                         isGeoSpotLoaded = SendEventAlert(drRows[i]["Description"].ToString(), happensIn < 0 ? 0 : happensIn, drRows[i]["TrexMainItemsGUID"].ToString());
                                     break;
                                 case 3: //Monthly
-                                   if (DateTime.Now.Day == Convert.ToDateTime(drRows[i]["StartDate"]).Day) 
+                                   if (DateTime.Now.Day == rowStart.Day) 
                                         isGeoSpotLoaded = SendEventAlert(drRows[i]["Description"].ToString(), happensIn < 0 ? 0 : happensIn, drRows[i]["TrexMainItemsGUID"].ToString());
                                     break;
                                 case 4: //Yearly
-                                    if (DateTime.Now.Month == Convert.ToDateTime(drRows[i]["StartDate"]).Month && DateTime.Now.Day == Convert.ToDateTime(drRows[i]["StartDate"]).Day) 
+                                    if (DateTime.Now.Month == rowStart.Month && DateTime.Now.Day == rowStart.Day) 
                                         isGeoSpotLoaded = SendEventAlert(drRows[i]["Description"].ToString(), happensIn < 0 ? 0 : happensIn, drRows[i]["TrexMainItemsGUID"].ToString());
                                     break;
                                 case 5: //Every
-                                    if (DateTime.Now.Month == Convert.ToDateTime(drRows[i]["StartDate"]).Month)
-                                        if (DateTime.Now.Day == Convert.ToDateTime(drRows[i]["StartDate"]).Day) 
+                                    if (DateTime.Now.Month == rowStart.Month)
+                                        if (DateTime.Now.Day == rowStart.Day) 
                                             isGeoSpotLoaded = SendEventAlert(drRows[i]["Description"].ToString(), happensIn < 0 ? 0 : happensIn, drRows[i]["TrexMainItemsGUID"].ToString());
                                     break;
                             }
