@@ -505,6 +505,10 @@ namespace EvveNix
                     // decoded from the memory cache.
                     if (IsLocal)
                     {
+                        // Closing the scroller drops the shared cache, and this first fill runs
+                        // before the loaders below make a new one.
+                        if (Globals.mediaCacheTrex == null)
+                            Globals.mediaCacheTrex = new MediaCache(MediaCache.MediaType.Image, 20, true);
                         if (row["HasIconImage"] != DBNull.Value)
                         {
                             if (Globals.mediaCacheTrex.GetItem(row["GUID"].ToString() + "|MyGeoTrex_Trex_Main_Items|IconImage") == null)
@@ -1062,6 +1066,7 @@ namespace EvveNix
         private void buttonMore_Click(object sender, EventArgs e)
         {
             Intent myIntent = new Intent(this, typeof(GeoTrexMapView));
+            myIntent.PutExtra("IsLocal", IsLocal);
             this.StartActivity(myIntent);
         }
     }

@@ -63,6 +63,7 @@ namespace EvveNix
 			_IsEditMode = Intent.GetBooleanExtra("IsEditMode",false);
 			_IsTrexListingMode = Intent.GetBooleanExtra("IsTrexListingMode",false);
 			_SingleItem = Intent.GetStringExtra ("SingleItem");
+			_IsFromLocalDB = Intent.GetBooleanExtra("IsLocal",false);
 			SetContentView (Resource.Layout.TrexMapView);
 
 			// Outlets must be looked up first, because the theme, label and event setup all use

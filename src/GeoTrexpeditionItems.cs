@@ -362,6 +362,7 @@ namespace EvveNix
 			// Opens the map in listing mode on this single stop, not in edit mode.
 			i.PutExtra("TrexMode", "singletrex");
 			i.PutExtra("SingleItem", _drTrexMainItem["GUID"].ToString());
+			i.PutExtra("IsLocal", Intent.GetBooleanExtra("IsLocal", false));
 			this.StartActivity(i);			
 		}
 

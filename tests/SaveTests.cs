@@ -33,6 +33,12 @@ namespace EvveNix.Tests
                 Assert.DoesNotContain("[crash]", trex);
                 phone.Run("tap buttonContinue");
                 Assert.Contains("v2_lblDescription [TextView] \"Old Bank Corner\"", phone.WaitFor("== GeoTrexItemsScroller"));
+                phone.Run("back");
+                phone.Run("tap buttonContinue");   // the stops a second time
+                Assert.DoesNotContain("[crash]", phone.WaitFor("v4_lblDescription"));
+                phone.Run("tap buttonMore");
+                // a stop the scroller does not show takes its picture from the device
+                Assert.Contains("imageThumbNail [ImageView] bg=(image", phone.Run("marker 5"));
             }
             Assert.Equal(1L, Seen.Scalar(data + "/Database/MGT.db3", "SELECT COUNT(*) FROM MyGeoTrex_Trex_Main_Items_Events"));
         }
