@@ -2,7 +2,7 @@ using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.Location;
+using Android.Locations;
 using Android.Content.PM;
 using Android.Graphics;
 using Android.Graphics.Drawables;

@@ -3,7 +3,7 @@ using System.Data;
 
 using Java.Lang;
 using Java.Lang.Reflect;
-using Java.Io;
+using Java.IO;
 
 using Android.App;
 using Android.OS;

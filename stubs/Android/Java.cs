@@ -86,7 +86,6 @@ namespace Java.IO
 }
 
 // Namespaces the app imports without using anything from them: each only has to exist.
-namespace Java.Io { internal static class NamespaceMarker { } }
 namespace Java.Util { internal static class NamespaceMarker { } }
 namespace Java.Lang.Reflect { internal static class NamespaceMarker { } }
 namespace Java.Security { internal static class NamespaceMarker { } }
@@ -98,7 +97,6 @@ namespace Android.Views.Animations { internal static class NamespaceMarker { } }
 namespace Android.Gms.Common { internal static class NamespaceMarker { } }
 namespace Android.Gms.Location { internal static class NamespaceMarker { } }
 namespace Android.Graphics.Drawables.Shapes { internal static class NamespaceMarker { } }
-namespace Android.Location { internal static class NamespaceMarker { } }
 
 namespace Android.Runtime
 {
