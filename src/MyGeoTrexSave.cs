@@ -99,7 +99,7 @@ namespace EvveNix
 			// name needs at least one dot, or indexing [1] throws. Only the first matching row is
 			// used, and no match leaves the layout texts as they are.
 			niblabel = Globals.dtNIBLabels.Select ("Code='" + this.Class.Name.Split ('.') [1] + "'");
-			int xx = 0;
+			int iTag = 0;
 			if (niblabel.Length > 0)
 			{
 
@@ -110,24 +110,24 @@ namespace EvveNix
 
 					// A null Tag means the view keeps its layout text. A non-numeric Tag throws
 					// FormatException, and one outside -32768..32767 throws OverflowException.
-					if (this.buttonCancel.Tag != null && Convert.ToInt16 (this.buttonCancel.Tag.ToString ()) == xx) {
+					if (this.buttonCancel.Tag != null && Convert.ToInt16 (this.buttonCancel.Tag.ToString ()) == iTag) {
 						this.buttonCancel.Text = item;
 					}
 
-					if (this.buttonSaveBoth.Tag != null && Convert.ToInt16 (this.buttonSaveBoth.Tag.ToString ()) == xx) {
+					if (this.buttonSaveBoth.Tag != null && Convert.ToInt16 (this.buttonSaveBoth.Tag.ToString ()) == iTag) {
 						this.buttonSaveBoth.Text = item;
 					}
 
-					if (this.buttonSaveLocal.Tag != null && Convert.ToInt16 (this.buttonSaveLocal.Tag.ToString ()) == xx) {
+					if (this.buttonSaveLocal.Tag != null && Convert.ToInt16 (this.buttonSaveLocal.Tag.ToString ()) == iTag) {
 						this.buttonSaveLocal.Text = item;
 					}
 
-					if (this.buttonSaveRemote.Tag != null && Convert.ToInt16 (this.buttonSaveRemote.Tag.ToString ()) == xx) {
+					if (this.buttonSaveRemote.Tag != null && Convert.ToInt16 (this.buttonSaveRemote.Tag.ToString ()) == iTag) {
 						this.buttonSaveRemote.Text = item;
 					}
 
 					// The index advances once per list item, whether or not any view took it.
-					xx++;
+					iTag++;
 				}
 			}
 

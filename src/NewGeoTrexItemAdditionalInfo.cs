@@ -125,7 +125,7 @@ namespace EvveNix
 			// so that name must contain a dot. Only the first matching row is read. With no row,
 			// every view keeps its layout text.
 			niblabel = Globals.dtNIBLabels.Select ("Code='" + this.Class.Name.Split ('.') [1] + "'");
-			int xx = 0;
+			int iTag = 0;
 			if (niblabel.Length > 0)
 			{
 
@@ -137,62 +137,62 @@ namespace EvveNix
 
 					// A null Tag skips the view. A Tag that is not a whole number in Int16 range
 					// throws and stops the remaining assignments.
-					if (this.labelHeader.Tag != null && Convert.ToInt16 (this.labelHeader.Tag.ToString ()) == xx) {
+					if (this.labelHeader.Tag != null && Convert.ToInt16 (this.labelHeader.Tag.ToString ()) == iTag) {
 						this.labelHeader.Text = item;
 					}
 
-					if (this.labelCity.Tag != null && Convert.ToInt16 (this.labelCity.Tag.ToString ()) == xx) {
+					if (this.labelCity.Tag != null && Convert.ToInt16 (this.labelCity.Tag.ToString ()) == iTag) {
 						this.labelCity.Text = item;
 					}
 
-					if (this.labelCopyright.Tag != null && Convert.ToInt16 (this.labelCopyright.Tag.ToString ()) == xx) {
+					if (this.labelCopyright.Tag != null && Convert.ToInt16 (this.labelCopyright.Tag.ToString ()) == iTag) {
 						this.labelCopyright.Text = item;
 					}
 
-					if (this.labelCountry.Tag != null && Convert.ToInt16 (this.labelCountry.Tag.ToString ()) == xx) {
+					if (this.labelCountry.Tag != null && Convert.ToInt16 (this.labelCountry.Tag.ToString ()) == iTag) {
 						this.labelCountry.Text = item;
 					}
 
-					if (this.labelEmail.Tag != null && Convert.ToInt16 (this.labelEmail.Tag.ToString ()) == xx) {
+					if (this.labelEmail.Tag != null && Convert.ToInt16 (this.labelEmail.Tag.ToString ()) == iTag) {
 						this.labelEmail.Text = item;
 					}
 
 					// The header is tested twice with the same index, so it ends with the same
 					// item either way.
-					if (this.labelHeader.Tag != null && Convert.ToInt16 (this.labelHeader.Tag.ToString ()) == xx) {
+					if (this.labelHeader.Tag != null && Convert.ToInt16 (this.labelHeader.Tag.ToString ()) == iTag) {
 						this.labelHeader.Text = item;
 					}
 
-					if (this.labelPhoneNumber.Tag != null && Convert.ToInt16 (this.labelPhoneNumber.Tag.ToString ()) == xx) {
+					if (this.labelPhoneNumber.Tag != null && Convert.ToInt16 (this.labelPhoneNumber.Tag.ToString ()) == iTag) {
 						this.labelPhoneNumber.Text = item;
 					}
 
-					if (this.labelPostalCode.Tag != null && Convert.ToInt16 (this.labelPostalCode.Tag.ToString ()) == xx) {
+					if (this.labelPostalCode.Tag != null && Convert.ToInt16 (this.labelPostalCode.Tag.ToString ()) == iTag) {
 						this.labelPostalCode.Text = item;
 					}
 
-					if (this.labelSponsor.Tag != null && Convert.ToInt16 (this.labelSponsor.Tag.ToString ()) == xx) {
+					if (this.labelSponsor.Tag != null && Convert.ToInt16 (this.labelSponsor.Tag.ToString ()) == iTag) {
 						this.labelSponsor.Text = item;
 					}
 
-					if (this.labelState.Tag != null && Convert.ToInt16 (this.labelState.Tag.ToString ()) == xx) {
+					if (this.labelState.Tag != null && Convert.ToInt16 (this.labelState.Tag.ToString ()) == iTag) {
 						this.labelState.Text = item;
 					}
 
-					if (this.labelWebsite.Tag != null && Convert.ToInt16 (this.labelWebsite.Tag.ToString ()) == xx) {
+					if (this.labelWebsite.Tag != null && Convert.ToInt16 (this.labelWebsite.Tag.ToString ()) == iTag) {
 						this.labelWebsite.Text = item;
 					}
 
-					if (this.buttonBack.Tag != null && Convert.ToInt16 (this.buttonBack.Tag.ToString ()) == xx) {
+					if (this.buttonBack.Tag != null && Convert.ToInt16 (this.buttonBack.Tag.ToString ()) == iTag) {
 						this.buttonBack.Text = item;
 					}
 
-					if (this.buttonNext.Tag != null && Convert.ToInt16 (this.buttonNext.Tag.ToString ()) == xx) {
+					if (this.buttonNext.Tag != null && Convert.ToInt16 (this.buttonNext.Tag.ToString ()) == iTag) {
 						this.buttonNext.Text = item;
 					}
 
 					// The index counts list items, not assigned views.
-					xx++;
+					iTag++;
 				}
 			}
 

@@ -147,7 +147,7 @@ namespace EvveNix
 			// The label row's Code is the second dot-separated segment of the Java class name.
 			// Indexing [1] throws if the name has no dot. Only the first matching row is used.
 			niblabel = Globals.dtNIBLabels.Select ("Code='" + this.Class.Name.Split ('.') [1] + "'");
-			int xx = 0;
+			int iTag = 0;
 			if (niblabel.Length > 0)
 			{
 
@@ -158,65 +158,65 @@ namespace EvveNix
 
 					// A null Tag leaves the view untouched. A non-numeric or out-of-Int16-range
 					// Tag throws, and no later items are applied.
-					if (this.labelDescriptionLong.Tag != null && Convert.ToInt16 (this.labelDescriptionLong.Tag.ToString ()) == xx) {
+					if (this.labelDescriptionLong.Tag != null && Convert.ToInt16 (this.labelDescriptionLong.Tag.ToString ()) == iTag) {
 						this.labelDescriptionLong.Text = item;
 					}
 
-					if (this.labelEndsDate.Tag != null && Convert.ToInt16 (this.labelEndsDate.Tag.ToString ()) == xx) {
+					if (this.labelEndsDate.Tag != null && Convert.ToInt16 (this.labelEndsDate.Tag.ToString ()) == iTag) {
 						this.labelEndsDate.Text = item;
 					}
 
-					if (this.labelEnterDescription.Tag != null && Convert.ToInt16 (this.labelEnterDescription.Tag.ToString ()) == xx) {
+					if (this.labelEnterDescription.Tag != null && Convert.ToInt16 (this.labelEnterDescription.Tag.ToString ()) == iTag) {
 						this.labelEnterDescription.Text = item;
 					}
 
-					if (this.labelHeader.Tag != null && Convert.ToInt16 (this.labelHeader.Tag.ToString ()) == xx) {
+					if (this.labelHeader.Tag != null && Convert.ToInt16 (this.labelHeader.Tag.ToString ()) == iTag) {
 						this.labelHeader.Text = item;
 					}
 
-					if (this.labelKeyPadID.Tag != null && Convert.ToInt16 (this.labelKeyPadID.Tag.ToString ()) == xx) {
+					if (this.labelKeyPadID.Tag != null && Convert.ToInt16 (this.labelKeyPadID.Tag.ToString ()) == iTag) {
 						this.labelKeyPadID.Text = item;
 					}
 
-					if (this.labelLevel.Tag != null && Convert.ToInt16 (this.labelLevel.Tag.ToString ()) == xx) {
+					if (this.labelLevel.Tag != null && Convert.ToInt16 (this.labelLevel.Tag.ToString ()) == iTag) {
 						this.labelLevel.Text = item;
 					}
 
-					if (this.labelMapColor.Tag != null && Convert.ToInt16 (this.labelMapColor.Tag.ToString ()) == xx) {
+					if (this.labelMapColor.Tag != null && Convert.ToInt16 (this.labelMapColor.Tag.ToString ()) == iTag) {
 						this.labelMapColor.Text = item;
 					}
 
-					if (this.labelPublish.Tag != null && Convert.ToInt16 (this.labelPublish.Tag.ToString ()) == xx) {
+					if (this.labelPublish.Tag != null && Convert.ToInt16 (this.labelPublish.Tag.ToString ()) == iTag) {
 						this.labelPublish.Text = item;
 					}
 
-					if (this.labelStartsDate.Tag != null && Convert.ToInt16 (this.labelStartsDate.Tag.ToString ()) == xx) {
+					if (this.labelStartsDate.Tag != null && Convert.ToInt16 (this.labelStartsDate.Tag.ToString ()) == iTag) {
 						this.labelStartsDate.Text = item;
 					}
 
-					if (this.buttonCancel.Tag != null && Convert.ToInt16 (this.buttonCancel.Tag.ToString ()) == xx) {
+					if (this.buttonCancel.Tag != null && Convert.ToInt16 (this.buttonCancel.Tag.ToString ()) == iTag) {
 						this.buttonCancel.Text = item;
 					}
 
-					if (this.buttonGeoCrumbs.Tag != null && Convert.ToInt16 (this.buttonGeoCrumbs.Tag.ToString ()) == xx) {
+					if (this.buttonGeoCrumbs.Tag != null && Convert.ToInt16 (this.buttonGeoCrumbs.Tag.ToString ()) == iTag) {
 						this.buttonGeoCrumbs.Text = item;
 					}
 
-					if (this.buttonNext.Tag != null && Convert.ToInt16 (this.buttonNext.Tag.ToString ()) == xx) {
+					if (this.buttonNext.Tag != null && Convert.ToInt16 (this.buttonNext.Tag.ToString ()) == iTag) {
 						this.buttonNext.Text = item;
 					}
 
-					if (this.buttonSave.Tag != null && Convert.ToInt16 (this.buttonSave.Tag.ToString ()) == xx) {
+					if (this.buttonSave.Tag != null && Convert.ToInt16 (this.buttonSave.Tag.ToString ()) == iTag) {
 						this.buttonSave.Text = item;
 					}
 
-					if (this.buttonSelectACategory.Tag != null && Convert.ToInt16 (this.buttonSelectACategory.Tag.ToString ()) == xx) {
+					if (this.buttonSelectACategory.Tag != null && Convert.ToInt16 (this.buttonSelectACategory.Tag.ToString ()) == iTag) {
 						this.buttonSelectACategory.Text = item;
 					}
 
 					// The position advances once per item, so the Tag numbers must follow the
 					// order of the '|' list.
-					xx++;
+					iTag++;
 				}
 			}
 
