@@ -91,13 +91,13 @@ namespace EvveNix
 		/// Unchecked when the code appears in AvailableTrexTypes (the codes to hide), compared without
 		/// regard to case; a null list gives checked.
 		/// </summary>
-		private Drawable GetCheckBoxImage(string TrexGUID)
+		private Drawable GetCheckBoxImage(string TrexCode)
 		{
 			if(Globals.UserData.AvailableTrexTypes != null)
 			{
 				for(int i=0;i<Globals.UserData.AvailableTrexTypes.Count;i++)
 				{
-					if(Globals.UserData.AvailableTrexTypes[i].ToString().ToUpper() == TrexGUID.ToUpper())
+					if(Globals.UserData.AvailableTrexTypes[i].ToString().ToUpper() == TrexCode.ToUpper())
 						return Globals.ImageUnChecked;
 				}
 			}

@@ -72,9 +72,9 @@ namespace EvveNix
 				LastTimeNotified = DateTime.Now;
 				Globals.SendUpdateLocation += new Globals.GPSLocationUpdated (HandleAppDelegateSendUpdateLocation);
 			}
-			catch (Exception localException)
+			catch (Exception ex)
 			{
-				Globals.WriteLogFile("GeoTrexpeditionNotifier() error on load: " + localException.Message);
+				Globals.WriteLogFile("GeoTrexpeditionNotifier() error on load: " + ex.Message);
 			}
 		}
 		
@@ -296,9 +296,9 @@ namespace EvveNix
 					}
 				}
 			}
-			catch (System.Exception localThreadAbortException)
+			catch (System.Exception ex)
 			{
-                Globals.WriteLogFile("Error SendUpdateLocation!\n" + localThreadAbortException.Message + "\n stack: " + localThreadAbortException.StackTrace);
+                Globals.WriteLogFile("Error SendUpdateLocation!\n" + ex.Message + "\n stack: " + ex.StackTrace);
 			}
 		}
 
@@ -347,10 +347,10 @@ namespace EvveNix
 						sMsg [1] = sMsg [1].Replace ("<TREXCOUNT>", Globals.dvTrexNotifier.Count.ToString ()).Replace ("<CLOSESTTREX>", Globals.dvTrexNotifier [0] ["DescriptionShort"].ToString ());
 						sMsg [2] = sMsg [2].Replace ("<CLOSESTTREX>", Globals.dvTrexNotifier [0] ["DescriptionShort"].ToString ());
 					}
-					catch (System.Exception localException2)
+					catch (System.Exception ex)
 					{
-                        Globals.WriteLogFile("TREX_CloseBy!\nError: " + localException2.Message);
-						sMsg = new string[] {"Error", localException2.Message};								
+                        Globals.WriteLogFile("TREX_CloseBy!\nError: " + ex.Message);
+						sMsg = new string[] {"Error", ex.Message};								
 					}
 					
 					Globals.AlertWindowContext.RunOnUiThread(() => {
@@ -359,9 +359,9 @@ namespace EvveNix
 					});
 				}
 			}
-			catch (System.Exception localException3)
+			catch (System.Exception ex)
 			{
-                Globals.WriteLogFile("Error Getting Notifier Data: " + localException3.Message + "\n" + localException3.StackTrace);
+                Globals.WriteLogFile("Error Getting Notifier Data: " + ex.Message + "\n" + ex.StackTrace);
 			}
 
 			// Runs even after errors so the notifier accepts GPS updates again.

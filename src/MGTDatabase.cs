@@ -31,7 +31,7 @@ namespace EvveNix
 		                    ORDER BY ModifiedDate DESC LIMIT 1),'1/1/1900') AS CodesDescModifiedDate
                             FROM MyGeoTrex_Codes ORDER BY ModifiedDate DESC LIMIT 1";
 
-            var i = dbMGT.GetDataTable("MyGeoTrex_Codes", sql);
+            var dtModifiedDates = dbMGT.GetDataTable("MyGeoTrex_Codes", sql);
             DataSet ds = new DataSet("MyGeoTrex");
             DataTable dtMGT_Codes = new DataTable(Globals.UserData == null || Globals.UserData.Language == null ? "en-us" : Globals.UserData.Language);
             dtMGT_Codes.Columns.Add("CodesModifiedDate",typeof(DateTime)).DefaultValue = Convert.ToDateTime("1/1/1900 12:00 AM");
@@ -40,10 +40,10 @@ namespace EvveNix
             ds.Tables.Add(dtMGT_Codes);
 
 
-            if( i.Rows.Count != 0) 
+            if( dtModifiedDates.Rows.Count != 0) 
             {
-                ds.Tables[0].Rows[0]["CodesModifiedDate"] = ((DateTime)i.Rows[0]["CodesModifiedDate"]).AddSeconds(1);
-                ds.Tables[0].Rows[0]["CodesDescModifiedDate"] = ((DateTime)i.Rows[0]["CodesDescModifiedDate"]).AddSeconds(1);
+                ds.Tables[0].Rows[0]["CodesModifiedDate"] = ((DateTime)dtModifiedDates.Rows[0]["CodesModifiedDate"]).AddSeconds(1);
+                ds.Tables[0].Rows[0]["CodesDescModifiedDate"] = ((DateTime)dtModifiedDates.Rows[0]["CodesDescModifiedDate"]).AddSeconds(1);
             }
 
 
@@ -56,7 +56,7 @@ namespace EvveNix
 
             var iCnt= dbMGT.GetDataTable("tmp", "SELECT CodeType FROM MyGeoTrex_Codes GROUP BY CodeType");
             if (iCnt.Rows.Count < 9) { //minumum of tables for the application to run with defined in base realtime service
-                Globals.WriteLogFile("***NOT ALL REQUIRED DATABASE RECORDS RETREIVED!!!****** Have: " + i.Rows.Count.ToString());
+                Globals.WriteLogFile("***NOT ALL REQUIRED DATABASE RECORDS RETREIVED!!!****** Have: " + dtModifiedDates.Rows.Count.ToString());
                 ds.Tables[0].Rows[0]["CodesModifiedDate"] = "1/1/1900";
                 ds.Tables[0].Rows[0]["CodesDescModifiedDate"] = "1/1/1900";
             }
@@ -64,7 +64,7 @@ namespace EvveNix
 
             try
             {
-                if (i.Rows.Count > 0)
+                if (dtModifiedDates.Rows.Count > 0)
                 {
                     Globals.WriteLogFile("******START***** Retreive updated Base Codes.");
                     if (Globals.NetworkReachable) {
@@ -102,14 +102,14 @@ namespace EvveNix
                     else Globals.AlertMessage(Globals.MessageCode.GEN_RequiredToConntect1stTime, false);
                 }
                 Globals.WriteLogFile("**Finished Initializing MGTDatabase***");
-                i.Dispose();
+                dtModifiedDates.Dispose();
                 iCnt.Dispose();
                 dtMGT_Codes.Dispose();
             }
             catch (Exception ex)
             {
                 Globals.WriteLogFile("Error MGTDatabase: " + ex.Message);
-                if (i.Rows.Count == 0)
+                if (dtModifiedDates.Rows.Count == 0)
                 {
                     Globals.AlertMessage(new string[] { "First Time Error!", "You MUST have Internet access for first time use!", "OK" }, string.Empty, false, true, false);
                     return;

@@ -129,13 +129,13 @@ namespace EvveNix
         {
             try
             {
-                byte[] row = args.Result;
+                byte[] videoData = args.Result;
                 
                 //Only process if there is a result
-                if (row != null && row.Length > 0)
+                if (videoData != null && videoData.Length > 0)
                 {
                     FileStream fs = new FileStream(sfile, FileMode.Create, FileAccess.Write);
-                    fs.Write(((Byte[])row), 0, ((Byte[])row).Length);
+                    fs.Write(videoData, 0, videoData.Length);
                     fs.Close();
                     fs.Dispose();
                                     

@@ -259,7 +259,7 @@ namespace EvveNix {
 			dataLoading = true;
 			previousTotal = dv.Count + 1;
 			previousPosition = lvTrexListings.FirstVisiblePosition;	
-		    ThreadPool.QueueUserWorkItem((o0) => FillDataThreaded());
+		    ThreadPool.QueueUserWorkItem((o) => FillDataThreaded());
 		}
 
 		private void lvTrexListings_ScrollStateChanged(object sender, AbsListView.ScrollStateChangedEventArgs e) {
