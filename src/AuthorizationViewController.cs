@@ -103,7 +103,7 @@ namespace EvveNix
 		{
 			base.Finish ();
 			wc.Completed -= wc_Completed;
-			((Java.Lang.Object)wc).Dispose();
+			wc.Dispose();
 			Dispose();
 		}
 		

@@ -607,7 +607,7 @@ namespace EvveNix
             {
                 // The GUID is upper-cased before matching, so this assumes GUIDs are stored in
                 // upper case. The lookup uses the whole table, not the filtered view.
-                items = (DataRow[])dvItems.Table.Select("GUID='" + TrexItemGUID.ToUpper() + "'");
+                items = dvItems.Table.Select("GUID='" + TrexItemGUID.ToUpper() + "'");
                 // If no row matches, GetValue(0) throws. The catch below logs it and no image is
                 // requested.
                 DataRow thisItem = (DataRow)items.GetValue(0);
@@ -836,7 +836,7 @@ namespace EvveNix
             // Check for new lines and filter it out
             if ((textSearch.Text.Contains("\n")) || (textSearch.Text.Contains("\r")))
             {
-                InputMethodManager imm = (InputMethodManager)this.GetSystemService("input_method");
+                InputMethodManager imm = (InputMethodManager)this.GetSystemService(Android.Content.Context.InputMethodService);
                 imm.HideSoftInputFromWindow(textSearch.WindowToken, 0);
 
                 // An Enter key press leaves a newline in the text. It is used as a submit: the
@@ -861,7 +861,7 @@ namespace EvveNix
             // Check for new lines and filter it out
             if ((textKeyPadID.Text.Contains("\n")) || (textKeyPadID.Text.Contains("\r")))
             {
-                InputMethodManager imm = (InputMethodManager)this.GetSystemService("input_method");
+                InputMethodManager imm = (InputMethodManager)this.GetSystemService(Android.Content.Context.InputMethodService);
                 imm.HideSoftInputFromWindow(textKeyPadID.WindowToken, 0);
 
                 textKeyPadID.Text = textKeyPadID.Text.Replace("\r", string.Empty).Replace("\n", string.Empty);

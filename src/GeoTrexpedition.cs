@@ -148,7 +148,7 @@ namespace EvveNix
                     }
                 });
 
-                AddImagesToCache((DataTable)Globals.dsCurrentGeoTrexpedition.Tables[1]);
+                AddImagesToCache(Globals.dsCurrentGeoTrexpedition.Tables[1]);
             }
             catch (Exception e)
             {

@@ -146,7 +146,7 @@ namespace EvveNix
 				
 				if(args.Result != null && args.Result.GetType() == typeof(DataSet))
 				{
-					DataSet ds = (DataSet)args.Result;					
+					DataSet ds = args.Result;					
 					if(ds != null && ds.Tables.Count != 0)
 					{
 						if(ds.Tables[0].TableName.ToUpper() != "ERROR")
@@ -198,7 +198,7 @@ namespace EvveNix
 														// GUID columns are copied as strings. A column
 														// missing from the reply throws, which is logged,
 														// and that field keeps its default.
-														drItems[((DataRow)drItems).Table.Columns[i].ColumnName] = ds.Tables[0].Columns[((DataRow)drItems).Table.Columns[i].ColumnName].DataType.ToString().ToUpper() == "SYSTEM.GUID" ? ds.Tables[0].Rows[c][((DataRow)drItems).Table.Columns[i].ColumnName].ToString() : ds.Tables[0].Rows[c][((DataRow)drItems).Table.Columns[i].ColumnName];
+														drItems[drItems.Table.Columns[i].ColumnName] = ds.Tables[0].Columns[drItems.Table.Columns[i].ColumnName].DataType.ToString().ToUpper() == "SYSTEM.GUID" ? ds.Tables[0].Rows[c][drItems.Table.Columns[i].ColumnName].ToString() : ds.Tables[0].Rows[c][drItems.Table.Columns[i].ColumnName];
 													}
 													catch(Exception ex)
 													{														

@@ -369,7 +369,7 @@ namespace EvveNix
                 Globals.actionDialogGlobal.progressBar.Progress = 0;
                 Globals.actionDialogGlobal.labelText.Text = "" + 1 + "..." + cmdArray.Length;
                 int counter = 1;
-                float Increment = (float)((Convert.ToDouble(1) / Convert.ToDouble(cmdArray.Length)));
+                float Increment = (float)(1.0 / cmdArray.Length);
                 foreach(string sCmd in cmdArray)
                 {
                     Globals.actionDialogGlobal.progressBar.Progress += Convert.ToInt16(Increment);

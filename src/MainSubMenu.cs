@@ -165,7 +165,7 @@ namespace EvveNix
             RunOnUiThread(() => { try {
                 // Clearing the adapter first forces the ListView to drop old rows even when the
                 // same adapter instance is set again.
-                this.lvTrexCategories.Adapter = null as Adapter_TrexCategories;
+                this.lvTrexCategories.Adapter = null;
 
                 
                 this.lvTrexCategories.Adapter = this.currentTab;

@@ -210,7 +210,7 @@ namespace EvveNix {
 					} else {
 						// Offline, the user's list comes from the local database and replaces the
 						// table and its view.
-						Globals.dtEvveNix = (DataTable)Globals.Database.Get_MYGeoTrex_TrexTypeCodesByCodeTypeLanguage(Globals.UserData.UserID, Globals.UserData.Language, "TREXTYPE");
+						Globals.dtEvveNix = Globals.Database.Get_MYGeoTrex_TrexTypeCodesByCodeTypeLanguage(Globals.UserData.UserID, Globals.UserData.Language, "TREXTYPE");
 						Globals.dvGeoTrexpeditionsEvveNix = new DataView(Globals.dtEvveNix);
 					}
 				}

@@ -146,10 +146,10 @@ namespace EvveNix
 
 			// The lookup code is the part after the first dot of the Java class name. If the name
 			// has no dot, [1] throws. When several rows match, only the first is read.
-			DataRow[] drNIB = Globals.dtNIBLabels.Select("Code='" + this.Class.Name.Split (new char[1]{'.'})[1] + "'");
+			DataRow[] drNIB = Globals.dtNIBLabels.Select("Code='" + this.Class.Name.Split ('.')[1] + "'");
 			int index = 0;
 			if (drNIB.Length > 0) {
-                foreach (string s in drNIB[0]["Description"].ToString().Split(new char[1] { '|' })) {
+                foreach (string s in drNIB[0]["Description"].ToString().Split('|')) {
                     // A Tag that is not numeric text makes Convert.ToInt16 throw, and so does one
                     // outside the Int16 range. Either way, labelling stops partway through.
                     if (buttonAddANewGeoSpot.Tag != null && Convert.ToInt16(buttonAddANewGeoSpot.Tag.ToString()) == index) {

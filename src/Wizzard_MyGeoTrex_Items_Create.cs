@@ -135,10 +135,10 @@ namespace EvveNix
 
 			// The Code is the second dot-separated part of the Java class name. A name with no dot
 			// makes [1] throw. Only the first matching row is used.
-			DataRow[] drNIB = Globals.dtNIBLabels.Select("Code='" + this.Class.Name.Split (new char[1]{'.'})[1] + "'");
+			DataRow[] drNIB = Globals.dtNIBLabels.Select("Code='" + this.Class.Name.Split ('.')[1] + "'");
 			int index = 0;
 			if (drNIB.Length > 0) {
-                foreach (string s in drNIB[0]["Description"].ToString().Split(new char[1] { '|' })) {
+                foreach (string s in drNIB[0]["Description"].ToString().Split('|')) {
                     // Convert.ToInt16 throws on a Tag that is not numeric text. It also throws
                     // when the number lies outside -32768 to 32767.
                     if (buttonCancel.Tag != null && Convert.ToInt16(buttonCancel.Tag.ToString()) == index) {
