@@ -22,8 +22,6 @@ namespace EvveNix {
 		public Dictionary<string, string> UpdateProcs = new Dictionary<string, string>();
 
 		bool dbConnectionInUse;
-		static Dictionary<string, int> em;
-		static Dictionary<string, int> en;
 	
 		public enum SPType {
 			Insert = 0,
