@@ -375,8 +375,7 @@ namespace EvveNix.Server
             catch (Exception e)
             {
                 Log(e);
-                DataSet err = Error("error", e.Message);
-                return err;
+                return Error("error", e.Message);
             }
         }
 

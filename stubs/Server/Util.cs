@@ -50,8 +50,7 @@ namespace EvveNix.Server
             if (dt == null) return null;
             if (dt.Rows.Count > 0) return dt.Rows[0];
             // A request sent with no rows carries its values in the column defaults.
-            DataRow r = dt.NewRow();
-            return r;
+            return dt.NewRow();
         }
 
         static DataColumn Col(DataRow r, string name)
